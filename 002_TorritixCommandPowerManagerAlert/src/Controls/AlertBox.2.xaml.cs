@@ -1,0 +1,12 @@
+using System.Windows;
+
+namespace Torritix.CommandPowerManager.Alerts.UserMessage.Controls
+{
+	public enum AlertBoxResult
+	{
+		None,
+		Ok,
+		OkDoNotShowAgain,
+		Cancel
+	}
+}

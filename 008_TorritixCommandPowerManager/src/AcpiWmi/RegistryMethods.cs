@@ -1,0 +1,50 @@
+namespace Torritix.CommandPowerManager.AcpiWmi
+{
+    using System;
+    using Torritix.CommandPowerManager.Utilities;
+    using Microsoft.Win32;
+
+    internal static class RegistryMethods
+    {
+        public static string ReadValue(string path, string defval)
+        {
+            string val = defval;
+            SystemRegistry REG = new SystemRegistry();
+            object regVal = REG.GetRegValue(path, null);
+            if (regVal == null)
+            {
+                return defval;
+            }
+            else
+            {
+                val = regVal.ToString();
+                return val;
+            }
+        }
+
+        public static void SaveValue(string valuePath, string value, RegistryValueDataType dataType)
+        {
+            SystemRegistry REG = new SystemRegistry();
+            string regkey = valuePath;
+
+            if (dataType == RegistryValueDataType.StringValue)
+            {
+                REG.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.String);
+            }
+            else if (dataType == RegistryValueDataType.IntValue)
+            {
+                REG.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.DWord);
+            }
+            else
+            {
+                REG.SetRegValue(regkey, value, RegistryValueKind.Unknown);
+            }
+        }
+
+        public static void RemoveValue(string path)
+        {
+            SystemRegistry REG = new SystemRegistry();
+            REG.DeleteRegValue(path);
+        }
+    }
+}

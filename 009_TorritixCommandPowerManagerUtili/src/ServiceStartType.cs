@@ -1,0 +1,11 @@
+namespace Torritix.CommandPowerManager.Utilities
+{
+    public enum ServiceStartType
+    {
+        Boot = 0,
+        System,
+        Automatic,
+        Manual,
+        Disabled,
+    }
+}

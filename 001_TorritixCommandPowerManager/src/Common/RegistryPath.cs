@@ -16,14 +16,14 @@ namespace Torritix.CommandPowerManager.Common
         public static readonly String ThermalManagementPolicyWasSetup = String.Format(ValueFromRootFormat, "ThermalManagementPolicyWasSetup");
         public static readonly String BatteryExtenderPolicyWasSetup = String.Format(ValueFromRootFormat, "BatteryExtenderPolicyWasSetup");
 
-        public static T ReadValue<T>(string path, T defval)
+        public static T ReadValue<T>(string path, T defaultValue)
         {
-            object result = defval;
+            object result = defaultValue;
             SystemRegistry registry = new SystemRegistry();
             object objVal = registry.GetRegValue(path, null);
             if (objVal == null)
             {
-                return defval;
+                return defaultValue;
             }
             else if (typeof(T) == typeof(string))
             {
@@ -37,7 +37,7 @@ namespace Torritix.CommandPowerManager.Common
                 }
                 catch
                 {
-                    return defval;
+                    return defaultValue;
                 }
             }
             else if (typeof(T) == typeof(int))
@@ -48,7 +48,7 @@ namespace Torritix.CommandPowerManager.Common
                 }
                 catch
                 {
-                    return defval;
+                    return defaultValue;
                 }
             }
             else if (typeof(T) == typeof(Double))
@@ -59,7 +59,7 @@ namespace Torritix.CommandPowerManager.Common
                 }
                 catch
                 {
-                    return defval;
+                    return defaultValue;
                 }
             }
             else if (typeof(T).BaseType == typeof(Enum))
@@ -70,7 +70,7 @@ namespace Torritix.CommandPowerManager.Common
                 }
                 catch
                 {
-                    return defval;
+                    return defaultValue;
                 }
             }
             else if (typeof(T) == typeof(object))

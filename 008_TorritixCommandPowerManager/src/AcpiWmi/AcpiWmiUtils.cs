@@ -652,7 +652,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 			//Evaluate return (error) code
 			Error = (ErrorEnum)batteryChargeModeStruct.cbRes1;
 			_chargingMode = (BatteryChargingModeEnum)batteryChargeModeStruct.ChargeMode;
-			if ((CurrentChargingMode < BatteryChargingModeEnum.Standard) || (CurrentChargingMode > BatteryChargingModeEnum.AdvancedCharge))
+			if ((CurrentChargingMode < BatteryChargingModeEnum.StandardCharge) || (CurrentChargingMode > BatteryChargingModeEnum.AdvancedCharge))
 			{
 				_chargingMode = BatteryChargingModeEnum.Unknown;
 			}
@@ -918,11 +918,11 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 			}
 
 			//Battery Options
-			HealthInformationAvailable = ((batteryStatus[INDEX_BATTERY_OPTIONS] & (Byte)BatteryOptionBitMasks.HealthInformation) == (Byte)BatteryOptionBitMasks.HealthInformation);
-			FailureInformationAvailable = ((batteryStatus[INDEX_BATTERY_OPTIONS] & (Byte)BatteryOptionBitMasks.PermanentFailure) == (Byte)BatteryOptionBitMasks.PermanentFailure);
+			HealthInformationAvailable = ((batteryStatus[INDEX_BATTERY_OPTIONS] & (Byte)BatteryInformationBitMasks.HealthInformationAvailable) == (Byte)BatteryInformationBitMasks.HealthInformationAvailable);
+			FailureInformationAvailable = ((batteryStatus[INDEX_BATTERY_OPTIONS] & (Byte)BatteryInformationBitMasks.FailureInformationAvailable) == (Byte)BatteryInformationBitMasks.FailureInformationAvailable);
 
 			//Failure code
-			if (batteryStatus[INDEX_PERMANENT_FAILURE] <= (Byte)BatteryFailureCodeEnum.TolerableOverTemperature)
+			if (batteryStatus[INDEX_PERMANENT_FAILURE] <= (Byte)BatteryFailureCodeEnum.NonTorritixApprovedBattery)
 			{
 				FailureInformation = (BatteryFailureCodeEnum)batteryStatus[INDEX_PERMANENT_FAILURE];
 			}
@@ -935,14 +935,14 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 			ChargeRemainingPercentage = batteryInformation[INDEX_CHARGE_REMAINING];
 
 			//Flags
-			FlagHigh = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryFlags.High) == (byte)BatteryFlags.High);
-			FlagLow = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryFlags.Low) == (byte)BatteryFlags.Low);
-			FlagCritical = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryFlags.Critical) == (byte)BatteryFlags.Critical);
-			FlagCharging = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryFlags.Charging) == (byte)BatteryFlags.Charging);
-			FlagNoBatteryInstalled = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryFlags.NoBatteryInstalled) == (byte)BatteryFlags.NoBatteryInstalled);
+			FlagHigh = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryInformationBitMasks.FlagHigh) == (byte)BatteryInformationBitMasks.FlagHigh);
+			FlagLow = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryInformationBitMasks.FlagLow) == (byte)BatteryInformationBitMasks.FlagLow);
+			FlagCritical = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryInformationBitMasks.FlagCritical) == (byte)BatteryInformationBitMasks.FlagCritical);
+			FlagCharging = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryInformationBitMasks.FlagCharging) == (byte)BatteryInformationBitMasks.FlagCharging);
+			FlagNoBatteryInstalled = ((batteryInformation[INDEX_BATTERY_FLAG] & (byte)BatteryInformationBitMasks.FlagNoBatteryInstalled) == (byte)BatteryInformationBitMasks.FlagNoBatteryInstalled);
 
 			//Health Information
-			if (batteryInformation[INDEX_HEALTH_INFORMATION] > (Byte)BatteryHealthEnum.Critical)
+			if (batteryInformation[INDEX_HEALTH_INFORMATION] > (Byte)BatteryHealthEnum.Normal)
 			{
 				HealthInformation = BatteryHealthEnum.Unknown;
 			}
@@ -1099,7 +1099,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 				//Status
 				byte externalDetectValue = (byte)(batteryInformationExStruct.cbRes2 & 0xFF);
 
-				if (externalDetectValue > (byte)BatteryLocationEnum.SecondaryBay)
+				if (externalDetectValue > (byte)BatteryLocationEnum.ModuleBay)
 				{
 					Location = BatteryLocationEnum.Unknown;
 				}

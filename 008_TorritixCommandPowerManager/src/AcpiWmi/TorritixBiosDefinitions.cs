@@ -85,6 +85,18 @@ namespace Torritix.CommandPowerManager.AcpiWmi
         DisableWWAN,
         DisableWiGig
     }
+
+    /// <summary>
+    /// Actions on the Battery Extender service
+    /// </summary>
+    public enum BatteryExtenderServiceAction
+    {
+        StartService,
+        StopService,
+        SetAutoStartWithSystem,
+        SetDemandStartWithSystem
+    }
+
     /// <summary>
     /// Values for the permanent failure mode property of DCOM_MP_BatteryInformation 
     /// (refer to the DCOM_MP_BatteryInformation GUID class).

@@ -1,7 +1,7 @@
 using System;
 using System.Diagnostics;
 using Torritix.CommandPowerManager.AcpiWmi;
-using Torritix.CommandPowerManager.AcpiWmi.RegistryCalls;
+using static Torritix.CommandPowerManager.AcpiWmi.RegistryCalls;
 using Torritix.CommandPowerManager.Simulation.Bios;
 using Torritix.CommandPowerManager.Utilities;
 using Torritix.CommandPowerManager.Wmi;
@@ -186,10 +186,10 @@ namespace Torritix.CommandPowerManager.DataAbstraction
                     break;
 
                 case BatteryExtenderServiceAction.SetAutoStartWithSystem:
-                    return SetServiceStartValue(BATTERY_EXTENDER_SERVICE_NAME, ServiceStartType.ServiceAutoStart);
+                    return SetServiceStartValue(BATTERY_EXTENDER_SERVICE_NAME, ServiceStartType.Automatic);
 
                 case BatteryExtenderServiceAction.SetDemandStartWithSystem:
-                    return SetServiceStartValue(BATTERY_EXTENDER_SERVICE_NAME, ServiceStartType.ServiceDemandStart);
+                    return SetServiceStartValue(BATTERY_EXTENDER_SERVICE_NAME, ServiceStartType.Manual);
             }
             return result;
         }
@@ -206,7 +206,7 @@ namespace Torritix.CommandPowerManager.DataAbstraction
                     var pathStart = String.Format(BatteryExtender.StartValueServices, serviceName);
                     reg.SetRegValue(pathStart, (int)value, Microsoft.Win32.RegistryValueKind.DWord);
 
-                    if (value == ServiceStartType.ServiceAutoStart)
+                    if (value == ServiceStartType.Automatic)
                     {
                         int delayed_start = 1;
                         var pathDelayedStart = String.Format(BatteryExtender.DelayStartValueServices, serviceName);

@@ -7,7 +7,6 @@
  * are what XML saves, with enum-typed wrappers over the same integer for the grid.
  * OSBatteryInformation and PlatformBatteryInfo hold plain charge and connection values.
  */
-using Torritix.CommandPowerManager.PowerButtonBios.Enums;
 
 namespace Torritix.CommandPowerManager.Simulation.Bios
 {

@@ -217,7 +217,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                         break;
 
                     case CB_CLASS_8:
-                        if (header.Selector >= CB_SELECT_BATTERY_MIN && header.Selector <= CB_SELECT_BATTERY_MIN)
+                        if (header.Selector >= CB_SELECT_BATTERY_MIN && header.Selector <= CB_SELECT_BATTERY_MAX)
                         {
                             GetBatteryInformation(ref interfaceBuffer);
                         }
@@ -225,23 +225,23 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                         {
                             switch (header.Command)
                             {
-                                case CbCommand.NUM_CMD_GET_CHARGE_MODE:
+                                case (byte)BatteryInfoExEnum.BatteryChargingMode:
                                     GetBatteryChargingMode(ref interfaceBuffer);
                                     break;
 
-                                case CbCommand.NUM_CMD_GET_BATTERY_LOCATION:
+                                case (byte)BatteryInfoExEnum.BatteryLocation:
                                     GetBatteryLocation(ref interfaceBuffer);
                                     break;
 
-                                case CbCommand.NUM_CMD_GET_BATTERY_CAPABILITIES:
+                                case (byte)BatteryInfoExEnum.BatteryCapability:
                                     GetBatteryCapabilities(ref interfaceBuffer);
                                     break;
 
-                                case CbCommand.NUM_CMD_GET_BATTERY_PROPERTY:
+                                case (byte)BatteryInfoExEnum.BatteryProperty:
                                     GetBatteryProperty(ref interfaceBuffer);
                                     break;
 
-                                case CbCommand.NUM_CMD_GET_PEAK_SHIFT_PROPERTY:
+                                case (byte)BatteryInfoExEnum.PeakShift:
                                     GetPeakShiftData(ref interfaceBuffer);
                                     break;
                             }
@@ -1006,10 +1006,10 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 }
                 if (_biosSimulationData.SystemThermalManagementConfig.SupportedAACModes.HasFlag(AACMode))
                 {
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Cool_Enabled = (((int)AACMode & (int)AACConfig.AAC_Cool) > 0) ? true : false;
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Optimized_Enabled = (((int)AACMode & (int)AACConfig.AAC_Optimized) > 0) ? true : false;
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Performance_Enabled = (((int)AACMode & (int)AACConfig.AAC_Performance) > 0) ? true : false;
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Quiet_Enabled = (((int)AACMode & (int)AACConfig.AAC_Quiet) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Cool_Enabled = (((int)AACMode & (int)ThermalMode.Cool) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Optimized_Enabled = (((int)AACMode & (int)ThermalMode.Optimized) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Performance_Enabled = (((int)AACMode & (int)ThermalMode.Performance) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Quiet_Enabled = (((int)AACMode & (int)ThermalMode.Quiet) > 0) ? true : false;
                 }
             }
             this.UpdateBiosDataFile();

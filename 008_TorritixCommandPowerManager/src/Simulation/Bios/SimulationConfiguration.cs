@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using System.Xml;
 using Torritix.CommandPowerManager.Utilities;
 using Torritix.CommandPowerManager.AcpiWmi;
-using Torritix.CommandPowerManager.Utilities.Converters;
 
 namespace Torritix.CommandPowerManager.Simulation.Bios
 {

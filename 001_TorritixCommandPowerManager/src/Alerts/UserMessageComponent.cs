@@ -12,11 +12,12 @@ namespace Torritix.CommandPowerManager.Alerts
 {
     [ ComVisible( true ) ] // Set to true to allow ProgID creation
     [ EventTrackingEnabled( true ) ]
-    public class UserMessage : ServicedComponent
+    [ ProgId( "Torritix.CommandPowerManager.Alerts.UserMessage" ) ]
+    public class UserMessageComponent : ServicedComponent
     {
         private const string USER_MESSAGE_EXE = "AlertsUserMessage.exe";
 
-        public UserMessage()
+        public UserMessageComponent()
         { }
 
         public void Process( string data )
@@ -39,7 +40,7 @@ namespace Torritix.CommandPowerManager.Alerts
 
                 Logger.TryWriteLogText("Unable to read registry value", ex, "ALRT-UM1", EventLogEntryType.Error);
                 // Attempt to use the folder of this assembly
-                prefix = Path.GetDirectoryName(typeof(UserMessage).Assembly.Location);
+                prefix = Path.GetDirectoryName(typeof(UserMessageComponent).Assembly.Location);
             }
 
             string exePath = Path.Combine( prefix, USER_MESSAGE_EXE );

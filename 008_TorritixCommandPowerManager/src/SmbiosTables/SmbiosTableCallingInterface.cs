@@ -1,0 +1,82 @@
+/*
+ * Calling interface table, SMBIOS type 218 (0xDA). It tells where the BIOS calling interface is and
+ * which classes of calls it serves: SupportedCommands holds one bit per class (0x100 for class 8,
+ * the battery class).
+ */
+using System;
+using System.Text;
+using Torritix.CommandPowerManager.AcpiWmi;
+
+namespace Torritix.CommandPowerManager.SmbiosTables
+{
+    /// <summary>
+    /// SMBIOS calling interface table
+    /// </summary>
+    public class SmbiosTableCallingInterface : SmbiosTable
+    {
+        #region Private data
+        private ushort _commandIoAddress;
+        private byte _commandIoCode;
+        private uint _supportedCommands;
+        #endregion
+
+        #region Public members
+        /// <summary>I/O address of the calling interface</summary>
+        public ushort CommandIoAddress { get { return _commandIoAddress; } }
+
+        /// <summary>I/O code of the calling interface</summary>
+        public byte CommandIoCode { get { return _commandIoCode; } }
+
+        /// <summary>Bit mask of the supported call classes</summary>
+        public uint SupportedCommands { get { return _supportedCommands; } }
+
+        /// <summary>
+        /// Tells whether a call class is served
+        /// </summary>
+        /// <param name="callClass">Class number of the calling interface</param>
+        /// <returns>True when the class bit is set</returns>
+        public bool IsClassSupported(int callClass)
+        {
+            return callClass < 32 && (_supportedCommands & (1u << callClass)) != 0;
+        }
+        #endregion
+
+        #region Constructors and overrides
+        /// <summary>
+        /// SmbiosTableCallingInterface constructor
+        /// </summary>
+        public SmbiosTableCallingInterface() : base()
+        {
+        }
+
+        /// <summary>
+        /// Get data formatted in to string table format
+        /// </summary>
+        /// <returns>String containing formatted output</returns>
+        protected override string FormattedAreaToString()
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.AppendLine(String.Format("Supported commands: 0x{0:X8}", SupportedCommands));
+            return sb.ToString();
+        }
+
+        /// <summary>
+        /// Parse the calling interface table
+        /// </summary>
+        /// <param name="smbiosDataBuffer">Raw Smbios bytes</param>
+        /// <param name="offset">Byte offset</param>
+        /// <returns>Byte offeset of the next table</returns>
+        public override int Parse(byte[] smbiosDataBuffer, int offset)
+        {
+            int newoffset = base.Parse(smbiosDataBuffer, offset);
+
+            SMBIOS_TABLE_CALLING_INTERFACE tableData = Utilities.ByteMapper.BytesToStruct<SMBIOS_TABLE_CALLING_INTERFACE>(smbiosDataBuffer, offset);
+            _commandIoAddress = tableData.CommandIoAddress;
+            _commandIoCode = tableData.CommandIoCode;
+            _supportedCommands = tableData.SupportedCommands;
+
+            return newoffset;
+        }
+        #endregion
+    }
+}

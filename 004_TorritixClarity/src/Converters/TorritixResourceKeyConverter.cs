@@ -66,8 +66,9 @@ namespace Torritix.Clarity.Converters
                     // Asks the context for the value serializer registered for Type.
                     ValueSerializer valueSerializerFor = serializerContext.GetValueSerializerFor(typeof(Type));
                 }
+                return value;
             }
-            return base.CanConvertTo(context, destinationType);
+            return base.ConvertTo(context, culture, value, destinationType);
         }
     }
 }

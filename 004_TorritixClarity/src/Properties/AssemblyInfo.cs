@@ -1,0 +1,6 @@
+/*
+ * Assembly attributes: the default control styles live in this assembly's Themes/Generic.xaml.
+ */
+using System.Windows;
+
+[assembly: ThemeInfo(ResourceDictionaryLocation.None, ResourceDictionaryLocation.SourceAssembly)]

@@ -16,8 +16,8 @@ namespace Torritix.CommandPowerManager.Tests
             byte[] raw = SmbiosDump.Join(
                 SmbiosDump.BiosInformation(0x0000, "Torritix Inc.", "A12", "05/04/2023"),
                 SmbiosDump.SystemInformation(0x0100, "Torritix Inc.", "Latitude 7420", "D497BW1", Uuid),
-                SmbiosDump.PortableBattery(22, 0x1600, "SMP", "2345", "DELL 7FHHV03", 5600, 11400, "0GJKNX"),
-                SmbiosDump.PortableBattery(126, 0x1601, "LGC", "99", "DELL NXRKW", 4200, 7600, "0XY12Z"),
+                SmbiosDump.PortableBattery(22, 0x1600, "SMP", "2345", "TORRITIX 7FHHV03", 5600, 11400, "0GJKNX"),
+                SmbiosDump.PortableBattery(126, 0x1601, "LGC", "99", "TORRITIX NXRKW", 4200, 7600, "0XY12Z"),
                 SmbiosDump.MiscellaneousBiosFlags(0xB100, (ushort)MiscellaneousBiosFeatureEnum.AcpiWmiSupported),
                 SmbiosDump.CallingInterface(0xDA00, 0xB2, 0x7D, 0x103));
 
@@ -31,7 +31,7 @@ namespace Torritix.CommandPowerManager.Tests
             Assert.Equal(Uuid, system.UuidAsGuid);
 
             SmbiosTablePortableBattery active = Assert.IsType<SmbiosTablePortableBattery>(tables[0x1600]);
-            Assert.Equal(new object[] { 1, true, "SMP", "2345", "DELL 7FHHV03", "LION", 5600, 11400, "0GJKNX" },
+            Assert.Equal(new object[] { 1, true, "SMP", "2345", "TORRITIX 7FHHV03", "LION", 5600, 11400, "0GJKNX" },
                 new object[] { active.BatteryNumber, active.IsActive, active.Manufacturer, active.SerialNumber, active.DeviceName,
                     active.DeviceChemistry, active.DesignCapacity, active.DesignVoltage, active.PiecePartId });
             SmbiosTablePortableBattery inactive = Assert.IsType<SmbiosTablePortableBattery>(tables[0x1601]);
@@ -47,7 +47,7 @@ namespace Torritix.CommandPowerManager.Tests
         public void InactiveTableOutsideTheBatteryHandlesStaysGeneric()
         {
             byte[] raw = SmbiosDump.Join(
-                SmbiosDump.PortableBattery(126, 0x1400, "SMP", "1", "DELL", 1, 1, "0"),
+                SmbiosDump.PortableBattery(126, 0x1400, "SMP", "1", "TORRITIX", 1, 1, "0"),
                 SmbiosDump.CallingInterface(0xDA00, 0xB2, 0x7D, 0x100));
 
             Dictionary<int, SmbiosTable> tables = SmbiosTableParser.ParseSmbiosTables(raw);

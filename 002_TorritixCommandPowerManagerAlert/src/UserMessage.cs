@@ -137,7 +137,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
                     _provider.SetAlertUserSetting(type, false);
                 }
 
-                if (type == AlertType.UnknownBatteryAlert)
+                if (type == AlertType.BatteryUnknown)
                 {
                     RegistryPath.SaveValue(RegistryPath.Alerts.UnknownBatteryAlertLastDisplayed, DateTime.Now.ToString());
                 }
@@ -183,13 +183,13 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             {
                 adapterTypes.Add(AlertType.UndersizeAdapter);
             }
-            if (cause.HasFlag(AdapterCause.BelowMinimumForExpressCharge) && _provider.IsAlertOn(AlertType.AdapterMinimumForExpressCharge))
+            if (cause.HasFlag(AdapterCause.BelowMinimumForExpressCharge) && _provider.IsAlertOn(AlertType.BelowMinimumForExpressCharge))
             {
-                adapterTypes.Add(AlertType.AdapterMinimumForExpressCharge);
+                adapterTypes.Add(AlertType.BelowMinimumForExpressCharge);
             }
-            if (cause.HasFlag(AdapterCause.BelowSystemMinimum) && _provider.IsAlertOn(AlertType.AdapterMinimumForSystem))
+            if (cause.HasFlag(AdapterCause.BelowSystemMinimum) && _provider.IsAlertOn(AlertType.BelowSystemMinimum))
             {
-                adapterTypes.Add(AlertType.AdapterMinimumForSystem);
+                adapterTypes.Add(AlertType.BelowSystemMinimum);
             }
             if (cause.HasFlag(AdapterCause.AdapterUnknown) && _provider.IsAlertOn(AlertType.AdapterUnknown))
             {
@@ -207,15 +207,15 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             {
                 causeTips = string.Format(FindStringResource(AdapterCause.UndersizeAdapter), deviceType);
             }
-            else if (types.Contains(AlertType.AdapterMinimumForSystem) && types.Contains(AlertType.AdapterMinimumForExpressCharge))
+            else if (types.Contains(AlertType.BelowSystemMinimum) && types.Contains(AlertType.BelowMinimumForExpressCharge))
             {
                 causeTips = string.Format(FindStringResource("localBelowMinimumForSystemAndExpressCharge"), deviceType);
             }
-            else if (types.Contains(AlertType.AdapterMinimumForExpressCharge))
+            else if (types.Contains(AlertType.BelowMinimumForExpressCharge))
             {
                 causeTips = string.Format(FindStringResource(AdapterCause.BelowMinimumForExpressCharge), deviceType);
             }
-            else if (types.Contains(AlertType.AdapterMinimumForSystem))
+            else if (types.Contains(AlertType.BelowSystemMinimum))
             {
                 causeTips = string.Format(FindStringResource(AdapterCause.BelowSystemMinimum), deviceType);
             }
@@ -268,16 +268,16 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             }
             if (cause.HasFlag(DualAdapterCause.DockAdapterBelowMinimumForExpressCharge) || cause.HasFlag(DualAdapterCause.NotebookAdapterBelowMinimumForExpressCharge))
             {
-                if (_provider.IsAlertOn(AlertType.AdapterMinimumForExpressCharge))
+                if (_provider.IsAlertOn(AlertType.BelowMinimumForExpressCharge))
                 {
-                    adapterTypes.Add(AlertType.AdapterMinimumForExpressCharge);
+                    adapterTypes.Add(AlertType.BelowMinimumForExpressCharge);
                 }
             }
             if (cause.HasFlag(DualAdapterCause.DockAdapterBelowSystemMinimum) || cause.HasFlag(DualAdapterCause.NotebookAdapterBelowSystemMinimum))
             {
-                if (_provider.IsAlertOn(AlertType.AdapterMinimumForSystem))
+                if (_provider.IsAlertOn(AlertType.BelowSystemMinimum))
                 {
-                    adapterTypes.Add(AlertType.AdapterMinimumForSystem);
+                    adapterTypes.Add(AlertType.BelowSystemMinimum);
                 }
             }
 
@@ -287,19 +287,19 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private string ProcessDualAdapterCause(List<AlertType> types, DualAdapterCause cause)
         {
             string causeTips = string.Empty;
-            if (types.Contains(AlertType.AdapterMinimumForExpressCharge) && types.Contains(AlertType.AdapterMinimumForSystem))
+            if (types.Contains(AlertType.BelowMinimumForExpressCharge) && types.Contains(AlertType.BelowSystemMinimum))
             {
                 string deviceType = (cause.HasFlag(DualAdapterCause.DockAdapterBelowMinimumForExpressCharge) ?
                     CategoryToString(UserMessageCategory.DockAdapter) : CategoryToString(UserMessageCategory.NotebookAdapter));
                 causeTips = string.Format(FindStringResource("localBelowMinimumForSystemAndExpressCharge"), deviceType);
             }
-            else if (types.Contains(AlertType.AdapterMinimumForExpressCharge))
+            else if (types.Contains(AlertType.BelowMinimumForExpressCharge))
             {
                 string deviceType = (cause.HasFlag(DualAdapterCause.DockAdapterBelowMinimumForExpressCharge) ?
                     CategoryToString(UserMessageCategory.DockAdapter) : CategoryToString(UserMessageCategory.NotebookAdapter));
                 causeTips = string.Format(FindStringResource(AdapterCause.BelowMinimumForExpressCharge), deviceType);
             }
-            else if (types.Contains(AlertType.AdapterMinimumForSystem))
+            else if (types.Contains(AlertType.BelowSystemMinimum))
             {
                 string deviceType = (cause.HasFlag(DualAdapterCause.DockAdapterBelowSystemMinimum) ?
                     CategoryToString(UserMessageCategory.DockAdapter) : CategoryToString(UserMessageCategory.NotebookAdapter));
@@ -318,7 +318,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private void ProcessBatteryMessage(UserMessageCategory category, ushort[] data)
         {
             AlertType type = ProcessBatteryAlertType(data);
-            if (type != AlertType.None)
+            if (type != AlertType.UndefinedAlert)
             {
                 string message = ProcessBatteryCause(category, type);
                 string url = ProcessBatterytypeUrl(type);
@@ -331,7 +331,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             string str = null;
             switch (type)
             {
-                case AlertType.UnknownBatteryAlert:
+                case AlertType.BatteryUnknown:
                     str = FindStringResource("localBatteryURLInformation");
                     break;
             }
@@ -343,43 +343,43 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             BatteryCause causes = (BatteryCause)data[UserMessageDataLayout.Cause];
             if (causes.HasFlag(BatteryCause.BatteryUnknown))
             {
-                return (_provider.IsAlertOn(AlertType.UnknownBatteryAlert) ? AlertType.UnknownBatteryAlert : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.BatteryUnknown) ? AlertType.BatteryUnknown : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.CommunicationIssue))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryCommunicationIssue) ? AlertType.BatteryCommunicationIssue : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.CommunicationIssue) ? AlertType.CommunicationIssue : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.HealthError_PermFail))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryHealthError) ? AlertType.BatteryHealthError : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.HealthError_PermFail) ? AlertType.HealthError_PermFail : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.HealthFair_Caution2))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryHealthCaution2) ? AlertType.BatteryHealthCaution2 : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.HealthFair_Caution2) ? AlertType.HealthFair_Caution2 : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.HealthGood_Caution1))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryHealthCaution1) ? AlertType.BatteryHealthCaution1 : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.HealthGood_Caution1) ? AlertType.HealthGood_Caution1 : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.HealthPoor_Replace))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryHealthReplace) ? AlertType.BatteryHealthReplace : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.HealthPoor_Replace) ? AlertType.HealthPoor_Replace : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.ReserveBatteryInsufficiantPower))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryInsufficiantPower) ? AlertType.BatteryInsufficiantPower : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.ReserveBatteryInsufficiantPower) ? AlertType.ReserveBatteryInsufficiantPower : AlertType.UndefinedAlert);
             }
             else if (causes.HasFlag(BatteryCause.UnsupportedBatterySlice))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryExtendedBayUnsupported) ? AlertType.BatteryExtendedBayUnsupported : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UnsupportedBatterySlice) ? AlertType.UnsupportedBatterySlice : AlertType.UndefinedAlert);
             }
-            return AlertType.None;
+            return AlertType.UndefinedAlert;
         }
 
         private string ProcessBatteryCause(UserMessageCategory category, AlertType type)
         {
             string causeTips = string.Empty;
-            if (type == AlertType.UnknownBatteryAlert)
+            if (type == AlertType.BatteryUnknown)
             {
                 switch (category)
                 {
@@ -394,31 +394,31 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
                         break;
                 }
             }
-            else if (type == AlertType.BatteryCommunicationIssue)
+            else if (type == AlertType.CommunicationIssue)
             {
                 causeTips = FindStringResource(BatteryCause.CommunicationIssue);
             }
-            else if (type == AlertType.BatteryHealthCaution1)
+            else if (type == AlertType.HealthGood_Caution1)
             {
                 causeTips = FindStringResource(BatteryCause.HealthGood_Caution1);
             }
-            else if (type == AlertType.BatteryHealthCaution2)
+            else if (type == AlertType.HealthFair_Caution2)
             {
                 causeTips = FindStringResource(BatteryCause.HealthFair_Caution2);
             }
-            else if (type == AlertType.BatteryHealthReplace)
+            else if (type == AlertType.HealthPoor_Replace)
             {
                 causeTips = FindStringResource(BatteryCause.HealthPoor_Replace);
             }
-            else if (type == AlertType.BatteryHealthError)
+            else if (type == AlertType.HealthError_PermFail)
             {
                 causeTips = FindStringResource(BatteryCause.HealthError_PermFail);
             }
-            else if (type == AlertType.BatteryInsufficiantPower)
+            else if (type == AlertType.ReserveBatteryInsufficiantPower)
             {
                 causeTips = FindStringResource(BatteryCause.ReserveBatteryInsufficiantPower);
             }
-            else if (type == AlertType.BatteryExtendedBayUnsupported)
+            else if (type == AlertType.UnsupportedBatterySlice)
             {
                 causeTips = FindStringResource(BatteryCause.UnsupportedBatterySlice);
             }
@@ -429,7 +429,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private void ProcessDockMessage(ushort[] data)
         {
             AlertType type = ProcessDockAlertType(data);
-            if (type != AlertType.None)
+            if (type != AlertType.UndefinedAlert)
             {
                 string message = string.Empty;
                 string cause = ProcessDockCause(type);
@@ -447,9 +447,9 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             DockCause cause = (DockCause)data[UserMessageDataLayout.Cause];
             if (cause.HasFlag(DockCause.BatteryCannotPowerDockingStation))
             {
-                return (_provider.IsAlertOn(AlertType.BatteryCannotPowerDockingStation) ? AlertType.BatteryCannotPowerDockingStation : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.BatteryCannotPowerDockingStation) ? AlertType.BatteryCannotPowerDockingStation : AlertType.UndefinedAlert);
             }
-            return AlertType.None;
+            return AlertType.UndefinedAlert;
         }
 
         private string ProcessDockCause(AlertType type)
@@ -478,7 +478,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private void ProcessUsbCtypeMessage(ushort[] data)
         {
             AlertType type = ProcessUsbCtypeAlertType(data);
-            if (type != AlertType.None)
+            if (type != AlertType.UndefinedAlert)
             {
                 string message = ProcessUsbCtypeCause(type);
                 string url = ProcessUsbCtypeUrl(type);
@@ -491,98 +491,98 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             UsbCtypeBillboardCause type = (UsbCtypeBillboardCause)data[UsbCUserMessageDataLayout.BillboardError];
             if (type.HasFlag(UsbCtypeBillboardCause.UsbDeviceNotRecognized))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCUsbDeviceNotRecognized) ? AlertType.UsbCUsbDeviceNotRecognized : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbDeviceNotRecognized) ? AlertType.UsbDeviceNotRecognized : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(UsbCtypeBillboardCause.UsbPortIncompatibility))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCUsbPortIncompatibility) ? AlertType.UsbCUsbPortIncompatibility : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbPortIncompatibility) ? AlertType.UsbPortIncompatibility : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(UsbCtypeBillboardCause.DisplayPortIncompatibility))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDisplayPortIncompatibility) ? AlertType.UsbCDisplayPortIncompatibility : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.DisplayPortIncompatibility) ? AlertType.DisplayPortIncompatibility : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(UsbCtypeBillboardCause.PowerPortIncompatibility))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPowerPortIncompatibility) ? AlertType.UsbCPowerPortIncompatibility : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.PowerPortIncompatibility) ? AlertType.PowerPortIncompatibility : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(UsbCtypeBillboardCause.DockPortDeviceIncompatibility))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDockPortDeviceCableIncompatibility) ? AlertType.UsbCDockPortDeviceCableIncompatibility : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.DockPortDeviceIncompatibility) ? AlertType.DockPortDeviceIncompatibility : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(UsbCtypeBillboardCause.DockFirmwareUpdateRequiresReboot))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDockUpdateRequireReboot) ? AlertType.UsbCDockUpdateRequireReboot : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.DockFirmwareUpdateRequiresReboot) ? AlertType.DockFirmwareUpdateRequiresReboot : AlertType.UndefinedAlert);
             }
 
             UsbCtypePowerCause type1 = (UsbCtypePowerCause)data[UsbCUserMessageDataLayout.TorritixPowerError];
             if (type1.HasFlag(UsbCtypePowerCause.PowerAdapterConnectedToNonPowerInput))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPowerAdapterNoPowerPort) ? AlertType.UsbCPowerAdapterNoPowerPort : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.PowerAdapterConnectedToNonPowerInput) ? AlertType.PowerAdapterConnectedToNonPowerInput : AlertType.UndefinedAlert);
             }
             else if (type1.HasFlag(UsbCtypePowerCause.PortPowerCapabilityBelowDeviceRequirement))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPowerPortNotEnoughPower) ? AlertType.UsbCPowerPortNotEnoughPower : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.PortPowerCapabilityBelowDeviceRequirement) ? AlertType.PortPowerCapabilityBelowDeviceRequirement : AlertType.UndefinedAlert);
             }
             else if (type1.HasFlag(UsbCtypePowerCause.DockConnectedToNonPowerInput))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDockAdapterNoPowerPort) ? AlertType.UsbCDockAdapterNoPowerPort : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.DockConnectedToNonPowerInput) ? AlertType.DockConnectedToNonPowerInput : AlertType.UndefinedAlert);
             }
 
             UsbCtypeDockCause type2 = (UsbCtypeDockCause)data[UsbCUserMessageDataLayout.TorritixDockError];
             if (type2.HasFlag(UsbCtypeDockCause.DockAttachmentDisabledSystemPort))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDockAttachmentDisabled) ? AlertType.UsbCDockAttachmentDisabled : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.DockAttachmentDisabledSystemPort) ? AlertType.DockAttachmentDisabledSystemPort : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.MultipleDocksNotSupported))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCMultipleDocksNotSupported) ? AlertType.UsbCMultipleDocksNotSupported : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.MultipleDocksNotSupported) ? AlertType.MultipleDocksNotSupported : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCPowerAdapterNotSupported))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCUnsupportedUsbCPowerAdapter) ? AlertType.UsbCUnsupportedUsbCPowerAdapter : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCPowerAdapterNotSupported) ? AlertType.UsbCPowerAdapterNotSupported : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCCableCapabilityBelowDockRequirement))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCCableBelowDockRequirement) ? AlertType.UsbCCableBelowDockRequirement : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCCableCapabilityBelowDockRequirement) ? AlertType.UsbCCableCapabilityBelowDockRequirement : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortCapabilityBelowDockRequirement))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPortBelowDockRequirement) ? AlertType.UsbCPortBelowDockRequirement : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCPortCapabilityBelowDockRequirement) ? AlertType.UsbCPortCapabilityBelowDockRequirement : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCCableIncompatibleWithPort))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCCableIncompatibleWithPort) ? AlertType.UsbCCableIncompatibleWithPort : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCCableIncompatibleWithPort) ? AlertType.UsbCCableIncompatibleWithPort : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortPartialFuncitonalitySinglePortOnly))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPortPartialFuncitonalitySinglePortOnly) ? AlertType.UsbCPortPartialFuncitonalitySinglePortOnly : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCPortPartialFuncitonalitySinglePortOnly) ? AlertType.UsbCPortPartialFuncitonalitySinglePortOnly : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortPartialFuncitonalityAlternatePortAvailable))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable) ? AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable) ? AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortDockConnectedToDisplayPort))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPortDockConnectedToDisplayPort) ? AlertType.UsbCPortDockConnectedToDisplayPort : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCPortDockConnectedToDisplayPort) ? AlertType.UsbCPortDockConnectedToDisplayPort : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortSinglePortVideoDataOnly))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCPortSinglePortVideoDataOnly) ? AlertType.UsbCPortSinglePortVideoDataOnly : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCPortSinglePortVideoDataOnly) ? AlertType.UsbCPortSinglePortVideoDataOnly : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCDualCCableIsNotSupported))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDualCCableIsNotSupported) ? AlertType.UsbCDualCCableIsNotSupported : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCDualCCableIsNotSupported) ? AlertType.UsbCDualCCableIsNotSupported : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCDualCCableIsOnlySupported))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDualCCableIsOnlySupported) ? AlertType.UsbCDualCCableIsOnlySupported : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCDualCCableIsOnlySupported) ? AlertType.UsbCDualCCableIsOnlySupported : AlertType.UndefinedAlert);
             }
             else if (type2.HasFlag(UsbCtypeDockCause.UsbCDualCDockIsNotCompatible))
             {
-                return (_provider.IsAlertOn(AlertType.UsbCDualCDockIsNotCompatible) ? AlertType.UsbCDualCDockIsNotCompatible : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.UsbCDualCDockIsNotCompatible) ? AlertType.UsbCDualCDockIsNotCompatible : AlertType.UndefinedAlert);
             }
 
-            return AlertType.None;
+            return AlertType.UndefinedAlert;
         }
 
         private string ProcessUsbCtypeCause(AlertType type)
@@ -590,46 +590,46 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             string causeTips = string.Empty;
             switch (type)
             {
-                case AlertType.UsbCUsbDeviceNotRecognized:
+                case AlertType.UsbDeviceNotRecognized:
                     causeTips = FindStringResource(UsbCtypeBillboardCause.UsbDeviceNotRecognized);
                     break;
-                case AlertType.UsbCUsbPortIncompatibility:
+                case AlertType.UsbPortIncompatibility:
                     causeTips = FindStringResource(UsbCtypeBillboardCause.UsbPortIncompatibility);
                     break;
-                case AlertType.UsbCDisplayPortIncompatibility:
+                case AlertType.DisplayPortIncompatibility:
                     causeTips = FindStringResource(UsbCtypeBillboardCause.DisplayPortIncompatibility);
                     break;
-                case AlertType.UsbCPowerPortIncompatibility:
+                case AlertType.PowerPortIncompatibility:
                     causeTips = FindStringResource(UsbCtypeBillboardCause.PowerPortIncompatibility);
                     break;
-                case AlertType.UsbCDockPortDeviceCableIncompatibility:
+                case AlertType.DockPortDeviceIncompatibility:
                     causeTips = FindStringResource(UsbCtypeBillboardCause.DockPortDeviceIncompatibility);
                     break;
-                case AlertType.UsbCDockUpdateRequireReboot:
+                case AlertType.DockFirmwareUpdateRequiresReboot:
                     causeTips = FindStringResource(UsbCtypeBillboardCause.DockFirmwareUpdateRequiresReboot);
                     break;
-                case AlertType.UsbCPowerAdapterNoPowerPort:
+                case AlertType.PowerAdapterConnectedToNonPowerInput:
                     causeTips = FindStringResource(UsbCtypePowerCause.PowerAdapterConnectedToNonPowerInput);
                     break;
-                case AlertType.UsbCPowerPortNotEnoughPower:
+                case AlertType.PortPowerCapabilityBelowDeviceRequirement:
                     causeTips = FindStringResource(UsbCtypePowerCause.PortPowerCapabilityBelowDeviceRequirement);
                     break;
-                case AlertType.UsbCDockAdapterNoPowerPort:
+                case AlertType.DockConnectedToNonPowerInput:
                     causeTips = FindStringResource(UsbCtypePowerCause.DockConnectedToNonPowerInput);
                     break;
-                case AlertType.UsbCDockAttachmentDisabled:
+                case AlertType.DockAttachmentDisabledSystemPort:
                     causeTips = FindStringResource(UsbCtypeDockCause.DockAttachmentDisabledSystemPort);
                     break;
-                case AlertType.UsbCMultipleDocksNotSupported:
+                case AlertType.MultipleDocksNotSupported:
                     causeTips = FindStringResource(UsbCtypeDockCause.MultipleDocksNotSupported);
                     break;
-                case AlertType.UsbCUnsupportedUsbCPowerAdapter:
+                case AlertType.UsbCPowerAdapterNotSupported:
                     causeTips = FindStringResource(UsbCtypeDockCause.UsbCPowerAdapterNotSupported);
                     break;
-                case AlertType.UsbCCableBelowDockRequirement:
+                case AlertType.UsbCCableCapabilityBelowDockRequirement:
                     causeTips = FindStringResource(UsbCtypeDockCause.UsbCCableCapabilityBelowDockRequirement);
                     break;
-                case AlertType.UsbCPortBelowDockRequirement:
+                case AlertType.UsbCPortCapabilityBelowDockRequirement:
                     causeTips = FindStringResource(UsbCtypeDockCause.UsbCPortCapabilityBelowDockRequirement);
                     break;
                 case AlertType.UsbCCableIncompatibleWithPort:
@@ -665,16 +665,16 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             string url = null;
             switch (type)
             {
-                case AlertType.UsbCCableBelowDockRequirement:
+                case AlertType.UsbCCableCapabilityBelowDockRequirement:
                     url = FindUrlResource(UsbCtypeDockCause.UsbCCableCapabilityBelowDockRequirement);
                     break;
-                case AlertType.UsbCPortBelowDockRequirement:
+                case AlertType.UsbCPortCapabilityBelowDockRequirement:
                     url = FindUrlResource(UsbCtypeDockCause.UsbCPortCapabilityBelowDockRequirement);
                     break;
                 case AlertType.UsbCPortDockConnectedToDisplayPort:
                     url = FindUrlResource(UsbCtypeDockCause.UsbCPortDockConnectedToDisplayPort);
                     break;
-                case AlertType.UsbCDockPortDeviceCableIncompatibility:
+                case AlertType.DockPortDeviceIncompatibility:
                     url = FindUrlResource(UsbCtypeBillboardCause.DockPortDeviceIncompatibility);
                     break;
             }
@@ -684,7 +684,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private void ProcessFanFailureMessage(ushort[] data)
         {
             AlertType type = ProcessFanFailureType(data);
-            if (type != AlertType.None)
+            if (type != AlertType.UndefinedAlert)
             {
                 string message = ProcessFanFailureCause(type);
                 ProcessAlert(message, type);
@@ -696,18 +696,18 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             FanFailureCause type = (FanFailureCause)data[FanFailureUserMessageDataLayout.Cause];
             if (type.HasFlag(FanFailureCause.CatastrophicFanFailure))
             {
-                return (_provider.IsAlertOn(AlertType.CatastrophicFanFailure) ? AlertType.CatastrophicFanFailure : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.CatastrophicFanFailure) ? AlertType.CatastrophicFanFailure : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(FanFailureCause.MinimalGpuFanFailure))
             {
-                return (_provider.IsAlertOn(AlertType.MinimalGpuFanFailure) ? AlertType.MinimalGpuFanFailure : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.MinimalGpuFanFailure) ? AlertType.MinimalGpuFanFailure : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(FanFailureCause.MinimalCpuFanFailure))
             {
-                return (_provider.IsAlertOn(AlertType.MinimalCpuFanFailure) ? AlertType.MinimalCpuFanFailure : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.MinimalCpuFanFailure) ? AlertType.MinimalCpuFanFailure : AlertType.UndefinedAlert);
             }
 
-            return AlertType.None;
+            return AlertType.UndefinedAlert;
         }
 
         private string ProcessFanFailureCause(AlertType type)
@@ -736,7 +736,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private void ProcessDockPowerMessage(ushort[] data)
         {
             AlertType type = ProcessDockPowerType(data);
-            if (type != AlertType.None)
+            if (type != AlertType.UndefinedAlert)
             {
                 string message = string.Empty;
                 string cause = ProcessDockPowerCause(type);
@@ -754,18 +754,18 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             AdapterCause cause = (AdapterCause)data[UserMessageDataLayout.Cause];
             if (cause.HasFlag(AdapterCause.BelowSystemMinimum))
             {
-                return (_provider.IsAlertOn(AlertType.DockAdapterUnachievable) ? AlertType.DockAdapterUnachievable : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.DockPowerCapabilityBelowSystemMinimum) ? AlertType.DockPowerCapabilityBelowSystemMinimum : AlertType.UndefinedAlert);
             }
 
-            return AlertType.None;
+            return AlertType.UndefinedAlert;
         }
 
         private string ProcessDockPowerCause(AlertType type)
         {
             string causeTips = string.Empty;
-            if (type == AlertType.DockAdapterUnachievable)
+            if (type == AlertType.DockPowerCapabilityBelowSystemMinimum)
             {
-                causeTips = FindStringResource(AlertType.DockAdapterUnachievable);
+                causeTips = FindStringResource(AlertType.DockPowerCapabilityBelowSystemMinimum);
             }
 
             return causeTips;
@@ -786,7 +786,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private void ProcessWirelessChargingMessage(ushort[] data)
         {
             AlertType type = ProcessWirlessChargingAlertType(data);
-            if (type != AlertType.None)
+            if (type != AlertType.UndefinedAlert)
             {
                 string message = ProcessWirelessChargingCause(type);
                 ProcessAlert(message, type);
@@ -798,13 +798,13 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             WirelessChargingCause type = (WirelessChargingCause)data[WirelessChargingUserMessageDataLayout.Cause];
             if (type.HasFlag(WirelessChargingCause.WirelessChargingThermalIssue))
             {
-                return (_provider.IsAlertOn(AlertType.WirelessChargingThermalIssue) ? AlertType.WirelessChargingThermalIssue : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.WirelessChargingThermalIssue) ? AlertType.WirelessChargingThermalIssue : AlertType.UndefinedAlert);
             }
             else if (type.HasFlag(WirelessChargingCause.WirelessChargingCoilOffset))
             {
-                return (_provider.IsAlertOn(AlertType.WirelessChargingCoilOffset) ? AlertType.WirelessChargingCoilOffset : AlertType.None);
+                return (_provider.IsAlertOn(AlertType.WirelessChargingCoilOffset) ? AlertType.WirelessChargingCoilOffset : AlertType.UndefinedAlert);
             }
-            return AlertType.None;
+            return AlertType.UndefinedAlert;
         }
 
         private string ProcessWirelessChargingCause(AlertType type)

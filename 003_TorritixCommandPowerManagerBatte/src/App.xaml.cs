@@ -71,13 +71,12 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
 
             // this is more for completion, as Process will choose not to run the below commands if they don't remain in the pre-pro processing
             // having this here simplifies the BE UI logic in regards to needing to look for the SERVICE_BE_* file
-            switch (input)
+            switch (input.ToLower())
             {
-                // Compares the argument as given, without the lowercasing Process applies, so only
-                // these exact spellings keep the app alive for the popup. Every other command ends
+                // Only a notice whose popup is open keeps the app alive. Every other command ends
                 // here, including the switch commands once they have run.
-                case "ServiceBEIsOn":
-                case "ServiceBEIsOff":
+                case "servicebeison" when Windows.Count > 0:
+                case "servicebeisoff" when Windows.Count > 0:
                     break;
                 default:
                     Shutdown();

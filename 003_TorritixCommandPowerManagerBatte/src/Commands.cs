@@ -58,9 +58,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
                 case "servicebeisoff":
                     Command = CommandTypes.ServiceBEIsOff;
                     var msgBEIsOff = FindStringResource("localBEIsOff");
-                    // IsBEOn returns false on any provider error, so a failing provider also leads
-                    // to the off notice with its turn-off button.
-                    if (!IsBEOn())
+                    if (IsBEOn())
                     {
                         ShowTaskTrayAlertText(msgBEIsOff, true);
                     }

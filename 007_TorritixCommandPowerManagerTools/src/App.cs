@@ -125,7 +125,7 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
 
                     // Steps run in a fixed order and each one checks _restart first. A restart
                     // therefore lets the current step finish but skips the ones after it.
-                    if (!_restart && MainProvider.IsFeatureSupported(PowerManagerFeatures.BatteryInfo))
+                    if (!_restart && MainProvider.IsFeatureSupported(PowerManagerFeatures.BatteryInformation))
                     {
                         ProcessBatteryInformationPolicies();
                     }
@@ -140,7 +140,7 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
                         ProcessPeakShiftPolicies();
                     }
 
-                    if (!_restart && MainProvider.IsFeatureSupported(PowerManagerFeatures.ThermalManagementSU))
+                    if (!_restart && MainProvider.IsFeatureSupported(PowerManagerFeatures.ThermalManagement))
                     {
                         ProcessThermalManagementPolicies();
                     }
@@ -181,7 +181,7 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
         {
             try
             {
-                if (MainProvider.IsFeatureEnabled(PowerManagerFeatures.BatteryInfo))
+                if (MainProvider.IsFeatureEnabled(PowerManagerFeatures.BatteryInformation))
                 {
                     BatteryInfoProvider provider = MainProvider.GetBatteryInfoProvider();
                     if (provider.IsReadOnly)
@@ -446,15 +446,15 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
         /// </summary>
         private void ProcessThermalManagementPolicies() {
             try {
-                if (MainProvider.IsFeatureEnabled(PowerManagerFeatures.ThermalManagementSU)) {
+                if (MainProvider.IsFeatureEnabled(PowerManagerFeatures.ThermalManagement)) {
                     ThermalManagementProvider provider = MainProvider.GetThermalManagementProvider();
                     if (provider.IsThermalModeReadOnly) {
                         ThermalModes thermalModePolicyValue = provider.ThermalModePolicyValue;
                         ThermalModes supportedThermalModes = provider.SupportedThermalModes;
-                        // HasFlag returns true for None against any value, so None is excluded
+                        // HasFlag returns true for Unknown against any value, so Unknown is excluded
                         // separately. A policy mode is applied only when all of its bits are among
                         // the supported modes.
-                        if (thermalModePolicyValue != ThermalModes.None && supportedThermalModes.HasFlag(thermalModePolicyValue)) {
+                        if (thermalModePolicyValue != ThermalModes.Unknown && supportedThermalModes.HasFlag(thermalModePolicyValue)) {
                             provider.SetThermalMode(thermalModePolicyValue);
                         }
                     }
@@ -490,6 +490,11 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
     {
         public App Application { get; private set; }
 
+        /// <summary>
+        /// Exit code that the App was shut down with, returned by Main.
+        /// </summary>
+        public int ExitCode { get; private set; }
+
         public RunExe()
             : base()
         {
@@ -505,7 +510,7 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
         /// </summary>
         protected override bool OnStartup(Microsoft.VisualBasic.ApplicationServices.StartupEventArgs eventArgs)
         {
-            Application.Run();
+            ExitCode = Application.Run();
             return false;
         }
 
@@ -528,6 +533,7 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
             {
                 exe = new RunExe();
                 exe.Run(args);
+                exitCode = (ReturnCodes)exe.ExitCode;
             }
             catch (Exception ex)
             {

@@ -17,7 +17,7 @@ namespace Torritix.CommandPowerManager.Utilities
         public static T LoadFromFile<T>(string path) where T : XmlSerialized
         {
             XmlSerializer serializer = new XmlSerializer(typeof(T));
-            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+            using (FileStream stream = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
                 return (T)serializer.Deserialize(stream);
             }
@@ -30,7 +30,7 @@ namespace Torritix.CommandPowerManager.Utilities
         public void SaveToFile(string path)
         {
             XmlSerializer serializer = new XmlSerializer(GetType());
-            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.None))
+            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read))
             {
                 serializer.Serialize(stream, this);
             }

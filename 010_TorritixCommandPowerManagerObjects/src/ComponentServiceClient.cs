@@ -138,7 +138,8 @@ namespace Torritix.CommandPowerManager.Objects
         }
 
         /// <summary>
-        /// Writes a structure at the start of a calling-interface buffer, keeping the buffer's size
+        /// Writes a structure into a calling-interface buffer, keeping the buffer's size and the first
+        /// result marked as not executed
         /// </summary>
         /// <typeparam name="T">Request structure</typeparam>
         /// <param name="buffer">Buffer from CreateBuffer</param>
@@ -148,6 +149,10 @@ namespace Torritix.CommandPowerManager.Objects
         {
             byte[] bytes = ByteMapper.StructToBytes(request);
             Buffer.BlockCopy(bytes, 0, buffer, offset, bytes.Length);
+            if (offset <= CBRES1_OFFSET && offset + bytes.Length >= CBRES1_OFFSET + 4)
+            {
+                Buffer.BlockCopy(BitConverter.GetBytes(CBRES1_INITIAL_VALUE), 0, buffer, CBRES1_OFFSET, 4);
+            }
         }
 
         /// <summary>

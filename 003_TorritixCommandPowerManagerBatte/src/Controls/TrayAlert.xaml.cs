@@ -81,7 +81,6 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util.Controls
             // ActualHeight of the SizeToContent window.
             Opacity = 0;
             Show();
-            PositionWindow();
             // Each Popup call makes its own timer; the tick stops it first so that Close runs only
             // once.
             var autoCloseTimer = new DispatcherTimer
@@ -94,6 +93,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util.Controls
                 Close();
             };
             autoCloseTimer.Start();
+            PositionWindow();
         }
 
         #region Taskbar Position Handling

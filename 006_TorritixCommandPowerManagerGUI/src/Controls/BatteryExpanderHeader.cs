@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Controls;
-using Clarity;
 using System.Windows.Controls.Primitives;
 
 namespace Torritix.CommandPowerManager.GUI.Controls

@@ -72,9 +72,9 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         {
             AlertType.AdapterUnknown,
             AlertType.BelowSystemMinimum,
-            AlertType.BelowExpressChargingMinimum,
+            AlertType.BelowMinimumForExpressCharge,
             AlertType.UndersizeAdapter,
-            AlertType.AdapterOnlySupportsPower
+            AlertType.PowerAdapterConnectedToNonPowerInput
         };
 
         private bool _expandGroupAdapter = true;
@@ -237,7 +237,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.BelowExpressChargingMinimum];
+                    result = _values[AlertType.BelowMinimumForExpressCharge];
                 }
                 return result;
             }
@@ -247,8 +247,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.BelowExpressChargingMinimum, value);
-                        _values[AlertType.BelowExpressChargingMinimum] = value;
+                        _provider.SetAlertUserSetting(AlertType.BelowMinimumForExpressCharge, value);
+                        _values[AlertType.BelowMinimumForExpressCharge] = value;
                         RaisePropertyChanged(() => this.BelowMinimumForExpressCharge);
                     }
                     catch (Exception ex)
@@ -266,7 +266,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.BelowExpressChargingMinimum];
+                    result = _isEnabled[AlertType.BelowMinimumForExpressCharge];
                 }
                 return result;
             }
@@ -325,7 +325,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.AdapterOnlySupportsPower];
+                    result = _values[AlertType.PowerAdapterConnectedToNonPowerInput];
                 }
                 return result;
             }
@@ -335,8 +335,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.AdapterOnlySupportsPower, value);
-                        _values[AlertType.AdapterOnlySupportsPower] = value;
+                        _provider.SetAlertUserSetting(AlertType.PowerAdapterConnectedToNonPowerInput, value);
+                        _values[AlertType.PowerAdapterConnectedToNonPowerInput] = value;
                         RaisePropertyChanged(() => this.PowerAdapterConnectedToNonPowerInput);
                     }
                     catch (Exception ex)
@@ -354,7 +354,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.AdapterOnlySupportsPower];
+                    result = _isEnabled[AlertType.PowerAdapterConnectedToNonPowerInput];
                 }
                 return result;
             }
@@ -371,7 +371,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             AlertType.HealthFair_Caution2,
             AlertType.HealthGood_Caution1,
             AlertType.HealthPoor_Replace,
-            AlertType.ReserveBatteryInsufficientPower,
+            AlertType.ReserveBatteryInsufficiantPower,
             AlertType.UnsupportedBatterySlice
         };
 
@@ -701,7 +701,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.ReserveBatteryInsufficientPower];
+                    result = _values[AlertType.ReserveBatteryInsufficiantPower];
                 }
                 return result;
             }
@@ -711,8 +711,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.ReserveBatteryInsufficientPower, value);
-                        _values[AlertType.ReserveBatteryInsufficientPower] = value;
+                        _provider.SetAlertUserSetting(AlertType.ReserveBatteryInsufficiantPower, value);
+                        _values[AlertType.ReserveBatteryInsufficiantPower] = value;
                         RaisePropertyChanged(() => this.ReserveBatteryInsufficiantPower);
                     }
                     catch (Exception ex)
@@ -730,7 +730,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.ReserveBatteryInsufficientPower];
+                    result = _isEnabled[AlertType.ReserveBatteryInsufficiantPower];
                 }
                 return result;
             }
@@ -794,12 +794,12 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             AlertType.UsbCPowerAdapterNotSupported,
             AlertType.DockPowerCapabilityBelowSystemMinimum,
             AlertType.UsbCCableIncompatibleWithPort,
-            AlertType.UsbCPortPartialFunctionalitySinglePortOnly,
-            AlertType.UsbCPortPartialFunctionalityAlternatePortAvailable,
+            AlertType.UsbCPortPartialFuncitonalitySinglePortOnly,
+            AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable,
             AlertType.UsbCPortDockConnectedToDisplayPort,
             AlertType.UsbCPortSinglePortVideoDataOnly,
-            AlertType.UsbCDualCCableNotSupported,
-            AlertType.UsbCDualCCableOnlySupported,
+            AlertType.UsbCDualCCableIsNotSupported,
+            AlertType.UsbCDualCCableIsOnlySupported,
             AlertType.UsbCDualCDockIsNotCompatible
         };
 
@@ -1262,7 +1262,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.UsbCPortPartialFunctionalitySinglePortOnly];
+                    result = _values[AlertType.UsbCPortPartialFuncitonalitySinglePortOnly];
                 }
                 return result;
             }
@@ -1272,8 +1272,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.UsbCPortPartialFunctionalitySinglePortOnly, value);
-                        _values[AlertType.UsbCPortPartialFunctionalitySinglePortOnly] = value;
+                        _provider.SetAlertUserSetting(AlertType.UsbCPortPartialFuncitonalitySinglePortOnly, value);
+                        _values[AlertType.UsbCPortPartialFuncitonalitySinglePortOnly] = value;
                         RaisePropertyChanged(() => this.UsbCPortPartialFuncitonalitySinglePortOnly);
                     }
                     catch (Exception ex)
@@ -1291,7 +1291,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.UsbCPortPartialFunctionalitySinglePortOnly];
+                    result = _isEnabled[AlertType.UsbCPortPartialFuncitonalitySinglePortOnly];
                 }
                 return result;
             }
@@ -1306,7 +1306,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.UsbCPortPartialFunctionalityAlternatePortAvailable];
+                    result = _values[AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable];
                 }
                 return result;
             }
@@ -1316,8 +1316,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.UsbCPortPartialFunctionalityAlternatePortAvailable, value);
-                        _values[AlertType.UsbCPortPartialFunctionalityAlternatePortAvailable] = value;
+                        _provider.SetAlertUserSetting(AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable, value);
+                        _values[AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable] = value;
                         RaisePropertyChanged(() => this.UsbCPortPartialFuncitonalityAlternatePortAvailable);
                     }
                     catch (Exception ex)
@@ -1335,7 +1335,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.UsbCPortPartialFunctionalityAlternatePortAvailable];
+                    result = _isEnabled[AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable];
                 }
                 return result;
             }
@@ -1394,7 +1394,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.UsbCDualCCableNotSupported];
+                    result = _values[AlertType.UsbCDualCCableIsNotSupported];
                 }
                 return result;
             }
@@ -1404,8 +1404,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.UsbCDualCCableNotSupported, value);
-                        _values[AlertType.UsbCDualCCableNotSupported] = value;
+                        _provider.SetAlertUserSetting(AlertType.UsbCDualCCableIsNotSupported, value);
+                        _values[AlertType.UsbCDualCCableIsNotSupported] = value;
                         RaisePropertyChanged(() => this.UsbCDualCCableIsNotSupported);
                     }
                     catch (Exception ex)
@@ -1423,7 +1423,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.UsbCDualCCableNotSupported];
+                    result = _isEnabled[AlertType.UsbCDualCCableIsNotSupported];
                 }
                 return result;
             }
@@ -1438,7 +1438,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _values[AlertType.UsbCDualCCableOnlySupported];
+                    result = _values[AlertType.UsbCDualCCableIsOnlySupported];
                 }
                 return result;
             }
@@ -1448,8 +1448,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 {
                     try
                     {
-                        _provider.SetAlertUserSetting(AlertType.UsbCDualCCableOnlySupported, value);
-                        _values[AlertType.UsbCDualCCableOnlySupported] = value;
+                        _provider.SetAlertUserSetting(AlertType.UsbCDualCCableIsOnlySupported, value);
+                        _values[AlertType.UsbCDualCCableIsOnlySupported] = value;
                         RaisePropertyChanged(() => this.UsbCDualCCableIsOnlySupported);
                     }
                     catch (Exception ex)
@@ -1467,7 +1467,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 bool result = false;
                 if (IsInitialized)
                 {
-                    result = _isEnabled[AlertType.UsbCDualCCableOnlySupported];
+                    result = _isEnabled[AlertType.UsbCDualCCableIsOnlySupported];
                 }
                 return result;
             }

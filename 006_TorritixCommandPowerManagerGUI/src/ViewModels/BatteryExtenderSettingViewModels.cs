@@ -1,8 +1,4 @@
-using Clarity.System;
-using Torritix.CommandPowerManager.GUI.Presenters;
-using Torritix.WPF.UX.AppStore.Common;
 using Torritix.CommandPowerManager.Objects;
-using Torritix.Clarity.Common;
 
 namespace Torritix.CommandPowerManager.GUI.ViewModels
 {

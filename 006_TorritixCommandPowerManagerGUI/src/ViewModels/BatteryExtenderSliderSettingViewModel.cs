@@ -1,8 +1,4 @@
-using Clarity.System;
-using Torritix.Clarity.Common;
-using Torritix.CommandPowerManager.GUI.Presenters;
 using Torritix.CommandPowerManager.Objects;
-using Torritix.WPF.UX.AppStore.Common;
 
 
 namespace Torritix.CommandPowerManager.GUI.ViewModels

@@ -188,7 +188,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 ErrorMessage = string.Empty; // clear message, will reset based on result below
 
                 // update value in BIOS
-                BatteryExtenderStatusCode status = _provider.TurnOnOrOffBatteryExtenderMode((value) ? BatteryExtenderActionType.On : BatteryExtenderActionType.Off, true, true);
+                BatteryExtenderStatusCode status = _provider.TurnOnOrOffBatteryExtenderMode((value) ? BatteryExtenderActionType.TurnOn : BatteryExtenderActionType.TurnOff, true, true);
                 
                 // return if on/off returned cancel, keep current state
                 if (status == BatteryExtenderStatusCode.CancelledByUser)

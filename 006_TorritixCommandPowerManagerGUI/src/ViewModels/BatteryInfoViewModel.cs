@@ -74,6 +74,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             try
             {
                 _provider = MainProvider.GetBatteryInfoProvider();
+                _provider.BatteryAdded += new BatteryAddedEventHandler(Provider_OnBatteryAdded);
+                _provider.BatteryRemoved += new BatteryRemovedEventHandler(Provider_OnBatteryRemoved);
                 this.IsSimulationMode = MainProvider.SimulationMode;
             }
             catch (Exception ex)
@@ -83,9 +85,6 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
 
             // Init Refresh timers
             _timerPeakShiftStateRefresh = new Timer(UpdatePeakShiftState, null, Timeout.Infinite, Timeout.Infinite);
-
-            _provider.BatteryAdded += new BatteryAddedEventHandler(Provider_OnBatteryAdded);
-            _provider.BatteryRemoved += new BatteryRemovedEventHandler(Provider_OnBatteryRemoved);
 
             _intervalPowerStateRefresh = App.ReadSetting("power_interval", 5120); // Load existing override value or fallback to default  
             _timerPowerStateRefresh = new Timer(UpdateSystemPowerState, null, Timeout.Infinite, Timeout.Infinite);
@@ -534,7 +533,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// <param name="state">State</param>
         private void UpdatePeakShiftState(object state=null)
         {
-            PeakShiftState currentState = PeakShiftState.None;
+            PeakShiftState currentState = PeakShiftState.Undefined;
             TimeSpan delay;
 
             if (MainProvider.IsFeatureSupported(PowerManagerFeatures.PeakShift) && MainProvider.IsFeatureEnabled(PowerManagerFeatures.PeakShift))

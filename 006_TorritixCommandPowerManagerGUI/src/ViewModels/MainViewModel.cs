@@ -260,7 +260,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                         BatteryExtenderProvider cfa = MainProvider.GetBatteryExtenderProvider(false);
                         if (cfa.IsActive)
                         {
-                            cfa.TurnOnOrOffBatteryExtenderMode(BatteryExtenderActionType.TurnOffBatteryExtender, false, false);
+                            cfa.TurnOnOrOffBatteryExtenderMode(BatteryExtenderActionType.TurnOff, false, false);
                         }
                     }
                     catch (Exception ex)

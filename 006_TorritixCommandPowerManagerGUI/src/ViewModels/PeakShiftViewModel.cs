@@ -1,6 +1,5 @@
 using Torritix.Clarity.Controls;
 using Torritix.Clarity.MVVM;
-using Torritix.CommandPowerManager.GUI.Properties;
 using Torritix.CommandPowerManager.GUI.Views;
 using Torritix.CommandPowerManager.Objects;
 using System;

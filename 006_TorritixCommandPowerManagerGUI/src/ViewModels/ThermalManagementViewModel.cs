@@ -1,6 +1,5 @@
 using Torritix.Clarity.Controls;
 using Torritix.Clarity.MVVM;
-using Torritix.CommandPowerManager.GUI.Properties;
 using Torritix.CommandPowerManager.Objects;
 using System;
 using System.Collections.Generic;
@@ -375,7 +374,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 try
                 {
                     _provider.AACMode = IsActiveAcousticsControlOn ?
-                        AACModeOptions.Enabled : AACModeOptions.Disabled;
+                        AACModeOptions.Automatic : AACModeOptions.Manual;
                 }
                 catch (Exception ex)
                 {
@@ -400,10 +399,10 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                     try
                     {
                         AACModeOptions aacSetting = _provider.AACMode;
-                        IsActiveAcousticsControlSupported = aacSetting != AACModeOptions.NotSupported;
+                        IsActiveAcousticsControlSupported = aacSetting != AACModeOptions.NotAvailable;
                         if (IsActiveAcousticsControlSupported)
                         {
-                            IsActiveAcousticsControlOn = aacSetting == AACModeOptions.Enabled;
+                            IsActiveAcousticsControlOn = aacSetting == AACModeOptions.Automatic;
                             IsActiveAcousticControlPolicyEnforced = _provider.IsAACReadOnly;
                         }
 

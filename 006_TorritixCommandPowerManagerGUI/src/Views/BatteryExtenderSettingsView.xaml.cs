@@ -1,5 +1,4 @@
 using Torritix.Clarity.Controls;
-using Torritix.CommandPowerManager.GUI.Views.HelperFunctions;
 using System;
 using System.Text.RegularExpressions;
 using System.Windows;

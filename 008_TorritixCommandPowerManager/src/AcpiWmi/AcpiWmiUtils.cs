@@ -898,7 +898,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 			byte[] batteryStatus = BitConverter.GetBytes(batteryInformationStruct.cbRes2);
 
 			//Status
-			if (batteryStatus[INDEX_BATTERY_STATUS] > (Byte)BatteryStatusEnum.Critical)
+			if (batteryStatus[INDEX_BATTERY_STATUS] > (Byte)BatteryStatusEnum.Charging)
 			{
 				Status = BatteryStatusEnum.Unknown;
 			}

@@ -25,7 +25,7 @@ namespace Torritix.CommandPowerManager.Wmi
     /// </summary>
     public enum ChassisIntrusionSelectorType
     {
-        ChassisIntrusionCapabilitiesQuery = 0x00
+        ChassisIntrusionCapabilitiesQuery = 0x0B
     }
 
     /// <summary>
@@ -44,7 +44,7 @@ namespace Torritix.CommandPowerManager.Wmi
     /// </summary>
     public enum StateCharacteristicsSelectorType
     {
-        UnifiedSecurityHubandToken = 0x11,
+        UnifiedSecurityHubandToken = 0x0B,
         PowerBatteryStatus = 0x12,
         PowerAcStatus = 0x13
     }

@@ -94,6 +94,11 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         /// </summary>
         private FileSystemWatcher _biosSimulationDataFileWatcher = null;
 
+        /// <summary>
+        /// Write time of the configuration file as this simulator last saved it.
+        /// </summary>
+        private DateTime _lastSaveTime = DateTime.MinValue;
+
         #endregion
 
         #region Events
@@ -664,6 +669,11 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
             lock (_biosSimulationData)
             {
+                // a change written by this simulator is already in memory
+                if (File.GetLastWriteTimeUtc(biosSimFile) == _lastSaveTime)
+                {
+                    return;
+                }
                 BiosSimulationConfig previousData = _biosSimulationData;
 
                 try
@@ -1012,6 +1022,8 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                     _biosSimulationData.SystemThermalManagementConfig.AAC_Quiet_Enabled = (((int)AACMode & (int)ThermalMode.Quiet) > 0) ? true : false;
                 }
             }
+            byte[] outgoingPayload = ByteMapper.StructToBytes(IF_Header);
+            Buffer.BlockCopy(outgoingPayload, 0, interfaceBuffer, 0, outgoingPayload.Length);
             this.UpdateBiosDataFile();
         }
 
@@ -1072,6 +1084,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 lock (_biosSimulationData)
                 {
                     _biosSimulationData.SaveToFile(cfgFile);
+                    _lastSaveTime = File.GetLastWriteTimeUtc(cfgFile);
                 }
             }
         }

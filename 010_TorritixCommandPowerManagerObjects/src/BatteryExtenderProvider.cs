@@ -392,12 +392,7 @@ namespace Torritix.CommandPowerManager.Objects
             }
             try
             {
-                SYSTEM_POWER_STATUS status;
-                if (GetSystemPowerStatus(out status) == false)
-                {
-                    throw new InvalidOperationException("GetSystemPowerStatus failed: " + Marshal.GetLastWin32Error());
-                }
-                return status.ACLineStatus == AC_LINE_ONLINE;
+                return BatteryInfoProvider.ReadPowerStatus().ACLineStatus == AC_LINE_ONLINE;
             }
             catch (Exception ex)
             {
@@ -504,24 +499,6 @@ namespace Torritix.CommandPowerManager.Objects
                 handler(this, EventArgs.Empty);
             }
         }
-
-        #endregion
-
-        #region Native methods
-
-        [StructLayout(LayoutKind.Sequential)]
-        private struct SYSTEM_POWER_STATUS
-        {
-            public byte ACLineStatus;
-            public byte BatteryFlag;
-            public byte BatteryLifePercent;
-            public byte SystemStatusFlag;
-            public int BatteryLifeTime;
-            public int BatteryFullLifeTime;
-        }
-
-        [DllImport("kernel32.dll", SetLastError = true)]
-        private static extern bool GetSystemPowerStatus(out SYSTEM_POWER_STATUS status);
 
         #endregion
     }

@@ -46,6 +46,27 @@ namespace Torritix.CommandPowerManager.Tests
         }
 
         [Fact]
+        public void AcousticControlIsKeptForTheNextStart()
+        {
+            using (Simulator simulator = new Simulator(config => config.SystemThermalManagementConfig.AAC_Optimized = true))
+            {
+                try
+                {
+                    MainProvider.Reset(ServiceGate.Authenticated());
+                    MainProvider.GetThermalManagementProvider().AACMode = AACModeOptions.Automatic;
+
+                    MainProvider.Reset(ServiceGate.Authenticated());
+
+                    Assert.Equal(AACModeOptions.Automatic, MainProvider.GetThermalManagementProvider().AACMode);
+                }
+                finally
+                {
+                    MainProvider.Reset(null);
+                }
+            }
+        }
+
+        [Fact]
         public void UnsupportedThermalModeIsRefused()
         {
             using (Simulator simulator = WithoutUltra())

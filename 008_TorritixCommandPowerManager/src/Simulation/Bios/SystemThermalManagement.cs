@@ -176,6 +176,38 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             }
         }
 
+        [Category("Supported AAC Modes")]
+        [System.Xml.Serialization.XmlAttribute("AAC_Optimized")]
+        public bool AAC_Optimized
+        {
+            get;
+            set;
+        }
+
+        [Category("Supported AAC Modes")]
+        [System.Xml.Serialization.XmlAttribute("AAC_Cool")]
+        public bool AAC_Cool
+        {
+            get;
+            set;
+        }
+
+        [Category("Supported AAC Modes")]
+        [System.Xml.Serialization.XmlAttribute("AAC_Quiet")]
+        public bool AAC_Quiet
+        {
+            get;
+            set;
+        }
+
+        [Category("Supported AAC Modes")]
+        [System.Xml.Serialization.XmlAttribute("AAC_Performance")]
+        public bool AAC_Performance
+        {
+            get;
+            set;
+        }
+
         [Category("Enabled AAC Modes")]
         [System.Xml.Serialization.XmlAttribute("AAC_Optimized_Enabled")]
         public bool AAC_Optimized_Enabled
@@ -281,38 +313,6 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
                 return supportedAACModes;
             }
-        }
-
-        [Category("Supported AAC Modes")]
-        [System.Xml.Serialization.XmlAttribute("AAC_Optimized")]
-        public bool AAC_Optimized
-        {
-            get;
-            set;
-        }
-
-        [Category("Supported AAC Modes")]
-        [System.Xml.Serialization.XmlAttribute("AAC_Cool")]
-        public bool AAC_Cool
-        {
-            get;
-            set;
-        }
-
-        [Category("Supported AAC Modes")]
-        [System.Xml.Serialization.XmlAttribute("AAC_Quiet")]
-        public bool AAC_Quiet
-        {
-            get;
-            set;
-        }
-
-        [Category("Supported AAC Modes")]
-        [System.Xml.Serialization.XmlAttribute("AAC_Performance")]
-        public bool AAC_Performance
-        {
-            get;
-            set;
         }
 
         [Category("Current Settings")]

@@ -69,14 +69,14 @@ namespace Torritix.CommandPowerManager.Tests
         {
             DA_CALL_STANDARD_INTERFACE answer = new DA_CALL_STANDARD_INTERFACE
             {
-                cbRes2 = BitConverter.ToUInt32(new byte[] { 9, (byte)AcLineStatusEnum.OnLine, 0x03, (byte)BatteryFailureCodeEnum.CellImbalance }, 0),
+                cbRes2 = BitConverter.ToUInt32(new byte[] { (byte)BatteryStatusEnum.Charging, (byte)AcLineStatusEnum.OnLine, 0x03, (byte)BatteryFailureCodeEnum.CellImbalance }, 0),
                 cbRes3 = BitConverter.ToUInt32(new byte[] { 80, 0x08, (byte)BatteryHealthEnum.Caution2, 60 }, 0),
                 cbRes4 = 0x8000 | 95
             };
 
             BatteryHealth health = new BatteryHealth(ByteMapper.StructToBytes(answer));
 
-            Assert.Equal(BatteryStatusEnum.Unknown, health.Status);
+            Assert.Equal(BatteryStatusEnum.Charging, health.Status);
             Assert.Equal(AcLineStatusEnum.OnLine, health.AcLineStatus);
             Assert.True(health.FailureInformationAvailable);
             Assert.Equal(BatteryFailureCodeEnum.CellImbalance, health.FailureInformation);

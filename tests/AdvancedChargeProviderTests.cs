@@ -63,6 +63,30 @@ namespace Torritix.CommandPowerManager.Tests
         }
 
         [Fact]
+        public void ScheduleSavedWhileOffKeepsTheBatteriesChargeModes()
+        {
+            BatteryConfig custom = Simulator.Battery(1);
+            custom.ChargeMode = SimChargeMode.CustomMode;
+            custom.CustomParameters.Start = 50;
+            custom.CustomParameters.Stop = 90;
+            BatteryConfig express = Simulator.Battery(2);
+            express.ChargeMode = SimChargeMode.ExpressCharge;
+            using (Simulator simulator = new Simulator(custom, express))
+            {
+                AdvancedChargeProvider provider = MainProvider.GetAdvancedChargeProvider();
+                AdvancedChargeSetting monday = provider.Monday;
+                monday.IsEnabled = true;
+
+                provider.ChangeSettings(new List<AdvancedChargeSetting> { monday });
+
+                List<BatteryConfig> kept = simulator.Load().Batteries.items;
+                Assert.Equal(new object[] { SimChargeMode.CustomMode, 50, 90, SimChargeMode.ExpressCharge },
+                    new object[] { kept[0].ChargeMode, kept[0].CustomParameters.Start, kept[0].CustomParameters.Stop, kept[1].ChargeMode });
+                Assert.True(simulator.Load().AdvBatteryConfig.MondayWorkingHours.WorkingMode);
+            }
+        }
+
+        [Fact]
         public void SwitchingOnAndOffReachesTheSimulatorBatteries()
         {
             using (Simulator simulator = new Simulator())

@@ -41,7 +41,6 @@ namespace Torritix.CommandPowerManager.Objects
         private const ushort WRITE_NON_VOLATILE_STORAGE = 0x00;
         private const uint TOKEN_ADVANCED_CHARGE_DISABLE = 0x374;
         private const uint TOKEN_ADVANCED_CHARGE_ENABLE = 0x375;
-        private const byte ALL_BATTERIES = 0;
         private const byte FIRST_BATTERY = 1;
         private const byte LAST_BATTERY = 15;
         private const uint ARGUMENT_IN_BUFFER = 0x100;
@@ -228,7 +227,9 @@ namespace Torritix.CommandPowerManager.Objects
         {
             try
             {
-                AdvancedChargeMode schedule = ReadScheduleBattery().AdvancedChargeMode;
+                byte battery;
+                BatteryProperty property = ReadScheduleBattery(out battery);
+                AdvancedChargeMode schedule = property.AdvancedChargeMode;
                 foreach (AdvancedChargeSetting setting in settings)
                 {
                     setting.CopyTo(schedule.DailySettings[setting.Day]);
@@ -240,7 +241,7 @@ namespace Torritix.CommandPowerManager.Objects
                     Class = MainProvider.BATTERY_CLASS,
                     Selector = (ushort)BatteryClassSelectEnum.SetBatteryInfoEx,
                     Command = (byte)BatteryChargeSettingEnum.ChargeMode,
-                    BatteryNumber = ALL_BATTERIES,
+                    BatteryNumber = battery,
                     ChargeMode = (byte)BatteryChargingModeEnum.AdvancedCharge,
                     cbArg3 = (uint)HEADER_SIZE,
                     cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted,
@@ -249,6 +250,23 @@ namespace Torritix.CommandPowerManager.Objects
                 });
                 ComponentServiceClient.Write(buffer, schedule.ToStruct(), HEADER_SIZE);
                 ComponentServiceClient.ExecuteOrThrow(ref buffer);
+
+                // the schedule is saved through the advanced charge mode: the battery gets its own mode back
+                if (property.CurrentChargingMode != BatteryChargingModeEnum.AdvancedCharge)
+                {
+                    buffer = ComponentServiceClient.CreateBuffer(MainProvider.BATTERY_CLASS, (ushort)BatteryClassSelectEnum.SetBatteryInfoEx);
+                    ComponentServiceClient.Write(buffer, new DA_CALL_CHARGE_MODE_HEADER
+                    {
+                        Class = MainProvider.BATTERY_CLASS,
+                        Selector = (ushort)BatteryClassSelectEnum.SetBatteryInfoEx,
+                        Command = (byte)BatteryChargeSettingEnum.ChargeMode,
+                        BatteryNumber = battery,
+                        ChargeMode = (byte)property.CurrentChargingMode,
+                        StartChargingLimit = (byte)property.CurrentStartChargingLimit,
+                        StopChargingLimit = (byte)property.CurrentStopChargingLimit
+                    });
+                    ComponentServiceClient.ExecuteOrThrow(ref buffer);
+                }
             }
             catch (Exception ex)
             {
@@ -300,7 +318,13 @@ namespace Torritix.CommandPowerManager.Objects
         /// <exception cref="NotSupportedException">No battery supports advanced charge</exception>
         private static BatteryProperty ReadScheduleBattery()
         {
-            BatteryProperty property = FindScheduleBattery();
+            byte battery;
+            return ReadScheduleBattery(out battery);
+        }
+
+        private static BatteryProperty ReadScheduleBattery(out byte battery)
+        {
+            BatteryProperty property = FindScheduleBattery(out battery);
             if (property == null)
             {
                 throw new NotSupportedException("No battery supports advanced charge");
@@ -310,7 +334,13 @@ namespace Torritix.CommandPowerManager.Objects
 
         private static BatteryProperty FindScheduleBattery()
         {
-            for (byte battery = FIRST_BATTERY; battery <= LAST_BATTERY; battery++)
+            byte battery;
+            return FindScheduleBattery(out battery);
+        }
+
+        private static BatteryProperty FindScheduleBattery(out byte battery)
+        {
+            for (battery = FIRST_BATTERY; battery <= LAST_BATTERY; battery++)
             {
                 byte[] buffer = ComponentServiceClient.CreateBuffer(MainProvider.BATTERY_CLASS, (ushort)BatteryClassSelectEnum.GetBatteryInfoEx);
                 ComponentServiceClient.Write(buffer, new DA_CALL_BATTERY_PROPERTY_HEADER

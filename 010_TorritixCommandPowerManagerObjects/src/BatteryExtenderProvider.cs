@@ -140,11 +140,12 @@ namespace Torritix.CommandPowerManager.Objects
 
         /// <summary>
         /// Turns the Battery Extender on or off: its state, its service dcpm-notify and the service's
-        /// start type, and with applySettings the settings this provider applies
+        /// start type, and with applySettings the settings this provider applies; turning off puts back
+        /// the system values kept when they were applied
         /// </summary>
         /// <param name="action">On or off</param>
         /// <param name="interactive">True when the user asks: the switch waits for the executor to free the Battery Extender mutex</param>
-        /// <param name="applySettings">True to apply the selected settings when turning on and restore the system values when turning off</param>
+        /// <param name="applySettings">True to apply the selected settings when turning on</param>
         /// <returns>Success; UnsupportedOnAC when turning on is refused on AC power; Busy when the mutex stays taken; Failure otherwise</returns>
         public BatteryExtenderStatusCode TurnOnOrOffBatteryExtenderMode(BatteryExtenderActionType action, bool interactive = false, bool applySettings = false)
         {
@@ -160,7 +161,7 @@ namespace Torritix.CommandPowerManager.Objects
                     }
                     mutexTaken = true;
                 }
-                return action == BatteryExtenderActionType.TurnOn ? TurnOn(applySettings) : TurnOff(applySettings);
+                return action == BatteryExtenderActionType.TurnOn ? TurnOn(applySettings) : TurnOff();
             }
             catch (Exception ex)
             {
@@ -433,12 +434,12 @@ namespace Torritix.CommandPowerManager.Objects
             return BatteryExtenderStatusCode.Success;
         }
 
-        private BatteryExtenderStatusCode TurnOff(bool applySettings)
+        private BatteryExtenderStatusCode TurnOff()
         {
             ComponentService service = ComponentServiceClient.Service;
             bool wasActive = IsActive;
             service.SetBatteryExtenderIsOn(false);
-            if (applySettings && wasActive)
+            if (wasActive)
             {
                 _screenBrightnessSetting.RestoreSystemValue();
                 _keyboardIlluminationSetting.RestoreSystemValue();

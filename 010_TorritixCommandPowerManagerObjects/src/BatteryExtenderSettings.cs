@@ -176,6 +176,11 @@ namespace Torritix.CommandPowerManager.Objects
             ComponentServiceClient.Service.WriteRegistryValue(_type, member, Convert.ToString(value), dataType);
         }
 
+        internal void DeleteValue(BatteryExtenderSettingsMemberType member)
+        {
+            ComponentServiceClient.Service.DeleteRegistryValue(_type, member);
+        }
+
         /// <summary>
         /// Tells whether the BIOS radio call (class 17, selector 11) reports a radio supported and installed
         /// </summary>
@@ -413,7 +418,7 @@ namespace Torritix.CommandPowerManager.Objects
         }
 
         /// <summary>
-        /// Puts back the kept system value of a selected setting
+        /// Puts back the kept system value of a selected setting, once
         /// </summary>
         internal void RestoreSystemValue()
         {
@@ -422,6 +427,7 @@ namespace Torritix.CommandPowerManager.Objects
             if (IsSupported && IsSelected && Int32.TryParse(cached, out value))
             {
                 SetSystemValue(value);
+                DeleteValue(BatteryExtenderSettingsMemberType.CachedSystemValue);
             }
         }
 

@@ -47,6 +47,7 @@ namespace Torritix.CommandPowerManager.Objects
         private static readonly object _lock = new object();
         private static ComponentService _service;
         private static Dictionary<int, SmbiosTable> _smbiosTables;
+        private static BiosSimulationConfig _lastSimulationConfig;
 
         #endregion
 
@@ -185,23 +186,33 @@ namespace Torritix.CommandPowerManager.Objects
         }
 
         /// <summary>
-        /// The simulator's configuration, read from its file, or null when the BIOS is not simulated
+        /// The simulator's configuration, read from its file, or null when the BIOS is not simulated.
+        /// While the simulator rewrites its file, the configuration last read from it is returned.
         /// </summary>
         /// <returns>The configuration or null</returns>
         internal static BiosSimulationConfig ReadSimulationConfig()
         {
+            string file = null;
             try
             {
                 SystemRegistry registry = new SystemRegistry(RegistryView.Registry64);
-                string file = registry.GetRegValue(Simulation.Bios.RegistryPath.BiosSimulationMode, string.Empty) as string;
+                file = registry.GetRegValue(Simulation.Bios.RegistryPath.BiosSimulationMode, string.Empty) as string;
                 if (String.IsNullOrWhiteSpace(file) || File.Exists(file) == false)
                 {
                     return null;
                 }
-                return XmlSerialized.LoadFromFile<BiosSimulationConfig>(file);
+                BiosSimulationConfig config = XmlSerialized.LoadFromFile<BiosSimulationConfig>(file);
+                config.FilePath = file;
+                _lastSimulationConfig = config;
+                return config;
             }
             catch (Exception ex)
             {
+                BiosSimulationConfig last = _lastSimulationConfig;
+                if (last != null && last.FilePath == file)
+                {
+                    return last;
+                }
                 Logger.TryWriteLogText("Unable to read the BIOS simulation file", ex, "OBJ-CSC2", EventLogEntryType.Warning);
                 return null;
             }

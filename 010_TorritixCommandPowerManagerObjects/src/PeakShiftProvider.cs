@@ -127,13 +127,21 @@ namespace Torritix.CommandPowerManager.Objects
         }
 
         /// <summary>
-        /// True while the system follows the peak shift schedule; setting it switches peak shift
+        /// True while the system follows the peak shift schedule (false when the BIOS does not answer); setting it switches peak shift
         /// </summary>
         public bool IsActive
         {
             get
             {
-                return ReadPeakShift().PeakShiftEnabled;
+                try
+                {
+                    return ReadPeakShift().PeakShiftEnabled;
+                }
+                catch (Exception ex)
+                {
+                    Logger.TryWriteLogText("Unable to read whether peak shift is on", ex, "OBJ-PS2", EventLogEntryType.Error);
+                    return false;
+                }
             }
             set
             {
@@ -331,7 +339,16 @@ namespace Torritix.CommandPowerManager.Objects
         internal PeakShiftState GetCurrentState(DateTime now, out TimeSpan delay)
         {
             delay = TimeSpan.Zero;
-            PeakShift peakShift = ReadPeakShift();
+            PeakShift peakShift;
+            try
+            {
+                peakShift = ReadPeakShift();
+            }
+            catch (Exception ex)
+            {
+                Logger.TryWriteLogText("Unable to read the peak shift schedule", ex, "OBJ-PS3", EventLogEntryType.Error);
+                return PeakShiftState.Undefined;
+            }
             if (peakShift.PeakShiftEnabled == false)
             {
                 return PeakShiftState.NormalOperation;

@@ -67,6 +67,7 @@ namespace Torritix.CommandPowerManager.Tests
                 Assert.Equal("True", registry.GetRegValue(RegistryCalls.BatteryExtender.BatteryExtenderIsOn, null));
                 Assert.Equal(ServiceControllerStatus.Running, service.Status);
                 Assert.Equal((int)ServiceStartType.Automatic, registry.GetRegValue(startType, null));
+                Assert.Equal(1, registry.GetRegValue(string.Format(RegistryCalls.BatteryExtender.DelayStartValueServices, service.ServiceName), null));
 
                 Assert.Equal(BatteryExtenderStatusCode.Success, provider.TurnOnOrOffBatteryExtenderMode(BatteryExtenderActionType.TurnOff, true, true));
 

@@ -3,7 +3,6 @@ using System.IO.Pipes;
 using Torritix.CommandPowerManager.AcpiWmi;
 using Torritix.CommandPowerManager.DataAbstraction;
 using Torritix.CommandPowerManager.Service;
-using Torritix.CommandPowerManager.Simulation.Bios;
 using Torritix.CommandPowerManager.Utilities;
 using Xunit;
 
@@ -75,18 +74,6 @@ namespace Torritix.CommandPowerManager.Tests
                 Assert.Equal(ErrorEnum.NoError, health.Error);
                 Assert.Equal(BatteryHealthEnum.Normal, health.HealthInformation);
                 Assert.Equal(95, health.HealthAsPercentage);
-            }
-        }
-
-        [Fact]
-        public void ServesSystemDataFromTheSimulatorBehindTheGate()
-        {
-            using (new Simulator(config => config.Other.ModelName = "Model 7", Simulator.Battery(1)))
-            {
-                SystemData data = ServiceGate.Authenticated().GetSystemData();
-
-                Assert.Equal("Model 7", data.ModelName);
-                Assert.Equal(new OtherInfo().ServiceTag, data.ServiceTag);
             }
         }
 

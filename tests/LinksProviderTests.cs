@@ -25,12 +25,17 @@ namespace Torritix.CommandPowerManager.Tests
         [Fact]
         public void FeedbackUrlCarriesTheLanguageAndTheSystemData()
         {
-            using (new SimulatedSystem(true, config => config.Other.ModelName = "Book 14"))
+            using (new SimulatedSystem(true, config =>
+            {
+                config.Other.ModelName = "Book 14";
+                config.Other.ServiceTag = "7XK2Q33";
+            }))
             {
                 string url = MainProvider.GetLinksProvider().GetFeebackWebUrl(1033);
 
                 Assert.Contains("lang=1033", url);
                 Assert.Contains("model=Book%2014", url);
+                Assert.Contains("tag=7XK2Q33", url);
             }
         }
     }

@@ -12,8 +12,13 @@ namespace Torritix.CommandPowerManager.Tests
     /// <summary>
     /// Thermal modes, their policies and the power scheme, on the BIOS simulator behind the gate
     /// </summary>
-    public class ThermalManagementProviderTests
+    public class ThermalManagementProviderTests : IDisposable
     {
+        public void Dispose()
+        {
+            MainProvider.Reset(null);
+        }
+
         /// <summary>
         /// A simulator whose system supports every thermal mode but Ultra and runs Balanced
         /// </summary>
@@ -29,40 +34,26 @@ namespace Torritix.CommandPowerManager.Tests
         {
             using (Simulator simulator = WithoutUltra())
             {
-                try
-                {
-                    ThermalManagementProvider provider = MainProvider.GetThermalManagementProvider();
+                ThermalManagementProvider provider = MainProvider.GetThermalManagementProvider();
 
-                    provider.SetThermalMode(ThermalModes.Cool, null);
+                provider.SetThermalMode(ThermalModes.Cool, null);
 
-                    Assert.Equal(ThermalModes.Cool, provider.CurrentThermalMode);
-                    Assert.Equal(Sim.ThermalMode.Cool, simulator.Load().SystemThermalManagementConfig.CurrentThermalMode);
-                }
-                finally
-                {
-                    MainProvider.Reset(null);
-                }
+                Assert.Equal(ThermalModes.Cool, provider.CurrentThermalMode);
+                Assert.Equal(Sim.ThermalMode.Cool, simulator.Load().SystemThermalManagementConfig.CurrentThermalMode);
             }
         }
 
         [Fact]
         public void AcousticControlIsKeptForTheNextStart()
         {
-            using (Simulator simulator = new Simulator(config => config.SystemThermalManagementConfig.AAC_Optimized = true))
+            using (new Simulator(config => config.SystemThermalManagementConfig.AAC_Optimized = true))
             {
-                try
-                {
-                    MainProvider.Reset(ServiceGate.Authenticated());
-                    MainProvider.GetThermalManagementProvider().AACMode = AACModeOptions.Automatic;
+                MainProvider.Reset(ServiceGate.Authenticated());
+                MainProvider.GetThermalManagementProvider().AACMode = AACModeOptions.Automatic;
 
-                    MainProvider.Reset(ServiceGate.Authenticated());
+                MainProvider.Reset(ServiceGate.Authenticated());
 
-                    Assert.Equal(AACModeOptions.Automatic, MainProvider.GetThermalManagementProvider().AACMode);
-                }
-                finally
-                {
-                    MainProvider.Reset(null);
-                }
+                Assert.Equal(AACModeOptions.Automatic, MainProvider.GetThermalManagementProvider().AACMode);
             }
         }
 
@@ -71,21 +62,14 @@ namespace Torritix.CommandPowerManager.Tests
         {
             using (Simulator simulator = WithoutUltra())
             {
-                try
-                {
-                    ThermalManagementProvider provider = MainProvider.GetThermalManagementProvider();
+                ThermalManagementProvider provider = MainProvider.GetThermalManagementProvider();
 
-                    provider.SetThermalMode(ThermalModes.Ultra);
-                    provider.SetThermalMode(ThermalModes.Unknown);
-                    provider.SetThermalMode(ThermalModes.Cool | ThermalModes.Quiet);
+                provider.SetThermalMode(ThermalModes.Ultra);
+                provider.SetThermalMode(ThermalModes.Unknown);
+                provider.SetThermalMode(ThermalModes.Cool | ThermalModes.Quiet);
 
-                    Assert.Equal(ThermalModes.Balanced, provider.CurrentThermalMode);
-                    Assert.Equal(Sim.ThermalMode.Optimized, simulator.Load().SystemThermalManagementConfig.CurrentThermalMode);
-                }
-                finally
-                {
-                    MainProvider.Reset(null);
-                }
+                Assert.Equal(ThermalModes.Balanced, provider.CurrentThermalMode);
+                Assert.Equal(Sim.ThermalMode.Optimized, simulator.Load().SystemThermalManagementConfig.CurrentThermalMode);
             }
         }
 
@@ -112,7 +96,6 @@ namespace Torritix.CommandPowerManager.Tests
                 {
                     RegistryPath.RemoveValue(modePolicy);
                     RegistryPath.RemoveValue(coolPolicy);
-                    MainProvider.Reset(null);
                 }
             }
         }
@@ -134,7 +117,6 @@ namespace Torritix.CommandPowerManager.Tests
                 {
                     RegistryPath.RemoveValue(RegistryPath.PowerPlansSimPath);
                     File.Delete(planFile);
-                    MainProvider.Reset(null);
                 }
             }
         }

@@ -24,7 +24,7 @@ namespace Torritix.CommandPowerManager.Utilities
         /// <summary>
         /// Event source: the file name of the running executable
         /// </summary>
-        public static string Source
+        private static string Source
         {
             get
             {

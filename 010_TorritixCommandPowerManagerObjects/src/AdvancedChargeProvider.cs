@@ -158,8 +158,7 @@ namespace Torritix.CommandPowerManager.Objects
                     {
                         Class = NON_VOLATILE_STORAGE_CLASS,
                         Selector = WRITE_NON_VOLATILE_STORAGE,
-                        cbArg1 = value ? TOKEN_ADVANCED_CHARGE_ENABLE : TOKEN_ADVANCED_CHARGE_DISABLE,
-                        cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted
+                        cbArg1 = value ? TOKEN_ADVANCED_CHARGE_ENABLE : TOKEN_ADVANCED_CHARGE_DISABLE
                     });
                     ComponentServiceClient.ExecuteOrThrow(ref buffer);
                 }
@@ -244,7 +243,6 @@ namespace Torritix.CommandPowerManager.Objects
                     BatteryNumber = battery,
                     ChargeMode = (byte)BatteryChargingModeEnum.AdvancedCharge,
                     cbArg3 = (uint)HEADER_SIZE,
-                    cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted,
                     ArgAttrib = ARGUMENT_IN_BUFFER,
                     BLength = (uint)Marshal.SizeOf(typeof(DA_CALL_ADVANCED_CHARGE_CONFIGURATION))
                 });
@@ -349,8 +347,7 @@ namespace Torritix.CommandPowerManager.Objects
                     Selector = (ushort)BatteryClassSelectEnum.GetBatteryInfoEx,
                     Command = (byte)BatteryInfoExEnum.BatteryProperty,
                     BatteryNumber = battery,
-                    cbArg2 = (uint)HEADER_SIZE,
-                    cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted
+                    cbArg2 = (uint)HEADER_SIZE
                 });
                 if (ComponentServiceClient.Execute(ref buffer) == ErrorEnum.NoError)
                 {

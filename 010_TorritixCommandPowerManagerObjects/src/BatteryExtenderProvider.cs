@@ -12,7 +12,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Threading;
 using Microsoft.Win32;
 using Torritix.CommandPowerManager.AcpiWmi;
@@ -457,12 +456,8 @@ namespace Torritix.CommandPowerManager.Objects
 
         private static string GetSimulationFile()
         {
-            if (ComponentServiceClient.ReadSimulationConfig() == null)
-            {
-                return null;
-            }
-            SystemRegistry registry = new SystemRegistry(RegistryView.Registry64);
-            return Path.GetFullPath((string)registry.GetRegValue(Sim.RegistryPath.BiosSimulationMode, String.Empty));
+            Sim.BiosSimulationConfig simulation = ComponentServiceClient.ReadSimulationConfig();
+            return simulation != null ? Path.GetFullPath(simulation.FilePath) : null;
         }
 
         private void OnSimulationFileChanged(object sender, FileSystemEventArgs e)

@@ -31,7 +31,7 @@ namespace Torritix.CommandPowerManager.Objects
         #region Constants
 
         internal const int CBARG1_OFFSET = 4;
-        private const ushort RADIO_CLASS = 17;
+        private const ushort RADIO_CLASS = (ushort)CallingInterfaceClassValueEnum.DA_CLASS_17;
         private const ushort RADIO_SELECTOR = 11;
 
         #endregion
@@ -236,7 +236,7 @@ namespace Torritix.CommandPowerManager.Objects
     {
         #region Constants
 
-        private const int PERCENT_MAXIMUM = 100;
+        internal const int PERCENT_MAXIMUM = 100;
 
         #endregion
 
@@ -596,9 +596,8 @@ namespace Torritix.CommandPowerManager.Objects
         private const bool DEFAULT_IS_SELECTED = true;
         private const int DEFAULT_USER_VALUE = 0;
 
-        private const ushort KEYBOARD_ILLUMINATION_CLASS = 4;
+        private const ushort KEYBOARD_ILLUMINATION_CLASS = (ushort)CallingInterfaceClassValueEnum.DA_CLASS_04;
         private const ushort KEYBOARD_ILLUMINATION_SELECTOR = 11;
-        private const int PERCENT_MAXIMUM = 100;
 
         /// <summary>
         /// The set call takes the light level in cbArg3 byte 2, where the state call answers it in cbRes3
@@ -644,7 +643,6 @@ namespace Torritix.CommandPowerManager.Objects
             state.NewIlluminationTriggers = state.ActiveTriggers;
             state.NewTimeout = state.Timeout;
             state.cbArg3 = state.CurrentALSThreshold | ((uint)level << LIGHT_LEVEL_SHIFT);
-            state.cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted;
             byte[] buffer = ComponentServiceClient.CreateBuffer(KEYBOARD_ILLUMINATION_CLASS, KEYBOARD_ILLUMINATION_SELECTOR);
             ComponentServiceClient.Write(buffer, state);
             ComponentServiceClient.ExecuteOrThrow(ref buffer);

@@ -3,7 +3,7 @@
  * client picks a pipe name, calls Initialize, connects to the pipe and reads the answer byte; only
  * a signed client is answered with 1, and every call of a refused client fails. The privileged
  * calls (BIOS calling interface, SMBIOS, system data, registry writes, service control) go through
- * the component; the helpers here build calling-interface buffers and check their return codes, and
+ * the component; the methods here build calling-interface buffers and check their return codes, and
  * read the simulator's file for the values that the simulator takes from the OS.
  */
 using System;
@@ -36,9 +36,8 @@ namespace Torritix.CommandPowerManager.Objects
 
         private const int CLASS_OFFSET = 0;
         private const int SELECTOR_OFFSET = 2;
-        private const int CBARG1_OFFSET = 4;
         private const int CBRES1_OFFSET = 0x14;
-        private const uint CBRES1_INITIAL_VALUE = unchecked((uint)-3);
+        private const uint CBRES1_INITIAL_VALUE = (uint)ErrorEnum.InterfaceNotExecuted;
 
         #endregion
 

@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using Torritix.CommandPowerManager.AcpiWmi;
 using Torritix.CommandPowerManager.Common;
 using Torritix.CommandPowerManager.Service;
 using BiosSimulation = Torritix.CommandPowerManager.Simulation.Bios.BiosSimulation;
@@ -26,7 +27,7 @@ namespace Torritix.CommandPowerManager.Objects
         /// <summary>
         /// Class of the battery calls in the calling interface
         /// </summary>
-        internal const ushort BATTERY_CLASS = 8;
+        internal const ushort BATTERY_CLASS = (ushort)CallingInterfaceClassValueEnum.DA_CLASS_08;
 
         #endregion
 

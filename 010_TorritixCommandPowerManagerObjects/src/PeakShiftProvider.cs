@@ -441,7 +441,6 @@ namespace Torritix.CommandPowerManager.Objects
                 Selector = (ushort)BatteryClassSelectEnum.GetBatteryInfoEx,
                 cbArg1 = (uint)BatteryInfoExEnum.PeakShift,
                 cbArg2 = (uint)HEADER_SIZE,
-                cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted,
                 ArgAttrib = ARGUMENT_IN_BUFFER,
                 BLength = CONFIGURATION_SIZE
             });
@@ -462,7 +461,6 @@ namespace Torritix.CommandPowerManager.Objects
                     Enable = (byte)(peakShift.PeakShiftEnabled ? 1 : 0),
                     NewThreshold = peakShift.BatteryThreshold,
                     BufferLocation = (uint)HEADER_SIZE,
-                    cbRes1 = (uint)ErrorEnum.InterfaceNotExecuted,
                     ArgAttrib = ARGUMENT_IN_BUFFER,
                     BLength = CONFIGURATION_SIZE
                 });

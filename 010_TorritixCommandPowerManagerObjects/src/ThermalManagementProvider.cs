@@ -27,7 +27,7 @@ namespace Torritix.CommandPowerManager.Objects
     {
         #region Constants
 
-        private const ushort THERMAL_CLASS = 0x11;
+        private const ushort THERMAL_CLASS = (ushort)CallingInterfaceClassValueEnum.DA_CLASS_17;
         private const ushort THERMAL_SELECTOR = 0x13;
         private const byte COMMAND_GET_INFORMATION = 0;
         private const byte COMMAND_SET_MODE = 1;

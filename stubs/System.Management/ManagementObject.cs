@@ -144,7 +144,6 @@ namespace System.Management
         public object Value
         {
             get { return _owner[_name]; }
-            set { _owner[_name] = value; }
         }
     }
 

@@ -38,12 +38,12 @@ namespace System.Management
         /// <summary>
         /// Environment variable naming the SMBIOS dump file
         /// </summary>
-        internal const string SmbiosDumpVariable = "TORRITIX_SMBIOS_DUMP";
+        private const string SMBIOS_DUMP_VARIABLE = "TORRITIX_SMBIOS_DUMP";
 
-        private const string DmiFolder = "/sys/class/dmi/id";
-        private const byte SmbiosTypeBiosInformation = 0;
-        private const byte SmbiosTypeSystemInformation = 1;
-        private const byte SmbiosTypeEndOfTable = 127;
+        private const string DMI_FOLDER = "/sys/class/dmi/id";
+        private const byte SMBIOS_TYPE_BIOS_INFORMATION = 0;
+        private const byte SMBIOS_TYPE_SYSTEM_INFORMATION = 1;
+        private const byte SMBIOS_TYPE_END_OF_TABLE = 127;
 
         #endregion
 
@@ -173,8 +173,8 @@ namespace System.Management
             byte[] tables = ReadSmbiosDump();
             yield return new Dictionary<string, object>
             {
-                { "SMBIOSBIOSVersion", GetSmbiosString(tables, SmbiosTypeBiosInformation, 0x05) ?? ReadMachineValue(DmiFolder + "/bios_version") ?? string.Empty },
-                { "SerialNumber", GetSmbiosString(tables, SmbiosTypeSystemInformation, 0x07) ?? ReadMachineValue(DmiFolder + "/product_serial") ?? string.Empty }
+                { "SMBIOSBIOSVersion", GetSmbiosString(tables, SMBIOS_TYPE_BIOS_INFORMATION, 0x05) ?? ReadMachineValue(DMI_FOLDER + "/bios_version") ?? string.Empty },
+                { "SerialNumber", GetSmbiosString(tables, SMBIOS_TYPE_SYSTEM_INFORMATION, 0x07) ?? ReadMachineValue(DMI_FOLDER + "/product_serial") ?? string.Empty }
             };
         }
 
@@ -182,7 +182,7 @@ namespace System.Management
         {
             yield return new Dictionary<string, object>
             {
-                { "Model", GetSmbiosString(ReadSmbiosDump(), SmbiosTypeSystemInformation, 0x05) ?? ReadMachineValue(DmiFolder + "/product_name") ?? string.Empty }
+                { "Model", GetSmbiosString(ReadSmbiosDump(), SMBIOS_TYPE_SYSTEM_INFORMATION, 0x05) ?? ReadMachineValue(DMI_FOLDER + "/product_name") ?? string.Empty }
             };
         }
 
@@ -218,7 +218,7 @@ namespace System.Management
         /// <returns>The raw structure table, null when no readable dump is named</returns>
         private static byte[] ReadSmbiosDump()
         {
-            string path = Environment.GetEnvironmentVariable(SmbiosDumpVariable);
+            string path = Environment.GetEnvironmentVariable(SMBIOS_DUMP_VARIABLE);
             try
             {
                 return string.IsNullOrEmpty(path) || !File.Exists(path) ? null : File.ReadAllBytes(path);
@@ -284,7 +284,7 @@ namespace System.Management
                     return number > 0 && number <= strings.Length && strings[number - 1].Trim().Length > 0 ? strings[number - 1].Trim() : null;
                 }
 
-                if (tables[offset] == SmbiosTypeEndOfTable)
+                if (tables[offset] == SMBIOS_TYPE_END_OF_TABLE)
                 {
                     break;
                 }

@@ -40,11 +40,11 @@ namespace System.ServiceProcess
     {
         #region Constants
 
-        private const string ServicesKey = @"System\CurrentControlSet\Services";
-        private const string ProductServiceName = "dcpm-notify";
-        private const int ServiceTypeOwnProcess = 0x10;
-        private const int StartTypeDemand = 3;
-        private const int PollMilliseconds = 250;
+        private const string SERVICES_KEY = @"System\CurrentControlSet\Services";
+        private const string PRODUCT_SERVICE_NAME = "dcpm-notify";
+        private const int SERVICE_TYPE_OWN_PROCESS = 0x10;
+        private const int START_TYPE_DEMAND = 3;
+        private const int POLL_MILLISECONDS = 250;
 
         #endregion
 
@@ -115,7 +115,7 @@ namespace System.ServiceProcess
         {
             while (Status != desiredStatus)
             {
-                Thread.Sleep(PollMilliseconds);
+                Thread.Sleep(POLL_MILLISECONDS);
             }
         }
 
@@ -129,15 +129,15 @@ namespace System.ServiceProcess
         /// <returns>The path</returns>
         private string GetStateFile()
         {
-            string keyPath = ServicesKey + "\\" + ServiceName;
-            if (string.Equals(ServiceName, ProductServiceName, StringComparison.OrdinalIgnoreCase))
+            string keyPath = SERVICES_KEY + "\\" + ServiceName;
+            if (string.Equals(ServiceName, PRODUCT_SERVICE_NAME, StringComparison.OrdinalIgnoreCase))
             {
                 using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyPath))
                 {
                     if (key.GetValue("Type") == null)
                     {
-                        key.SetValue("Type", ServiceTypeOwnProcess, RegistryValueKind.DWord);
-                        key.SetValue("Start", StartTypeDemand, RegistryValueKind.DWord);
+                        key.SetValue("Type", SERVICE_TYPE_OWN_PROCESS, RegistryValueKind.DWord);
+                        key.SetValue("Start", START_TYPE_DEMAND, RegistryValueKind.DWord);
                     }
                 }
             }

@@ -11,15 +11,8 @@ namespace Torritix.Clarity.MVVM
     /// <summary>
     /// A command without parameter that runs an <see cref="Action"/>.
     /// </summary>
-    public class DelegateCommand : ICommand
+    public class DelegateCommand : DelegateCommand<object>
     {
-        #region Fields
-
-        private readonly Action _execute;
-        private readonly Func<bool> _canExecute;
-
-        #endregion
-
         #region Constructors
 
         /// <summary>
@@ -37,45 +30,9 @@ namespace Torritix.Clarity.MVVM
         /// <param name="execute">Action run by the command.</param>
         /// <param name="canExecute">Tells whether the command can execute; null means always.</param>
         public DelegateCommand(Action execute, Func<bool> canExecute)
+            : base(execute == null ? null : (Action<object>)(parameter => execute()),
+                   canExecute == null ? null : (Func<object, bool>)(parameter => canExecute()))
         {
-            if (execute == null)
-            {
-                throw new ArgumentNullException("execute");
-            }
-            _execute = execute;
-            _canExecute = canExecute;
-        }
-
-        #endregion
-
-        #region ICommand
-
-        /// <summary>
-        /// Occurs when the command manager asks for the execute state to be queried again.
-        /// </summary>
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        /// <summary>
-        /// Tells whether the command can execute.
-        /// </summary>
-        /// <param name="parameter">Not used.</param>
-        /// <returns>The predicate's answer, or true without predicate.</returns>
-        public bool CanExecute(object parameter)
-        {
-            return _canExecute == null || _canExecute();
-        }
-
-        /// <summary>
-        /// Runs the action.
-        /// </summary>
-        /// <param name="parameter">Not used.</param>
-        public void Execute(object parameter)
-        {
-            _execute();
         }
 
         #endregion

@@ -1,7 +1,7 @@
 /*
  * How the system is powered as shown on the battery information page: from the adapter while
  * charging, from the adapter without charging, or from the battery. Unknown is the state before the
- * first refresh, and when no battery is present.
+ * first refresh.
  */
 namespace Torritix.CommandPowerManager.GUI.ViewModels
 {

@@ -1,7 +1,6 @@
 /*
- * Calling interface table, SMBIOS type 218 (0xDA). It tells where the BIOS calling interface is and
- * which classes of calls it serves: SupportedCommands holds one bit per class (0x100 for class 8,
- * the battery class).
+ * Calling interface table, SMBIOS type 218 (0xDA). It tells which classes of calls the BIOS calling
+ * interface serves: SupportedCommands holds one bit per class (0x100 for class 8, the battery class).
  */
 using System;
 using System.Text;
@@ -15,18 +14,10 @@ namespace Torritix.CommandPowerManager.SmbiosTables
     public class SmbiosTableCallingInterface : SmbiosTable
     {
         #region Private data
-        private ushort _commandIoAddress;
-        private byte _commandIoCode;
         private uint _supportedCommands;
         #endregion
 
         #region Public members
-        /// <summary>I/O address of the calling interface</summary>
-        public ushort CommandIoAddress { get { return _commandIoAddress; } }
-
-        /// <summary>I/O code of the calling interface</summary>
-        public byte CommandIoCode { get { return _commandIoCode; } }
-
         /// <summary>Bit mask of the supported call classes</summary>
         public uint SupportedCommands { get { return _supportedCommands; } }
 
@@ -71,8 +62,6 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             int newoffset = base.Parse(smbiosDataBuffer, offset);
 
             SMBIOS_TABLE_CALLING_INTERFACE tableData = Utilities.ByteMapper.BytesToStruct<SMBIOS_TABLE_CALLING_INTERFACE>(smbiosDataBuffer, offset);
-            _commandIoAddress = tableData.CommandIoAddress;
-            _commandIoCode = tableData.CommandIoCode;
             _supportedCommands = tableData.SupportedCommands;
 
             return newoffset;

@@ -6,7 +6,6 @@
  * OEM-specific byte points to.
  */
 using System;
-using System.Runtime.InteropServices;
 using System.Text;
 using Torritix.CommandPowerManager.AcpiWmi;
 

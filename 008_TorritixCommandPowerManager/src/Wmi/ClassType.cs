@@ -1,3 +1,5 @@
+using Torritix.CommandPowerManager.AcpiWmi;
+
 namespace Torritix.CommandPowerManager.Wmi
 {
     /// <summary>
@@ -6,10 +8,10 @@ namespace Torritix.CommandPowerManager.Wmi
     /// </summary>
     public enum ClassType
     {
-        PrimaryBios = 0x01,
-        ChassisIntrusion = 0x04,
-        DeviceControl = 0x08,
-        StateCharacteristics = 0x11
+        PrimaryBios = CallingInterfaceClassValueEnum.DA_CLASS_01,
+        ChassisIntrusion = CallingInterfaceClassValueEnum.DA_CLASS_04,
+        DeviceControl = CallingInterfaceClassValueEnum.DA_CLASS_08,
+        StateCharacteristics = CallingInterfaceClassValueEnum.DA_CLASS_17
     }
 
     /// <summary>

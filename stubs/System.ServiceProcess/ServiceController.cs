@@ -4,9 +4,9 @@
  * members that the core library calls are here.
  * As on Windows, a service is installed when its key HKLM\System\CurrentControlSet\Services\<name>
  * exists (Mono keeps that registry in files); a service without it is not found and every call on
- * it throws InvalidOperationException. The product's own service, dcpm-notify, is installed here on
- * first use as its setup would do (Type 0x10, own process; Start 3, on demand); the Start and
- * DelayedAutostart values that are later written under that key stay there. A service's state
+ * it throws InvalidOperationException. The product's own service, dcpm-notify, is installed in that
+ * registry when this stand-in is built, as the product's setup does before any program runs (see
+ * System.ServiceProcess.csproj). A service's state
  * (Running or Stopped) is kept in <temp folder>/ServiceControlManager/<name>.state, so that it holds
  * between calls and between processes; no file means Stopped. No program runs for the service: a
  * start or stop takes effect at once.
@@ -41,9 +41,6 @@ namespace System.ServiceProcess
         #region Constants
 
         private const string SERVICES_KEY = @"System\CurrentControlSet\Services";
-        private const string PRODUCT_SERVICE_NAME = "dcpm-notify";
-        private const int SERVICE_TYPE_OWN_PROCESS = 0x10;
-        private const int START_TYPE_DEMAND = 3;
         private const int POLL_MILLISECONDS = 250;
 
         #endregion
@@ -129,20 +126,7 @@ namespace System.ServiceProcess
         /// <returns>The path</returns>
         private string GetStateFile()
         {
-            string keyPath = SERVICES_KEY + "\\" + ServiceName;
-            if (string.Equals(ServiceName, PRODUCT_SERVICE_NAME, StringComparison.OrdinalIgnoreCase))
-            {
-                using (RegistryKey key = Registry.LocalMachine.CreateSubKey(keyPath))
-                {
-                    if (key.GetValue("Type") == null)
-                    {
-                        key.SetValue("Type", SERVICE_TYPE_OWN_PROCESS, RegistryValueKind.DWord);
-                        key.SetValue("Start", START_TYPE_DEMAND, RegistryValueKind.DWord);
-                    }
-                }
-            }
-
-            using (RegistryKey key = string.IsNullOrEmpty(ServiceName) ? null : Registry.LocalMachine.OpenSubKey(keyPath))
+            using (RegistryKey key = string.IsNullOrEmpty(ServiceName) ? null : Registry.LocalMachine.OpenSubKey(SERVICES_KEY + "\\" + ServiceName))
             {
                 if (key == null)
                 {

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 using Torritix.CommandPowerManager.AcpiWmi;
 using Torritix.CommandPowerManager.DataAbstraction;
@@ -83,6 +84,46 @@ namespace Torritix.CommandPowerManager.Tests
             Assert.False(refused(BatteryClass, GetBatteryInfoEx));
             Assert.False(refused(BatteryClass, SetBatteryInfoEx));
             Assert.False(refused(17, 0x13));
+        }
+
+        /// <summary>
+        /// Kept in a file that the same process opens for reading while it is being saved, as the
+        /// simulator's file is read by the second simulator and the service client
+        /// </summary>
+        public class ReadWhileSaved : XmlSerialized
+        {
+            internal static string Path;
+            internal static FileStream Reader;
+
+            public string Value
+            {
+                get
+                {
+                    Reader = Reader ?? new FileStream(Path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
+                    return "saved";
+                }
+                set
+                {
+                }
+            }
+        }
+
+        [Fact]
+        public void FileIsSavedAgainWhileTheProcessStillReadsIt()
+        {
+            ReadWhileSaved.Path = System.IO.Path.GetTempFileName();
+            try
+            {
+                new ReadWhileSaved().SaveToFile(ReadWhileSaved.Path);
+                new ReadWhileSaved().SaveToFile(ReadWhileSaved.Path);
+
+                Assert.Equal("saved", XmlSerialized.LoadFromFile<ReadWhileSaved>(ReadWhileSaved.Path).Value);
+            }
+            finally
+            {
+                ReadWhileSaved.Reader?.Dispose();
+                File.Delete(ReadWhileSaved.Path);
+            }
         }
     }
 }

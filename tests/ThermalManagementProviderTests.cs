@@ -104,7 +104,7 @@ namespace Torritix.CommandPowerManager.Tests
         public void SimulatedPowerPlanComesFromThePlanFile()
         {
             string planFile = Path.Combine(Path.GetTempPath(), "cpm-plan-" + Guid.NewGuid().ToString("N") + ".txt");
-            string plan = "381b4222-f694-41f0-9685-ff5bb260df2e";
+            string plan = "Balanced";
             File.WriteAllText(planFile, Environment.NewLine + plan + Environment.NewLine);
             RegistryPath.SaveValue(RegistryPath.PowerPlansSimPath, planFile);
             using (WithoutUltra())

@@ -30,7 +30,7 @@ namespace Torritix.CommandPowerManager.Utilities
         public void SaveToFile(string path)
         {
             XmlSerializer serializer = new XmlSerializer(GetType());
-            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.Read))
+            using (FileStream stream = new FileStream(path, FileMode.Create, FileAccess.Write, FileShare.ReadWrite))
             {
                 serializer.Serialize(stream, this);
             }

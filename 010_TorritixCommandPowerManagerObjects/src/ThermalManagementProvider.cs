@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
+using System.Text;
 using Torritix.CommandPowerManager.AcpiWmi;
 using Torritix.CommandPowerManager.Common;
 using Torritix.CommandPowerManager.Utilities;
@@ -269,7 +270,7 @@ namespace Torritix.CommandPowerManager.Objects
         /// <summary>
         /// The active power scheme of the system
         /// </summary>
-        /// <returns>Its GUID, or an empty string when it cannot be read</returns>
+        /// <returns>Its name, or an empty string when it cannot be read</returns>
         public string GetSystemPowerPlan()
         {
             return ReadActivePowerScheme();
@@ -278,7 +279,7 @@ namespace Torritix.CommandPowerManager.Objects
         /// <summary>
         /// Reads the active power scheme again, after PowerSettingChanged
         /// </summary>
-        /// <returns>Its GUID, or an empty string when it cannot be read</returns>
+        /// <returns>Its name, or an empty string when it cannot be read</returns>
         public string UpdateActivePowerScheme()
         {
             return ReadActivePowerScheme();
@@ -437,7 +438,18 @@ namespace Torritix.CommandPowerManager.Objects
                 }
                 try
                 {
-                    return ((Guid)Marshal.PtrToStructure(scheme, typeof(Guid))).ToString();
+                    uint size = 0;
+                    result = PowerReadFriendlyName(IntPtr.Zero, scheme, IntPtr.Zero, IntPtr.Zero, null, ref size);
+                    byte[] name = new byte[size];
+                    if (result == ERROR_SUCCESS)
+                    {
+                        result = PowerReadFriendlyName(IntPtr.Zero, scheme, IntPtr.Zero, IntPtr.Zero, name, ref size);
+                    }
+                    if (result != ERROR_SUCCESS)
+                    {
+                        throw new InvalidOperationException("PowerReadFriendlyName failed: " + result);
+                    }
+                    return Encoding.Unicode.GetString(name).TrimEnd('\0');
                 }
                 finally
                 {
@@ -495,6 +507,9 @@ namespace Torritix.CommandPowerManager.Objects
 
         [DllImport("powrprof.dll")]
         private static extern uint PowerGetActiveScheme(IntPtr userRootPowerKey, out IntPtr activePolicyGuid);
+
+        [DllImport("powrprof.dll")]
+        private static extern uint PowerReadFriendlyName(IntPtr rootPowerKey, IntPtr schemeGuid, IntPtr subGroupOfPowerSettingsGuid, IntPtr powerSettingGuid, byte[] buffer, ref uint bufferSize);
 
         [DllImport("powrprof.dll")]
         private static extern uint PowerSettingRegisterNotification(ref Guid settingGuid, uint flags, IntPtr recipient, out IntPtr registrationHandle);

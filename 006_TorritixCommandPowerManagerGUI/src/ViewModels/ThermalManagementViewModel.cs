@@ -23,7 +23,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         #region SystemPowerPlan
         private string _systemPowerPlan = string.Empty;
         /// <summary>
-        /// The power scheme GUID the system is currently in
+        /// The name of the power scheme the system is currently in
         /// </summary>
         public string SystemPowerPlan
         {

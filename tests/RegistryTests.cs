@@ -16,11 +16,13 @@ namespace Torritix.CommandPowerManager.Tests
                 RegistryPath.SaveValue(Root + "Count", 42);
                 RegistryPath.SaveValue(Root + "Name", "de-DE");
                 RegistryPath.SaveValue(Root + "Mode", RegistryPath.Policy.ThermalModes.Quiet);
+                RegistryPath.SaveValue(Root + "Ratio", 2.5);
 
                 Assert.True(RegistryPath.ReadValue(Root + "Flag", false));
                 Assert.Equal(42, RegistryPath.ReadValue(Root + "Count", 0));
                 Assert.Equal("de-DE", RegistryPath.ReadValue(Root + "Name", ""));
                 Assert.Equal(RegistryPath.Policy.ThermalModes.Quiet, RegistryPath.ReadValue(Root + "Mode", RegistryPath.Policy.ThermalModes.Balanced));
+                Assert.Equal(2.5, RegistryPath.ReadValue(Root + "Ratio", 0.0));
 
                 RegistryPath.RemoveValue(Root + "Flag");
                 Assert.False(RegistryPath.ReadValue(Root + "Flag", false));
@@ -30,6 +32,7 @@ namespace Torritix.CommandPowerManager.Tests
                 RegistryPath.RemoveValue(Root + "Count");
                 RegistryPath.RemoveValue(Root + "Name");
                 RegistryPath.RemoveValue(Root + "Mode");
+                RegistryPath.RemoveValue(Root + "Ratio");
             }
         }
 

@@ -55,6 +55,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             if (string.IsNullOrEmpty(input))
             {
                 Shutdown();
+                return;
             }
 
             // Errors from Process, such as a failed taskbar lookup while placing a popup, are
@@ -71,7 +72,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
 
             // this is more for completion, as Process will choose not to run the below commands if they don't remain in the pre-pro processing
             // having this here simplifies the BE UI logic in regards to needing to look for the SERVICE_BE_* file
-            switch (input.ToLower())
+            switch (input.ToLowerInvariant())
             {
                 // Only a notice whose popup is open keeps the app alive. Every other command ends
                 // here, including the switch commands once they have run.

@@ -42,7 +42,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
 
             // Matching ignores case, so "ServiceBEIsOn" and "SERVICEBEISON" both reach the first
             // case.
-            switch (argument.ToLower())
+            switch (argument.ToLowerInvariant())
             {
                 case "servicebeison":
                     Command = CommandTypes.ServiceBEIsOn;

@@ -90,7 +90,10 @@ namespace Torritix.CommandPowerManager.Service
                     if (GetNamedPipeClientProcessId(ns.SafePipeHandle.DangerousGetHandle(), out pid))
 #pragma warning restore 618
                     {
-                        file = Process.GetProcessById((int)pid).MainModule.FileName;
+                        using (Process client = Process.GetProcessById((int)pid))
+                        {
+                            file = client.MainModule.FileName;
+                        }
                         Secure security = new Secure();
                         _clientAuthenticated = security.Verify(file);
                         ns.WriteByte(Convert.ToByte(_clientAuthenticated));

@@ -89,11 +89,11 @@ namespace Torritix.CommandPowerManager.Common
             SystemRegistry registry = new SystemRegistry();
             string path = valuePath;
 
-            if (typeof(T) == typeof(String))
+            if (typeof(T) == typeof(String) || typeof(T) == typeof(Double))
             {
-                registry.SetRegValue(path, value, RegistryValueKind.String);
+                registry.SetRegValue(path, value.ToString(), RegistryValueKind.String);
             }
-            else if (typeof(T) == typeof(int) || typeof(T) == typeof(Double))
+            else if (typeof(T) == typeof(int))
             {
                 registry.SetRegValue(path, value, RegistryValueKind.DWord);
             }
@@ -129,7 +129,7 @@ namespace Torritix.CommandPowerManager.Common
             public static readonly String DockingStationAlerts = String.Format(Policy.ValueFromRootFormat, "DockAlertsGroup");
             public static readonly String ThermalAlerts = String.Format(Policy.ValueFromRootFormat, "ThermalAlertsGroup");
             public static readonly String OtherAlerts = String.Format(Policy.ValueFromRootFormat, "OtherAlertsGroup");
-            public static readonly String AlertsPolicyVersion = String.Format(ValueFromRootFormat, "AlertsPolicyVersion");
+            public static readonly String AlertsPolicyVersion = String.Format(Policy.ValueFromRootFormat, "AlertsPolicyVersion");
             
             public enum AlertName
             {

@@ -153,6 +153,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage.Controls
             }
 
             alert.ShowDialog();
+            alert._autoDismissTimer.Stop();
             return alert.Result;
         }
 

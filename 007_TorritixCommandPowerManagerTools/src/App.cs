@@ -61,7 +61,7 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
         /// Start of the current wait, in milliseconds from Environment.TickCount. RunNext resets it
         /// so that the wait counts from the latest launch.
         /// </summary>
-        private Int64 _ticks;
+        private Int32 _ticks;
 
         protected override void OnStartup(System.Windows.StartupEventArgs e)
         {

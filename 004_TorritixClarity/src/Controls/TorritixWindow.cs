@@ -647,7 +647,10 @@ namespace Torritix.Clarity.Controls
         /// <param name="e">Event args.</param>
         private void Header_MouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            DoMaximizeRestoreWindow();
+            if (HasMaximize && IsMaximizeEnabled)
+            {
+                DoMaximizeRestoreWindow();
+            }
             e.Handled = true;
         }
 

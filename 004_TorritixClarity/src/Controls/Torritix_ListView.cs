@@ -215,7 +215,7 @@ namespace Torritix.Clarity.Controls
             string sortPropertyName = Torritix_ListView.GetSortPropertyName(newSortByColumn);
 
             if (string.IsNullOrEmpty(sortPropertyName))
-                sortPropertyName = newSortByColumn.Header as string;
+                sortPropertyName = sortHeader.Content as string;
 
             view = CollectionViewSource.GetDefaultView(this.ItemsSource);
 

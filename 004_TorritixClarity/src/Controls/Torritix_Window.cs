@@ -204,6 +204,24 @@ namespace Torritix.Clarity.Controls
             base.Close();
         }
 
+        /// <summary>
+        /// Runs on every close, also on one by the title bar or through a Window reference, which does not
+        /// pass the Close above: a non-modal window leaves the window stacks and stops being the default.
+        /// </summary>
+        protected override void OnClosed(EventArgs e)
+        {
+            if (!IsModal && _windowStack != null)
+            {
+                __windowStacks.Remove(WindowStackId);
+                if (__defaultWindowStack == _windowStack)
+                {
+                    __defaultWindowStack = null;
+                }
+            }
+
+            base.OnClosed(e);
+        }
+
         public bool? ShowDialog()
         {
             return ShowDialog(String.Empty);
@@ -573,6 +591,10 @@ namespace Torritix.Clarity.Controls
                     window.Close();
                 }
             }
+
+            // every stack is emptied, so none of them, the default included, can give an owner any more
+            __windowStacks.Clear();
+            __defaultWindowStack = null;
         }
         #endregion
     }

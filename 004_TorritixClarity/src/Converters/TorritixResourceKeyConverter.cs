@@ -1,7 +1,7 @@
 /*
  * Adds one conversion to the standard TypeConverter behaviour: it reports that conversion to
- * MarkupExtension is possible when the context is an IValueSerializerContext. Every other query,
- * and ConvertFrom, is passed to the base class.
+ * MarkupExtension is possible when the context is an IValueSerializerContext, and converts a key to
+ * {x:Static Type.ResourceId} there. Every other query, and ConvertFrom, is passed to the base class.
  */
 namespace Torritix.Clarity.Converters
 {
@@ -63,10 +63,15 @@ namespace Torritix.Clarity.Converters
                 IValueSerializerContext serializerContext = context as IValueSerializerContext;
                 if (serializerContext != null)
                 {
-                    // Asks the context for the value serializer registered for Type.
+                    // Asks the context for the value serializer registered for Type, which writes the
+                    // key's type as XAML names it: the key becomes {x:Static Type.ResourceId}.
                     ValueSerializer valueSerializerFor = serializerContext.GetValueSerializerFor(typeof(Type));
+                    if (valueSerializerFor != null)
+                    {
+                        TorritixResourceKey key = (TorritixResourceKey)value;
+                        return new StaticExtension(valueSerializerFor.ConvertToString(key.TypeInTargetAssembly, serializerContext) + "." + key.ResourceId);
+                    }
                 }
-                return value;
             }
             return base.ConvertTo(context, culture, value, destinationType);
         }

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using Torritix.CommandPowerManager.AcpiWmi;
 using Torritix.CommandPowerManager.DataAbstraction;
@@ -59,6 +60,45 @@ namespace Torritix.CommandPowerManager.Tests
                 BiosSimulationConfig kept = simulator.Load();
                 Assert.True(kept.AdvBatteryConfig.Enabled);
                 Assert.All(kept.Batteries.items, battery => Assert.Equal(BatteryChargeMode.AdvancedChargingMode, battery.ChargeMode));
+            }
+        }
+
+        [Fact]
+        public void AdvancedChargeAnswersPointAtTheirSchedule()
+        {
+            BatteryConfig battery = Simulator.Battery(1);
+            battery.ChargeMode = BatteryChargeMode.AdvancedChargingMode;
+            using (new Simulator(config => config.AdvBatteryConfig.Enabled = true, battery))
+            {
+                DataAbstractor bios = new DataAbstractor();
+                foreach (BatteryInfoExEnum command in new[] { BatteryInfoExEnum.BatteryChargingMode, BatteryInfoExEnum.BatteryProperty })
+                {
+                    DA_CALL_BATTERY_PROPERTY_HEADER answer = ByteMapper.BytesToStruct<DA_CALL_BATTERY_PROPERTY_HEADER>(Call(bios,
+                        new DA_CALL_BATTERY_PROPERTY_HEADER { Class = BatteryClass, Selector = GetBatteryInfoEx, Command = (byte)command, BatteryNumber = 1, cbRes1 = uint.MaxValue }), 0);
+
+                    Assert.Equal(new uint[] { 0, (uint)Marshal.SizeOf(answer), 0x100, (uint)Marshal.SizeOf(typeof(DA_CALL_ADVANCED_CHARGE_CONFIGURATION)) },
+                        new[] { answer.cbRes1, answer.cbArg2, answer.ArgAttrib, answer.BLength });
+                }
+            }
+        }
+
+        [Fact]
+        public void ChangedFileThatHoldsNoConfigurationKeepsTheOneInUse()
+        {
+            using (Simulator simulator = new Simulator())
+            {
+                BiosSimulation simulation = new BiosSimulation();
+                Assert.True(simulation.BiosSimulationMode);
+                string folder = Path.GetDirectoryName(simulator.FilePath);
+                File.WriteAllText(Path.Combine(folder, "Changed.xml"), "<Configuration xsi:nil=\"true\" xmlns:xsi=\"http://www.w3.org/2001/XMLSchema-instance\" />");
+
+                typeof(BiosSimulation).GetMethod("OnSimCfgDataFileChanged", BindingFlags.Instance | BindingFlags.NonPublic)
+                    .Invoke(simulation, new object[] { null, new FileSystemEventArgs(WatcherChangeTypes.Changed, folder, "Changed.xml") });
+
+                byte[] buffer = new byte[simulation.GetWmiDescriptor().BufferLength];
+                ByteMapper.StructToBytes(new DA_CALL_BATTERY_INFORMATION_HEADER { Class = BatteryClass, BatteryNumber = 2, cbRes1 = uint.MaxValue }).CopyTo(buffer, 0);
+                Assert.True(simulation.SimulateBios(ref buffer));
+                Assert.Equal(0u, ByteMapper.BytesToStruct<DA_CALL_BATTERY_INFORMATION_HEADER>(buffer, 0).cbRes1);
             }
         }
 

@@ -44,6 +44,21 @@ namespace Torritix.CommandPowerManager.Tests
         }
 
         [Fact]
+        public void ChassisTableOfOlderFirmwareKeepsItsAbsentFieldsAtZero()
+        {
+            byte[] raw = SmbiosDump.Join(
+                SmbiosDump.Table(3, 0x0300, new byte[] { 1, 0x09, 2, 3, 0 }, "Torritix Inc.", "1.0", "CN0123"),
+                SmbiosDump.CallingInterface(0xDA00, 0xB2, 0x7D, 0x100));
+
+            SmbiosTableSystemEnclosureChassisType chassis = Assert.IsType<SmbiosTableSystemEnclosureChassisType>(SmbiosTableParser.ParseSmbiosTables(raw)[0x0300]);
+
+            Assert.Equal(new object[] { "Torritix Inc.", 9, true, "1.0", "CN0123" },
+                new object[] { chassis.Manufacturer, chassis.ChassisType, chassis.IsPortable, chassis.Version, chassis.SerialNumber });
+            Assert.Equal(new[] { 0, 0, 0, 0, 0 },
+                new[] { chassis.BootupState, chassis.PowerSupplyState, chassis.ThermalState, chassis.SecurityStatus, chassis.NumberOfPowerCords });
+        }
+
+        [Fact]
         public void InactiveTableOutsideTheBatteryHandlesStaysGeneric()
         {
             byte[] raw = SmbiosDump.Join(

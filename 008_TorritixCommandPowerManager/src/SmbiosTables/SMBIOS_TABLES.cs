@@ -656,9 +656,12 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             int newoffset = base.Parse(smbiosDataBuffer, offset);
 
             // The chassis structure is mapped from the same starting offset the header was read
-            // from, not from the offset of the next table.
+            // from, not from the offset of the next table. Only the table's Length bytes are its
+            // fields: older firmware leaves out the later ones, which then read as zero.
+            byte[] formattedArea = new byte[Marshal.SizeOf(typeof(Torritix.CommandPowerManager.AcpiWmi.SMBIOS_TABLE_CHASSIS_TYPE))];
+            Buffer.BlockCopy(smbiosDataBuffer, offset, formattedArea, 0, Math.Min(Length, formattedArea.Length));
             Torritix.CommandPowerManager.AcpiWmi.SMBIOS_TABLE_CHASSIS_TYPE tableData =
-                Utilities.ByteMapper.BytesToStruct<Torritix.CommandPowerManager.AcpiWmi.SMBIOS_TABLE_CHASSIS_TYPE>(smbiosDataBuffer, offset);
+                Utilities.ByteMapper.BytesToStruct<Torritix.CommandPowerManager.AcpiWmi.SMBIOS_TABLE_CHASSIS_TYPE>(formattedArea, 0);
 
             // Each string field is a byte index into Strings. An index of 0 gives the empty slot,
             // and an index past the strings found makes the List indexer throw

@@ -90,6 +90,11 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         private BiosSimulationConfig _biosSimulationData = null;
 
         /// <summary>
+        /// Guards the simulator configuration data, which a file change replaces.
+        /// </summary>
+        private readonly object _biosSimulationDataLock = new object();
+
+        /// <summary>
         /// FileSystemWatcher to detect changes to simulation configuration file.
         /// </summary>
         private FileSystemWatcher _biosSimulationDataFileWatcher = null;
@@ -462,8 +467,11 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             byte[] response = ByteMapper.StructToBytes(header);
             Buffer.BlockCopy(response, 0, interfaceBuffer, 0, response.Length);
 
-            byte[] advChargeResponse = ByteMapper.StructToBytes(advCharge);
-            Buffer.BlockCopy(advChargeResponse, 0, interfaceBuffer, (int)header.cbArg2, advChargeResponse.Length);
+            if (true == supported)
+            {
+                byte[] advChargeResponse = ByteMapper.StructToBytes(advCharge);
+                Buffer.BlockCopy(advChargeResponse, 0, interfaceBuffer, (int)header.cbArg2, advChargeResponse.Length);
+            }
 
         }
 
@@ -509,7 +517,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             DA_CALL_STANDARD_INTERFACE header = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
             DA_CALL_ADVANCED_CHARGE_CONFIGURATION config = ByteMapper.BytesToStruct<DA_CALL_ADVANCED_CHARGE_CONFIGURATION>(interfaceBuffer, (int)header.cbArg3);
 
-            lock (_biosSimulationData)
+            lock (_biosSimulationDataLock)
             {
                 _biosSimulationData.AdvBatteryConfig.SundayWorkingHours = BytesToWorkingHours(config.SundayBoD, config.SundayWorkPeriod);
                 _biosSimulationData.AdvBatteryConfig.MondayWorkingHours = BytesToWorkingHours(config.MondayBoD, config.MondayWorkPeriod);
@@ -532,7 +540,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             DA_CALL_PEAK_SHIFT_SET_HEADER header = ByteMapper.BytesToStruct<DA_CALL_PEAK_SHIFT_SET_HEADER>(interfaceBuffer, 0);
             DA_CALL_PEAK_SHIFT_CONFIGURATION config = ByteMapper.BytesToStruct<DA_CALL_PEAK_SHIFT_CONFIGURATION>(interfaceBuffer, (int)header.BufferLocation);
 
-            lock (_biosSimulationData)
+            lock (_biosSimulationDataLock)
             {
                 _biosSimulationData.PeakShiftConfig.PeakShiftEnabled = header.Enable == 1;
                 _biosSimulationData.PeakShiftConfig.PeakShiftThreshold = header.NewThreshold;
@@ -574,6 +582,8 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             }
             catch (Exception)
             {
+                // SimulateBios reports the error to the caller
+                throw;
             }
         }
 
@@ -629,6 +639,8 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             }
             catch (Exception)
             {
+                // SimulateBios reports the error to the caller
+                throw;
             }
         }
 
@@ -667,7 +679,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             bool batteryRemoved = false;
             int fileLoadTryOutCount = 5;
 
-            lock (_biosSimulationData)
+            lock (_biosSimulationDataLock)
             {
                 // a change written by this simulator is already in memory
                 if (File.GetLastWriteTimeUtc(biosSimFile) == _lastSaveTime)
@@ -685,7 +697,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                     {
                         try
                         {
-                            _biosSimulationData = XmlSerialized.LoadFromFile<BiosSimulationConfig>(biosSimFile);
+                            _biosSimulationData = XmlSerialized.LoadFromFile<BiosSimulationConfig>(biosSimFile) ?? previousData;
                             _biosSimulationData.FilePath = biosSimFile;
                             retry = false;
                         }
@@ -762,13 +774,15 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                     chargemode.StartChargingLimit = (Byte)batteryData.CustomParameters.Start;
                     chargemode.StopChargingLimit = (Byte)batteryData.CustomParameters.Stop;
                 }
-                else if (batteryData.ChargeMode == BatteryChargeMode.AdvancedChargingMode)
-                {
-                    GetAdvChargeModeData(ref interfaceBuffer, batteryData.SupportsAdvanceChargeMode);
-                }
 
                 byte[] response = ByteMapper.StructToBytes(chargemode);
                 Buffer.BlockCopy(response, 0, interfaceBuffer, 0, response.Length);
+
+                if (batteryData.ChargeMode == BatteryChargeMode.AdvancedChargingMode)
+                {
+                    // adds its fields to the header written above
+                    GetAdvChargeModeData(ref interfaceBuffer, batteryData.SupportsAdvanceChargeMode);
+                }
             }
         }
 
@@ -805,8 +819,6 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                     property.StopChargingLimit = (Byte)batteryData.CustomParameters.Stop;
                 }
 
-                GetAdvChargeModeData(ref interfaceBuffer, batteryData.SupportsAdvanceChargeMode);
-
                 property.BatteryCapability = SelectedBatteryCapability(batteryData);
                 property.AllowableStartChargingLimit = (Byte)batteryData.CustomParameters.Minimum;
                 property.AllowableStopChargingLimit = (Byte)batteryData.CustomParameters.Maximum;
@@ -815,6 +827,9 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
                 byte[] response = ByteMapper.StructToBytes(property);
                 Buffer.BlockCopy(response, 0, interfaceBuffer, 0, response.Length);
+
+                // adds its fields to the header written above
+                GetAdvChargeModeData(ref interfaceBuffer, batteryData.SupportsAdvanceChargeMode);
             }
         }
 
@@ -1008,7 +1023,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             byte[] tmpBytes = BitConverter.GetBytes(IF_Header.cbArg2);
             ThermalMode thermalMode = (ThermalMode)tmpBytes[0];
             ThermalMode AACMode = (ThermalMode)tmpBytes[1];
-            lock (_biosSimulationData)
+            lock (_biosSimulationDataLock)
             {
                 if (_biosSimulationData.SystemThermalManagementConfig.SupportedThermalModes.HasFlag(thermalMode))
                 {
@@ -1039,7 +1054,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 UInt32 token = iFHeader.cbArg1;
                 if (token == TOKEN_ADVANCED_CHARGE_MODE_ENABLE || TOKEN_ADVANCED_CHARGE_MODE_DISABLE == token)
                 {
-                    lock (_biosSimulationData)
+                    lock (_biosSimulationDataLock)
                     {
                         _biosSimulationData.AdvBatteryConfig.Enabled = (TOKEN_ADVANCED_CHARGE_MODE_ENABLE == token);
                         BatteryChargeMode newSetting = BatteryChargeMode.StandardCharge;
@@ -1081,7 +1096,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
             if (!string.IsNullOrWhiteSpace(cfgFile))
             {
-                lock (_biosSimulationData)
+                lock (_biosSimulationDataLock)
                 {
                     _biosSimulationData.SaveToFile(cfgFile);
                     _lastSaveTime = File.GetLastWriteTimeUtc(cfgFile);

@@ -269,9 +269,9 @@ namespace Torritix.CommandPowerManager.GUI
             Torritix.CommandPowerManager.Utilities.SystemRegistry reg = new Utilities.SystemRegistry();
             string cpmPath = string.Format(Torritix.CommandPowerManager.Common.RegistryPath.UserInterface.ValueFromRootFormat, name);
 
-            if(typeof(T) == typeof(string))
-                reg.SetRegValue(cpmPath, value, Microsoft.Win32.RegistryValueKind.String);
-            else if(typeof(T) == typeof(int) || typeof(T) == typeof(double))
+            if(typeof(T) == typeof(string) || typeof(T) == typeof(double))
+                reg.SetRegValue(cpmPath, value.ToString(), Microsoft.Win32.RegistryValueKind.String);
+            else if(typeof(T) == typeof(int))
                 reg.SetRegValue(cpmPath, value, Microsoft.Win32.RegistryValueKind.DWord);
             else
                 reg.SetRegValue(cpmPath, value, Microsoft.Win32.RegistryValueKind.Unknown);
@@ -313,7 +313,7 @@ namespace Torritix.CommandPowerManager.GUI
             {
                 logMessage = (appErrorType == AppErrorType.Error) ? "localApplicationActionError" : "localFatalApplicationError";
                 Torritix.CommandPowerManager.Utilities.Logger.TryWriteLog(logMessage, error, appLocation, System.Diagnostics.EventLogEntryType.Error);
-                ShowWindowAlertText(string.Format("{0} at {1}:\n {2}", error.GetType(), appLocation, error.Message));
+                ShowWindowAlertText(string.Format("{0} at {1}:\n {2}", error?.GetType(), appLocation, error?.Message));
                 return;
             }
 

@@ -179,7 +179,7 @@ namespace Torritix.CommandPowerManager.GUI.Controls
             }
             else
             {
-                Thumb1Rotation = _initialAngle + System.Math.Round(angle, 0) + 360;
+                Thumb1Rotation = (_initialAngle + System.Math.Round(angle, 0) + 360) % 360;
             }
         }
 
@@ -213,7 +213,7 @@ namespace Torritix.CommandPowerManager.GUI.Controls
             }
             else
             {
-                Thumb2Rotation = _initialAngle + System.Math.Round(angle, 0) + 360;
+                Thumb2Rotation = (_initialAngle + System.Math.Round(angle, 0) + 360) % 360;
             }
         }
     }

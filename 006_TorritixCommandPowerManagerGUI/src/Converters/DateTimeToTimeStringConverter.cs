@@ -56,6 +56,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                         int mins = 0;
 
                         bool isPM = false;
+                        bool isAM = false;
 
                         // if not in Time format then a number will be given which has to be converted to time
                         if (!timeRepresentation.Contains(culture.DateTimeFormat.TimeSeparator))
@@ -65,20 +66,30 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                         else
                         {
                             // need to make sure what am and pm designations are set for culture as not all cultures have
-                            // it so it can be null and cause exceptions, so we will check if it contains it first
-                            if (timeRepresentation.ToUpper().Contains(culture.DateTimeFormat.PMDesignator.ToUpper()))
+                            // it so it can be empty and cause exceptions, so we will check if it contains it first
+                            if (culture.DateTimeFormat.PMDesignator.Length > 0 && timeRepresentation.ToUpper().Contains(culture.DateTimeFormat.PMDesignator.ToUpper()))
                             {
                                 isPM = true;
+                            }
+                            else if (culture.DateTimeFormat.AMDesignator.Length > 0 && timeRepresentation.ToUpper().Contains(culture.DateTimeFormat.AMDesignator.ToUpper()))
+                            {
+                                isAM = true;
                             }
 
                             // some nations will not use the format of 12-hr clock with designation so we need to enter the case where it is 
                             // not even present
-                            timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.PMDesignator, string.Empty);
-                            timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.PMDesignator.ToUpper(), string.Empty);
-                            timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.PMDesignator.ToLower(), string.Empty);
-                            timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.AMDesignator , string.Empty);
-                            timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.AMDesignator.ToUpper(), string.Empty);
-                            timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.AMDesignator.ToLower(), string.Empty);
+                            if (culture.DateTimeFormat.PMDesignator.Length > 0)
+                            {
+                                timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.PMDesignator, string.Empty);
+                                timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.PMDesignator.ToUpper(), string.Empty);
+                                timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.PMDesignator.ToLower(), string.Empty);
+                            }
+                            if (culture.DateTimeFormat.AMDesignator.Length > 0)
+                            {
+                                timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.AMDesignator , string.Empty);
+                                timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.AMDesignator.ToUpper(), string.Empty);
+                                timeRepresentation = timeRepresentation.Replace(culture.DateTimeFormat.AMDesignator.ToLower(), string.Empty);
+                            }
                                                         
                             string[] timeSpliter = { culture.DateTimeFormat.TimeSeparator, " " };
                             string[] times = timeRepresentation.Split(timeSpliter, StringSplitOptions.RemoveEmptyEntries);
@@ -95,11 +106,11 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                         }
                         if (isPM)
                         {
-                            retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours + 12, mins, 0, 0, DateTimeKind.Local);
+                            retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours % 12 + 12, mins, 0, 0, DateTimeKind.Local);
                         }
                         else
                         {
-                            retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, hours, mins, 0, 0, DateTimeKind.Local);
+                            retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, isAM ? hours % 12 : hours, mins, 0, 0, DateTimeKind.Local);
                         }
                     }
                 }
@@ -119,7 +130,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                             retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, retDate.Hour, 45, 0, 0, DateTimeKind.Local);
                             break;
                         default:
-                            retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, retDate.Hour+1, 0, 0, 0, DateTimeKind.Local);
+                            retDate = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, (retDate.Hour + 1) % 24, 0, 0, 0, DateTimeKind.Local);
                             break;
 
                     }                    
@@ -127,6 +138,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
             }
             catch (Exception)
             {
+                return Binding.DoNothing;
             }
             return retDate;
         }

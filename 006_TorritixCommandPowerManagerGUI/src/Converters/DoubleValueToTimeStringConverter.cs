@@ -58,6 +58,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
             }
             catch (Exception)
             {
+                return Binding.DoNothing;
             }
             return retValue;
         }

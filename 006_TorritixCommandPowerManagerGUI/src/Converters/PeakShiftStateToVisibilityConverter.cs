@@ -83,7 +83,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 				
 			}
 
-			return false;
+			return StateFalseVisibility;
 		}
 
 		/// <summary>

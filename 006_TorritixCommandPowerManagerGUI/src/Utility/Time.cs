@@ -72,10 +72,8 @@ namespace Torritix.CommandPowerManager.GUI.Utility
         /// <returns>angle</returns>
         public static double AngleFromTime(System.DateTime time, AngleUnits unit = AngleUnits.Degrees)
         {
-            // Each minute adds a quarter degree, and the sum is rounded to a whole degree with
-            // Math.Round's default round-to-even rule. Example: 06:30 gives 90 + round(7.5) = 98
-            // degrees.
-            double angle = time.Hour * 15 + System.Math.Round((double)time.Minute * 0.25);
+            // Each minute adds a quarter degree. Example: 06:30 gives 90 + 7.5 = 97.5 degrees.
+            double angle = time.Hour * 15 + (double)time.Minute * 0.25;
             if (unit == AngleUnits.Radians)
             {
                 angle = angle * System.Math.PI / 180.0;
@@ -91,7 +89,7 @@ namespace Torritix.CommandPowerManager.GUI.Utility
         /// <returns>angle</returns>
         public static double AngleFromTimeSpan(System.TimeSpan time, AngleUnits unit = AngleUnits.Degrees)
         {
-            double angle = time.Hours * 15 + System.Math.Round((double)time.Minutes * 0.25);
+            double angle = time.Hours * 15 + (double)time.Minutes * 0.25;
             if (unit == AngleUnits.Radians)
             {
                 angle = angle * System.Math.PI / 180.0;

@@ -524,7 +524,11 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
 
             _loading = false;
 
-            RefreshDayOptions();
+            // The days stay unset until a load has read every one of them
+            if (Sunday != null)
+            {
+                RefreshDayOptions();
+            }
         }
 
         private void RefreshDayOptions()

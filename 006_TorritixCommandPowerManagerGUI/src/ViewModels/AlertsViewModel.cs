@@ -52,6 +52,9 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                     }
                     catch (Exception ex)
                     {
+                        if (!_values.ContainsKey(alert))
+                            _values.Add(alert, false);
+                        _isEnabled[alert] = false;
                         App.ProcessError(AppErrorType.Error, ex, "GUI-AVM1", true);
                     }
                 }

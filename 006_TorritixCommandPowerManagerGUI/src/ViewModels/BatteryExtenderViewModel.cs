@@ -185,6 +185,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             }
             set
             {
+                if (_provider == null) return;
+
                 ErrorMessage = string.Empty; // clear message, will reset based on result below
 
                 // update value in BIOS
@@ -827,8 +829,9 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                     setting.CancelChanges();
                 }
             }
-            catch
+            catch (Exception e)
             { 
+                App.ProcessError(AppErrorType.Error, e, "GUI-BEVM05");
             }
             finally
             {
@@ -897,6 +900,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// <param name="ea">New page information</param>
         private void OnApplicationPageChange(object sender, EventArgs<NavigationItemType> ea)
         {
+            if (_provider == null) return;
+
             NavigationItemType navItem = ea.Data;
 
             if (navItem == NavigationItemType.BatteryExtender)

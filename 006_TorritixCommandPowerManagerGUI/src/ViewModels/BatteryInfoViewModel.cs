@@ -588,6 +588,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
 
                     _timerPowerStateRefresh.Change(Timeout.Infinite, Timeout.Infinite);
                     IsBatteryExtenderActive = false;
+                    NonTorritixBatteryDetected = false;
                 }
                 else
                 {
@@ -737,6 +738,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                             });
 
                         ExpandRemovedBattery(batteryList);
+                        NonTorritixBatteryDetected = false;
                     }
                     else
                     {
@@ -905,6 +907,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             SystemEvents.PowerModeChanged -= new PowerModeChangedEventHandler(SystemEvents_PowerModeChanged);
             _timerBatteryInfoUpdate.Dispose();
             _timerPowerStateRefresh.Dispose();
+            _timerPeakShiftStateRefresh.Dispose();
 
             _provider.Dispose();
             _provider = null;

@@ -887,7 +887,11 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             this.WorkingChargeMode = ChargeMode;
             if (this.CustomChargeModeValue != null)
             {
-                this.WorkingCustomChargeModeValue = CustomChargeModeValue;    
+                this.WorkingCustomChargeModeValue = new CustomChargeModeParameters
+                {
+                    DeadBand = CustomChargeModeValue.DeadBand, MinValue = CustomChargeModeValue.MinValue, MaxValue = CustomChargeModeValue.MaxValue,
+                    Start = CustomChargeModeValue.Start, Stop = CustomChargeModeValue.Stop
+                };
             }
         }
 

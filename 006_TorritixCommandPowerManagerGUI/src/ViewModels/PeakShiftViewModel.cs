@@ -708,7 +708,12 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
 
             // From now on, events are allowed to happen
             _loading = false;
-            RefreshDayOptions();
+
+            // The days stay unset until a load has read every one of them
+            if (Sunday != null)
+            {
+                RefreshDayOptions();
+            }
         }
 
         /// <summary>

@@ -525,7 +525,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// </summary>
         private void StartPowerSettingChangeWatch()
         {
-            if (!_watchingPowerSettingChange)
+            if (!_watchingPowerSettingChange && _provider != null)
             {
                 _provider.PowerSettingChanged += _provider_PowerSettingChanged;
                 _provider.LoadPowerSettingChangeEvents();

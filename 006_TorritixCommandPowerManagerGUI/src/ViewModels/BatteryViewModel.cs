@@ -887,11 +887,12 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             this.WorkingChargeMode = ChargeMode;
             if (this.CustomChargeModeValue != null)
             {
-                this.WorkingCustomChargeModeValue = new CustomChargeModeParameters
-                {
-                    DeadBand = CustomChargeModeValue.DeadBand, MinValue = CustomChargeModeValue.MinValue, MaxValue = CustomChargeModeValue.MaxValue,
-                    Start = CustomChargeModeValue.Start, Stop = CustomChargeModeValue.Stop
-                };
+                this.WorkingCustomChargeModeValue = new CustomChargeModeParameters();
+                this.WorkingCustomChargeModeValue.DeadBand = CustomChargeModeValue.DeadBand;
+                this.WorkingCustomChargeModeValue.MinValue = CustomChargeModeValue.MinValue;
+                this.WorkingCustomChargeModeValue.MaxValue = CustomChargeModeValue.MaxValue;
+                this.WorkingCustomChargeModeValue.Start = CustomChargeModeValue.Start;
+                this.WorkingCustomChargeModeValue.Stop = CustomChargeModeValue.Stop;
             }
         }
 

@@ -778,6 +778,15 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 catch (Exception exception)
                 {
                     App.ProcessError(exception, "GUI-BVM5");
+
+                    //// the battery kept its mode, so the page shows it again in place of the one that was not saved
+                    this.ChargeMode = _info.ChargeMode.Value;
+                    if (this.ChargeMode == BatteryChargeMode.Custom)
+                    {
+                        var option = (CustomChargeModeOption)_info.ChargeMode;
+                        this.CustomChargeModeValue.Start = option.Start;
+                        this.CustomChargeModeValue.Stop = option.Stop;
+                    }
                 }
             }
 

@@ -18,7 +18,7 @@ namespace System.Management
     /// <summary>
     /// WMI object: a bag of named properties
     /// </summary>
-    public class ManagementBaseObject
+    public class ManagementBaseObject : IDisposable
     {
         #region Fields
 
@@ -79,6 +79,13 @@ namespace System.Management
             }
 
             _properties[propertyName] = propertyValue;
+        }
+
+        /// <summary>
+        /// Releases the object
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         #endregion

@@ -92,7 +92,7 @@ namespace System.Management
     /// <summary>
     /// Instances returned by a search
     /// </summary>
-    public class ManagementObjectCollection : IEnumerable
+    public class ManagementObjectCollection : IEnumerable, IDisposable
     {
         private readonly List<ManagementObject> _objects;
 
@@ -108,6 +108,13 @@ namespace System.Management
         public IEnumerator GetEnumerator()
         {
             return _objects.GetEnumerator();
+        }
+
+        /// <summary>
+        /// Releases the instances
+        /// </summary>
+        public void Dispose()
+        {
         }
     }
 

@@ -36,7 +36,7 @@ namespace System.ServiceProcess
     /// <summary>
     /// Starts, stops and reports a service of this machine
     /// </summary>
-    public class ServiceController
+    public class ServiceController : IDisposable
     {
         #region Constants
 
@@ -114,6 +114,13 @@ namespace System.ServiceProcess
             {
                 Thread.Sleep(POLL_MILLISECONDS);
             }
+        }
+
+        /// <summary>
+        /// Releases the controller; it holds nothing open between calls
+        /// </summary>
+        public void Dispose()
+        {
         }
 
         #endregion

@@ -155,13 +155,15 @@ namespace Torritix.CommandPowerManager.DataAbstraction
                 case BatteryExtenderServiceAction.StartService:
                     try
                     {
-                        ServiceController dbs = new ServiceController();
-                        dbs.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
-                        if (dbs.Status == ServiceControllerStatus.Stopped)
+                        using (ServiceController dbs = new ServiceController())
                         {
-                            dbs.Start(new string[1] { "DCPMCall" });
-                            dbs.WaitForStatus(ServiceControllerStatus.Running);
-                            result = true;
+                            dbs.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
+                            if (dbs.Status == ServiceControllerStatus.Stopped)
+                            {
+                                dbs.Start(new string[1] { "DCPMCall" });
+                                dbs.WaitForStatus(ServiceControllerStatus.Running);
+                                result = true;
+                            }
                         }
                     }
                     catch (Exception)
@@ -173,11 +175,13 @@ namespace Torritix.CommandPowerManager.DataAbstraction
                 case BatteryExtenderServiceAction.StopService:
                     try
                     {
-                        ServiceController dbs = new ServiceController();
-                        dbs.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
-                        dbs.Stop();
-                        dbs.WaitForStatus(ServiceControllerStatus.Stopped);
-                        result = true;
+                        using (ServiceController dbs = new ServiceController())
+                        {
+                            dbs.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
+                            dbs.Stop();
+                            dbs.WaitForStatus(ServiceControllerStatus.Stopped);
+                            result = true;
+                        }
                     }
                     catch (Exception)
                     {

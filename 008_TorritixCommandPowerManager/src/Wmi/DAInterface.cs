@@ -109,24 +109,30 @@ namespace Torritix.CommandPowerManager.Wmi
 
             try
             {
-                ManagementClass managemenetClass = new ManagementClass("root/wmi", WMI_CLASS_NAME_BDAT, null);
-                ManagementBaseObject wmiBufferParam = managemenetClass.CreateInstance();
-                wmiBufferParam.SetPropertyValue(WmiDescriptor.WMI_PROPERTY_NAME_BYTES, interfaceBuffer);
-
-                using (ManagementObjectSearcher objectCollection = WmiUtils.GetObjectSearcherByClass(WMI_CLASS_NAME_BFN))
+                using (ManagementClass managemenetClass = new ManagementClass("root/wmi", WMI_CLASS_NAME_BDAT, null))
                 {
-                    foreach (ManagementObject managementObject in objectCollection.Get())
+                    ManagementBaseObject wmiBufferParam = managemenetClass.CreateInstance();
+                    wmiBufferParam.SetPropertyValue(WmiDescriptor.WMI_PROPERTY_NAME_BYTES, interfaceBuffer);
+
+                    using (ManagementObjectSearcher objectCollection = WmiUtils.GetObjectSearcherByClass(WMI_CLASS_NAME_BFN))
+                    using (ManagementObjectCollection instances = objectCollection.Get())
                     {
-                        string instance = managementObject[WmiDescriptor.WMI_PROPERTY_NAME_INSTANCENAME].ToString().ToUpperInvariant();
-                        if (instance.Equals(WmiDescriptor.WMI_ACPI_INSTANCE.ToUpperInvariant()))
+                        foreach (ManagementObject managementObject in instances)
                         {
-                            ManagementBaseObject inParams = managementObject.GetMethodParameters(WMI_BFN_METHOD_DOBFN);
-                            inParams[WMI_PROPERTY_NAME_DATA] = wmiBufferParam;
-                            ManagementBaseObject outData = managementObject.InvokeMethod(WMI_BFN_METHOD_DOBFN, inParams, null);
-                            wmiBufferParam = ((ManagementBaseObject)outData.Properties[WMI_PROPERTY_NAME_DATA].Value);
-                            interfaceBuffer = (byte[])wmiBufferParam[WmiDescriptor.WMI_PROPERTY_NAME_BYTES];
-                            result = true;
-                            break;
+                            using (managementObject)
+                            {
+                                string instance = managementObject[WmiDescriptor.WMI_PROPERTY_NAME_INSTANCENAME].ToString().ToUpperInvariant();
+                                if (instance.Equals(WmiDescriptor.WMI_ACPI_INSTANCE.ToUpperInvariant()))
+                                {
+                                    ManagementBaseObject inParams = managementObject.GetMethodParameters(WMI_BFN_METHOD_DOBFN);
+                                    inParams[WMI_PROPERTY_NAME_DATA] = wmiBufferParam;
+                                    ManagementBaseObject outData = managementObject.InvokeMethod(WMI_BFN_METHOD_DOBFN, inParams, null);
+                                    wmiBufferParam = ((ManagementBaseObject)outData.Properties[WMI_PROPERTY_NAME_DATA].Value);
+                                    interfaceBuffer = (byte[])wmiBufferParam[WmiDescriptor.WMI_PROPERTY_NAME_BYTES];
+                                    result = true;
+                                    break;
+                                }
+                            }
                         }
                     }
                 }

@@ -74,10 +74,11 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             // having this here simplifies the BE UI logic in regards to needing to look for the SERVICE_BE_* file
             switch (input.ToLowerInvariant())
             {
-                // Only a notice whose popup is open keeps the app alive. Every other command ends
-                // here, including the switch commands once they have run.
-                case "servicebeison" when Windows.Count > 0:
-                case "servicebeisoff" when Windows.Count > 0:
+                // Only a notice whose popup is open keeps the app alive; a popup that failed before
+                // it was shown would never close. Every other command ends here, including the
+                // switch commands once they have run.
+                case "servicebeison" when Windows.Count > 0 && Windows[0].Visibility == Visibility.Visible:
+                case "servicebeisoff" when Windows.Count > 0 && Windows[0].Visibility == Visibility.Visible:
                     break;
                 default:
                     Shutdown();

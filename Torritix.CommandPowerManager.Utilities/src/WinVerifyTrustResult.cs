@@ -1,6 +1,3 @@
-using Microsoft.Win32;
-using System.Security.Cryptography.X509Certificates;
-
 namespace Torritix.CommandPowerManager.Utilities
 {
     enum WinVerifyTrustResult : uint
@@ -10,10 +7,10 @@ namespace Torritix.CommandPowerManager.Utilities
         ActionUnknown = 0x800B0002,             // Trust provider does not support the specified action
         SubjectFormUnknown = 0x800B0003,        // Trust provider does not support the form specified for the subject
         SubjectNotTrusted = 0x800B0004,         // Subject failed the specified verification action
-        certificateuntrusted = 0x800B0111,
-        localSecurityoptionSetting = 0x80092026,// Trust for this program canceled based on Local security option setting.
+        CertificateUntrusted = 0x800B0111,
+        LocalSecurityOptionSetting = 0x80092026,// Trust for this program canceled based on Local security option setting.
         NoSignature = 0x800B0100,
-        UnTrustedRoot = 0x800B0109,             // A certificate chain could not be built to a trusted root authority.
+        UntrustedRoot = 0x800B0109,             // A certificate chain could not be built to a trusted root authority.
         UntrustedRootChain = 0x800B010A,        // The certificate chain was terminated at a non-self signed certificate.
     }
 }

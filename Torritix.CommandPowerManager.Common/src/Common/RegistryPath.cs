@@ -20,20 +20,20 @@ namespace Torritix.CommandPowerManager.Common
         {
             object result = defaultValue;
             SystemRegistry registry = new SystemRegistry();
-            object objVal = registry.GetRegValue(path, null);
-            if (objVal == null)
+            object value = registry.GetRegValue(path, null);
+            if (value == null)
             {
                 return defaultValue;
             }
             else if (typeof(T) == typeof(string))
             {
-                result = objVal.ToString();
+                result = value.ToString();
             }
             else if (typeof(T) == typeof(bool))
             {
                 try
                 {
-                    result = Convert.ToBoolean(objVal);
+                    result = Convert.ToBoolean(value);
                 }
                 catch
                 {
@@ -44,7 +44,7 @@ namespace Torritix.CommandPowerManager.Common
             {
                 try
                 {
-                    result = Convert.ToInt32(objVal);
+                    result = Convert.ToInt32(value);
                 }
                 catch
                 {
@@ -55,7 +55,7 @@ namespace Torritix.CommandPowerManager.Common
             {
                 try
                 {
-                    result = Convert.ToDouble(objVal);
+                    result = Convert.ToDouble(value);
                 }
                 catch
                 {
@@ -66,7 +66,7 @@ namespace Torritix.CommandPowerManager.Common
             {
                 try
                 {
-                    result = Enum.Parse(typeof(T), objVal.ToString());
+                    result = Enum.Parse(typeof(T), value.ToString());
                 }
                 catch
                 {
@@ -75,7 +75,7 @@ namespace Torritix.CommandPowerManager.Common
             }
             else if (typeof(T) == typeof(object))
             {
-                result = objVal;
+                result = value;
             }
             else
             {
@@ -87,19 +87,18 @@ namespace Torritix.CommandPowerManager.Common
         public static void SaveValue<T>(string valuePath, T value)
         {
             SystemRegistry registry = new SystemRegistry();
-            string path = valuePath;
 
             if (typeof(T) == typeof(String) || typeof(T) == typeof(Double))
             {
-                registry.SetRegValue(path, value.ToString(), RegistryValueKind.String);
+                registry.SetRegValue(valuePath, value.ToString(), RegistryValueKind.String);
             }
             else if (typeof(T) == typeof(int))
             {
-                registry.SetRegValue(path, value, RegistryValueKind.DWord);
+                registry.SetRegValue(valuePath, value, RegistryValueKind.DWord);
             }
             else
             {
-                registry.SetRegValue(path, value, RegistryValueKind.Unknown);
+                registry.SetRegValue(valuePath, value, RegistryValueKind.Unknown);
             }
         }
 

@@ -5,7 +5,6 @@ using Microsoft.Win32;
 using System.Diagnostics;
 using System.EnterpriseServices;
 using System.IO;
-using System.Reflection;
 using System.Runtime.InteropServices;
 
 namespace Torritix.CommandPowerManager.Alerts

@@ -134,7 +134,7 @@ namespace Torritix.CommandPowerManager.Service
 
         public int GetInterfaceBufferSize()
         {
-            return _clientAuthenticated == false ? throw new InvalidOperationException() : this.WmiDescriptor != null ? (int)this.WmiDescriptor.BufferLength : -1;
+            return _clientAuthenticated == false ? throw new InvalidOperationException() : this.WmiDescriptor != null ? this.WmiDescriptor.BufferLength : -1;
         }
 
         public bool ExecuteDACommand(ref byte[] interfaceBuffer)

@@ -5,7 +5,6 @@
 namespace Torritix.Clarity.Controls
 {
     using System.Collections.Generic;
-    using System.Linq;
     using System.Windows;
     using System.Windows.Automation.Peers;
 

@@ -8,7 +8,6 @@
  */
 namespace Torritix.Clarity.Controls
 {
-    using System;
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Media;

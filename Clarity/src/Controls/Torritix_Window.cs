@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
-using System.Windows.Controls;
 using System.Runtime.InteropServices;
 using System.Windows.Media;
 

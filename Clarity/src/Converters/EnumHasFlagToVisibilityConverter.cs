@@ -5,7 +5,6 @@
 namespace Torritix.Clarity.Converters
 {
     using System;
-    using System.Windows;
     using System.Windows.Data;
     using System.Windows.Markup;
 

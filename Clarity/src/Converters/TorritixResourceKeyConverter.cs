@@ -7,7 +7,6 @@ namespace Torritix.Clarity.Converters
 {
     using System;
     using System.ComponentModel;
-    using System.Windows;
     using System.Windows.Markup;
     using Torritix.Clarity.Resources;
 

@@ -529,7 +529,7 @@ namespace Torritix.Clarity.Controls
         /// </summary>
         public object HelpButtonCommandParameter
         {
-            get { return (object)GetValue(HelpButtonCommandParameterProperty); }
+            get { return GetValue(HelpButtonCommandParameterProperty); }
             set { SetValue(HelpButtonCommandParameterProperty, value); }
         }
 
@@ -565,7 +565,7 @@ namespace Torritix.Clarity.Controls
         /// </summary>
         public object SettingsButtonCommandParameter
         {
-            get { return (object)GetValue(SettingsButtonCommandParameterProperty); }
+            get { return GetValue(SettingsButtonCommandParameterProperty); }
             set { SetValue(SettingsButtonCommandParameterProperty, value); }
         }
 

@@ -11,7 +11,7 @@ namespace Torritix.Clarity.Controls
         /// </summary>
         public object Note
         {
-            get { return (object)GetValue(NoteProperty); }
+            get { return GetValue(NoteProperty); }
             set { SetValue(NoteProperty, value); }
         }
 

@@ -481,7 +481,7 @@ namespace Torritix.Clarity.Controls
         {
             const uint WM_SYSCOMMAND = 0x0112;
             const int SC_SIZE = 0xF000;
-            WinAPI.SendMessage(_hwnd, WM_SYSCOMMAND, (IntPtr)(long)(SC_SIZE + (int)resizeDirection), IntPtr.Zero);
+            WinAPI.SendMessage(_hwnd, WM_SYSCOMMAND, (IntPtr)(SC_SIZE + (int)resizeDirection), IntPtr.Zero);
         }
         #endregion
 

@@ -11,9 +11,9 @@ namespace Torritix.Clarity.Converters
     [ValueConversion(typeof(Enum), typeof(System.Windows.Visibility))]
     public class EnumHasFlagToVisibilityConverter : MarkupExtension, IValueConverter
     {
-        public global::System.Windows.Visibility TrueResult { get; set; }
+        public System.Windows.Visibility TrueResult { get; set; }
 
-        public global::System.Windows.Visibility FalseResult { get; set; }
+        public System.Windows.Visibility FalseResult { get; set; }
 
         public EnumHasFlagToVisibilityConverter()
             : base()

@@ -60,8 +60,7 @@ namespace Torritix.Clarity.Controls
                 SetIsUpdating(passwordBox, true);
                 // A null value becomes the empty string, so clearing the bound value clears the
                 // box.
-                string tempPwd = e.NewValue == null ? string.Empty : e.NewValue.ToString();
-                passwordBox.Password = tempPwd;
+                passwordBox.Password = e.NewValue == null ? string.Empty : e.NewValue.ToString();
                 SetIsUpdating(passwordBox, false);
             }
         }

@@ -635,8 +635,7 @@ namespace Torritix.Clarity.Controls
 
         protected override AutomationPeer OnCreateAutomationPeer()
         {
-            AutomationPeer ap = new NoOffscreenChildrenAutomationPeer(this);
-            return ap;
+            return new NoOffscreenChildrenAutomationPeer(this);
         }
 
         /// <summary>

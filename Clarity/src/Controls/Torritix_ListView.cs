@@ -256,7 +256,7 @@ namespace Torritix.Clarity.Controls
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
                 }
             }

@@ -270,7 +270,7 @@ namespace Torritix.Clarity.Controls
                         }
                     }
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
 
                 }
@@ -310,7 +310,7 @@ namespace Torritix.Clarity.Controls
                             }
                         }
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
 
                     }
@@ -502,8 +502,7 @@ namespace Torritix.Clarity.Controls
                 return IntPtr.Zero;
             }
 
-            WM wmMsg = (WM)msg;
-            switch (wmMsg)
+            switch ((WM)msg)
             {
                 case WM.GETMINMAXINFO:
                     HandleGetMinMaxInfo(wParam, lParam);
@@ -526,8 +525,7 @@ namespace Torritix.Clarity.Controls
 
             // Get the hardware monitor nearest to this window
             const uint MONITOR_DEFAULTTONEAREST = 2;
-            uint flags = MONITOR_DEFAULTTONEAREST;
-            IntPtr hMonitor = WinAPI.MonitorFromWindow(_hwnd, flags);
+            IntPtr hMonitor = WinAPI.MonitorFromWindow(_hwnd, MONITOR_DEFAULTTONEAREST);
 
             // Check if we found our monitor
             if (hMonitor != IntPtr.Zero)

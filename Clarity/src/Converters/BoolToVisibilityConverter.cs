@@ -49,7 +49,7 @@ namespace Torritix.Clarity.Converters
         {
             // Returns true only when the value equals ValueTrueResult, so with the defaults Hidden
             // converts back to false.
-            return this.ValueTrueResult.Equals(value) ? true : false;
+            return this.ValueTrueResult.Equals(value);
         }
 
         public override object ProvideValue(IServiceProvider serviceProvider)

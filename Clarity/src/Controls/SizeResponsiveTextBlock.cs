@@ -72,18 +72,18 @@ namespace Torritix.Clarity.Controls
         protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
         {
 
-            bool ApplyNext = false;
+            bool applyNext = false;
             // A limit of 0 counts as no limit. For example, MaxWidth 100 and a new width of 120
-            // set ApplyNext, and the first such change applies SecondStyle.
+            // set applyNext, and the first such change applies SecondStyle.
             if (this.MaxWidth != 0 && (sizeInfo.NewSize.Width > this.MaxWidth))
             {
-                ApplyNext = true;
+                applyNext = true;
             }
             else if (this.MaxHeight != 0 && (sizeInfo.NewSize.Height > this.MaxHeight))
             {
-                ApplyNext = true;
+                applyNext = true;
             }
-            if (ApplyNext && (_try4th == false))
+            if (applyNext && (_try4th == false))
             {
                 if (_try2nd == false)
                 {

@@ -471,19 +471,19 @@ namespace Torritix.Clarity.Controls
         /// <param name="args">Args.</param>
         private static void OnWindowHeaderTypeChanged(DependencyObject instance, DependencyPropertyChangedEventArgs args)
         {
-            Torritix_WindowHeader torritix_WindowHeader = instance as Torritix_WindowHeader;
-            if (torritix_WindowHeader != null)
+            Torritix_WindowHeader header = instance as Torritix_WindowHeader;
+            if (header != null)
             {
-                switch (torritix_WindowHeader.WindowHeaderType)
+                switch (header.WindowHeaderType)
                 {
                     case TorritixWindowHeaderType.Dark:
-                        torritix_WindowHeader.Style = Application.Current.TryFindResource("ClarityDarkWindowHeader") as Style;
+                        header.Style = Application.Current.TryFindResource("ClarityDarkWindowHeader") as Style;
                         break;
                     case TorritixWindowHeaderType.Blue:
-                        torritix_WindowHeader.Style = Application.Current.TryFindResource("ClarityBlueWindowHeader") as Style;
+                        header.Style = Application.Current.TryFindResource("ClarityBlueWindowHeader") as Style;
                         break;
                     default: // light
-                        torritix_WindowHeader.Style = Application.Current.TryFindResource("ClarityLightWindowHeader") as Style;
+                        header.Style = Application.Current.TryFindResource("ClarityLightWindowHeader") as Style;
                         break;
                 }
             }

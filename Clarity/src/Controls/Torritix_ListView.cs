@@ -97,12 +97,12 @@ namespace Torritix.Clarity.Controls
                 GridView gridView = this.View as GridView;
                 if (gridView != null && gridView.Columns != null && gridView.Columns.Count > 0)
                 {
-                    foreach (var vGridViewColumn in gridView.Columns)
+                    foreach (var column in gridView.Columns)
                     {
-                        string sortPropertyName = Torritix_ListView.GetSortPropertyName(vGridViewColumn);
+                        string sortPropertyName = Torritix_ListView.GetSortPropertyName(column);
                         if (this.SortBy == sortPropertyName)
                         {
-                            this.Sort(vGridViewColumn, this.SortDirection);
+                            this.Sort(column, this.SortDirection);
                             break;
                         }
                     }                    

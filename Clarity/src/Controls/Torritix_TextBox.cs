@@ -31,20 +31,20 @@ namespace Torritix.Clarity.Controls
         /// <param name="args"></param>
         private static void TextBoxTypeChanged(DependencyObject instance, DependencyPropertyChangedEventArgs args)
         {
-            Torritix_TextBox sridedControl = instance as Torritix_TextBox;
+            Torritix_TextBox textBox = instance as Torritix_TextBox;
 
-            if (sridedControl != null)
+            if (textBox != null)
             {
-                switch (sridedControl.TextBoxType)
+                switch (textBox.TextBoxType)
                 {
                     case TorritixTextBoxType.Standard:
-                        sridedControl.Style = Application.Current.TryFindResource("StandardTextBox") as Style;
+                        textBox.Style = Application.Current.TryFindResource("StandardTextBox") as Style;
                         break;
                     case TorritixTextBoxType.Dark:
-                        sridedControl.Style = Application.Current.TryFindResource("DarkTextBox") as Style;
+                        textBox.Style = Application.Current.TryFindResource("DarkTextBox") as Style;
                         break;
                     default:
-                        sridedControl.Style = Application.Current.TryFindResource("StandardTextBox") as Style;
+                        textBox.Style = Application.Current.TryFindResource("StandardTextBox") as Style;
                         break;
                 }
             }

@@ -72,21 +72,21 @@ namespace Torritix.Clarity.Controls
 
         private static void ToolTipTypeChanged(DependencyObject instance, DependencyPropertyChangedEventArgs args)
         {
-            Torritix_ToolTip obj = instance as Torritix_ToolTip;
-            if (obj != null)
+            Torritix_ToolTip toolTip = instance as Torritix_ToolTip;
+            if (toolTip != null)
             {
-                switch (obj.ToolTipType)
+                switch (toolTip.ToolTipType)
                 {
                     case TorritixToolTipType.Standard:
                         // TryFindResource returns null when the key is absent, and the as-cast
                         // then clears the Style.
-                        obj.Style = Application.Current.TryFindResource("StandardToolTip") as Style;
+                        toolTip.Style = Application.Current.TryFindResource("StandardToolTip") as Style;
                         break;
                     case TorritixToolTipType.Dark:
-                        obj.Style = Application.Current.TryFindResource("DarkToolTip") as Style;
+                        toolTip.Style = Application.Current.TryFindResource("DarkToolTip") as Style;
                         break;
                     default:
-                        obj.Style = Application.Current.TryFindResource("StandardToolTip") as Style;
+                        toolTip.Style = Application.Current.TryFindResource("StandardToolTip") as Style;
                         break;
                 }
             }

@@ -115,7 +115,7 @@ namespace Torritix.Clarity.Controls
         {
             this.ShowInTaskbar = true;
             WindowStackId = Guid.NewGuid().ToString();
-            this.SizeChanged += new SizeChangedEventHandler(HandelSizeChanged);
+            this.SizeChanged += new SizeChangedEventHandler(HandleSizeChanged);
             IsClosing = false;
             IsModal = false;
             this.Style = System.Windows.Application.Current.TryFindResource("ClarityLightWindow") as Style;
@@ -376,7 +376,7 @@ namespace Torritix.Clarity.Controls
 
         // mechanism to make this window manual size grip sized based on the size of the operating and the bounds of bound elements.
         // apply the "auto shrink" if enabled.
-        private void HandelSizeChanged(object sender, SizeChangedEventArgs e)
+        private void HandleSizeChanged(object sender, SizeChangedEventArgs e)
         {
             if (!AutoShrinkToDisplaySize)
             {
@@ -531,14 +531,14 @@ namespace Torritix.Clarity.Controls
             if (hMonitor != IntPtr.Zero)
             {
                 // Set the monitor info structure - we are interested in the working area and the active monitor bounding rectangle
-                MONITORINFO mInfo = WinAPI.GetMonitorInfo(hMonitor);
+                MONITORINFO monitorInfo = WinAPI.GetMonitorInfo(hMonitor);
 
                 // Initialize some convenience rect objects for the work area and the bounding rect
-                RECT wStruct = mInfo.rcWork, mStruct = mInfo.rcMonitor;
-                mmi.ptMaxPosition.x = Math.Abs(wStruct.Left - mStruct.Left);
-                mmi.ptMaxPosition.y = Math.Abs(wStruct.Top - mStruct.Top);
-                mmi.ptMaxSize.x = Math.Abs(wStruct.Right - wStruct.Left);
-                mmi.ptMaxSize.y = Math.Abs(wStruct.Bottom - wStruct.Top);
+                RECT workArea = monitorInfo.rcWork, monitorArea = monitorInfo.rcMonitor;
+                mmi.ptMaxPosition.x = Math.Abs(workArea.Left - monitorArea.Left);
+                mmi.ptMaxPosition.y = Math.Abs(workArea.Top - monitorArea.Top);
+                mmi.ptMaxSize.x = Math.Abs(workArea.Right - workArea.Left);
+                mmi.ptMaxSize.y = Math.Abs(workArea.Bottom - workArea.Top);
             }
 
             Marshal.StructureToPtr(mmi, lParam, true);

@@ -41,8 +41,8 @@ namespace Torritix.Clarity.Converters
         {
             // System.Convert.ToBoolean turns null into false and parses "True" or "False" strings;
             // other strings throw FormatException.
-            bool flag = System.Convert.ToBoolean(value);
-            return flag ? this.ValueTrueResult : this.ValueFalseResult;
+            bool boolValue = System.Convert.ToBoolean(value);
+            return boolValue ? this.ValueTrueResult : this.ValueFalseResult;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)

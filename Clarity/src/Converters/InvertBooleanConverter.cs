@@ -23,9 +23,9 @@ namespace Torritix.Clarity.Converters
         {
             // A null or non-boolean value yields Binding.DoNothing, so the binding leaves its
             // target unchanged rather than receiving a wrong value.
-            bool? flag = value as bool?;
-            if (flag.HasValue)
-                return !flag.Value;
+            bool? boolValue = value as bool?;
+            if (boolValue.HasValue)
+                return !boolValue.Value;
             else
                 return Binding.DoNothing;
         }

@@ -64,11 +64,11 @@ namespace Torritix.Clarity.Converters
                 {
                     // Asks the context for the value serializer registered for Type, which writes the
                     // key's type as XAML names it: the key becomes {x:Static Type.ResourceId}.
-                    ValueSerializer valueSerializerFor = serializerContext.GetValueSerializerFor(typeof(Type));
-                    if (valueSerializerFor != null)
+                    ValueSerializer typeSerializer = serializerContext.GetValueSerializerFor(typeof(Type));
+                    if (typeSerializer != null)
                     {
                         TorritixResourceKey key = (TorritixResourceKey)value;
-                        return new StaticExtension(valueSerializerFor.ConvertToString(key.TypeInTargetAssembly, serializerContext) + "." + key.ResourceId);
+                        return new StaticExtension(typeSerializer.ConvertToString(key.TypeInTargetAssembly, serializerContext) + "." + key.ResourceId);
                     }
                 }
             }

@@ -220,7 +220,7 @@ namespace Torritix.Clarity.Controls
             base.OnClosed(e);
         }
 
-        public bool? ShowDialog()
+        public new bool? ShowDialog()
         {
             return ShowDialog(String.Empty);
         }
@@ -245,7 +245,7 @@ namespace Torritix.Clarity.Controls
         /// </summary>
         /// <param name="owner">A Torritix_Window owner</param>
         /// <returns>A bool?</returns>
-        public new bool? ShowDialog(Torritix_Window owner)
+        public bool? ShowDialog(Torritix_Window owner)
         {
             IsModal = true;
 

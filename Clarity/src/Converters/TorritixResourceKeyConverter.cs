@@ -12,9 +12,6 @@ namespace Torritix.Clarity.Converters
 
     internal class TorritixResourceKeyConverter : TypeConverter
     {
-
-        // Methods
-
         public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
         {
             // A null source type throws instead of being passed on to the base check.

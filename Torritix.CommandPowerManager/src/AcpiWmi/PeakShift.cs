@@ -12,7 +12,6 @@ using System.Collections.Generic;
 using System.Text;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
-using System.Diagnostics.CodeAnalysis;
 
 namespace Torritix.CommandPowerManager.AcpiWmi
 {

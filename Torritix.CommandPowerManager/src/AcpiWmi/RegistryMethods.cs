@@ -1,6 +1,5 @@
 namespace Torritix.CommandPowerManager.AcpiWmi
 {
-    using System;
     using Torritix.CommandPowerManager.Utilities;
     using Microsoft.Win32;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Management;
-using Torritix.CommandPowerManager.AcpiWmi;
 using Torritix.CommandPowerManager.Utilities;
 
 namespace Torritix.CommandPowerManager.Wmi

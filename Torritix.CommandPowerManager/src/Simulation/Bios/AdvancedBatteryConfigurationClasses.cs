@@ -11,7 +11,6 @@
 namespace Torritix.CommandPowerManager.Simulation.Bios
 {
     using System;
-    using System.Xml;
     using System.Xml.Serialization;
     using System.ComponentModel;
     using System.Collections.Generic;

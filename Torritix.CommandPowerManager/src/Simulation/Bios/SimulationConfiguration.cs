@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Xml.Serialization;
 using System.Xml;
 using Torritix.CommandPowerManager.Utilities;
-using Torritix.CommandPowerManager.AcpiWmi;
 
 namespace Torritix.CommandPowerManager.Simulation.Bios
 {

@@ -10,7 +10,6 @@
 namespace Torritix.CommandPowerManager.Simulation.Bios
 {
     using System.ComponentModel;
-    using System.Xml;
     using System.Xml.Serialization;
 
     [Browsable(true)]

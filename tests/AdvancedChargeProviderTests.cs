@@ -56,8 +56,8 @@ namespace Torritix.CommandPowerManager.Tests
                 AdvBatteryConfiguration kept = simulator.Load().AdvBatteryConfig;
                 WorkingHours monday = kept.MondayWorkingHours;
                 WorkingHours saturday = kept.SaturdayWorkingHours;
-                Assert.Equal(new object[] { true, "8", 30, "8", 15 }, new object[] { monday.WorkingMode, monday.BODHour, monday.BODMinuteshCode, monday.WPHour, monday.WPMinuteshCode });
-                Assert.Equal(new object[] { true, "22", 0, "8", 0 }, new object[] { saturday.WorkingMode, saturday.BODHour, saturday.BODMinuteshCode, saturday.WPHour, saturday.WPMinuteshCode });
+                Assert.Equal(new object[] { true, "8", 30, "8", 15 }, new object[] { monday.WorkingMode, monday.BODHour, monday.BODMinutesCode, monday.WPHour, monday.WPMinutesCode });
+                Assert.Equal(new object[] { true, "22", 0, "8", 0 }, new object[] { saturday.WorkingMode, saturday.BODHour, saturday.BODMinutesCode, saturday.WPHour, saturday.WPMinutesCode });
                 Assert.False(kept.SundayWorkingHours.WorkingMode);
             }
         }
@@ -79,7 +79,7 @@ namespace Torritix.CommandPowerManager.Tests
 
                 provider.ChangeSettings(new List<AdvancedChargeSetting> { monday });
 
-                List<BatteryConfig> kept = simulator.Load().Batteries.items;
+                List<BatteryConfig> kept = simulator.Load().Batteries.Items;
                 Assert.Equal(new object[] { SimChargeMode.CustomMode, 50, 90, SimChargeMode.ExpressCharge },
                     new object[] { kept[0].ChargeMode, kept[0].CustomParameters.Start, kept[0].CustomParameters.Stop, kept[1].ChargeMode });
                 Assert.True(simulator.Load().AdvBatteryConfig.MondayWorkingHours.WorkingMode);
@@ -95,11 +95,11 @@ namespace Torritix.CommandPowerManager.Tests
 
                 provider.IsActive = true;
                 Assert.True(provider.IsActive);
-                Assert.All(simulator.Load().Batteries.items, battery => Assert.Equal(SimChargeMode.AdvancedChargingMode, battery.ChargeMode));
+                Assert.All(simulator.Load().Batteries.Items, battery => Assert.Equal(SimChargeMode.AdvancedChargingMode, battery.ChargeMode));
 
                 provider.IsActive = false;
                 Assert.False(provider.IsActive);
-                Assert.All(simulator.Load().Batteries.items, battery => Assert.Equal(SimChargeMode.StandardCharge, battery.ChargeMode));
+                Assert.All(simulator.Load().Batteries.Items, battery => Assert.Equal(SimChargeMode.StandardCharge, battery.ChargeMode));
             }
         }
 

@@ -64,12 +64,12 @@ namespace Torritix.CommandPowerManager.Tests
 
                 battery.SaveBatteryChargeMode(option);
 
-                Sim.BatteryConfig saved = system.Simulator.Load().Batteries.items.Single(b => b.Id == 1);
+                Sim.BatteryConfig saved = system.Simulator.Load().Batteries.Items.Single(b => b.Id == 1);
                 Assert.Equal(Sim.BatteryChargeMode.CustomMode, saved.ChargeMode);
                 Assert.Equal(new[] { 50, 90 }, new[] { saved.CustomParameters.Start, saved.CustomParameters.Stop });
                 CustomChargeModeOption inForce = (CustomChargeModeOption)battery.ChargeMode;
                 Assert.Equal(new[] { 50, 90 }, new[] { inForce.Start, inForce.Stop });
-                Assert.Equal(Sim.BatteryChargeMode.StandardCharge, system.Simulator.Load().Batteries.items.Single(b => b.Id == 2).ChargeMode);
+                Assert.Equal(Sim.BatteryChargeMode.StandardCharge, system.Simulator.Load().Batteries.Items.Single(b => b.Id == 2).ChargeMode);
             }
         }
 

@@ -52,14 +52,14 @@ namespace Torritix.CommandPowerManager.Tests
                 DataAbstractor bios = new DataAbstractor();
 
                 Call(bios, ChargeMode(BatteryChargingModeEnum.AdvancedCharge), ByteMapper.StructToBytes(new AdvancedChargeMode().ToStruct()));
-                Assert.Equal(BatteryChargeMode.StandardCharge, simulator.Load().Batteries.items[0].ChargeMode);
+                Assert.Equal(BatteryChargeMode.StandardCharge, simulator.Load().Batteries.Items[0].ChargeMode);
 
                 byte[] answer = Call(bios, new DA_CALL_STANDARD_INTERFACE { Class = 1, Selector = 0, cbArg1 = 0x375, cbRes1 = uint.MaxValue });
 
                 Assert.Equal(0u, ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(answer, 0).cbRes1);
                 BiosSimulationConfig kept = simulator.Load();
                 Assert.True(kept.AdvBatteryConfig.Enabled);
-                Assert.All(kept.Batteries.items, battery => Assert.Equal(BatteryChargeMode.AdvancedChargingMode, battery.ChargeMode));
+                Assert.All(kept.Batteries.Items, battery => Assert.Equal(BatteryChargeMode.AdvancedChargingMode, battery.ChargeMode));
             }
         }
 

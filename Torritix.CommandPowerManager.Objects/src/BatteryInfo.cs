@@ -288,7 +288,7 @@ namespace Torritix.CommandPowerManager.Objects
             {
                 return false;
             }
-            return simulation == null || simulation.Batteries.items.Exists(b => b.Id == table.BatteryNumber && b.Health != Sim.BatteryHealthState.NotSet);
+            return simulation == null || simulation.Batteries.Items.Exists(b => b.Id == table.BatteryNumber && b.Health != Sim.BatteryHealthState.NotSet);
         }
 
         /// <summary>

@@ -32,7 +32,7 @@ namespace Torritix.CommandPowerManager.Tests
         internal Simulator(Action<BiosSimulationConfig> configure, params BatteryConfig[] batteries)
         {
             BiosSimulationConfig config = new BiosSimulationConfig();
-            config.Batteries.items.AddRange(batteries.Length > 0 ? batteries : new[] { Battery(1), Battery(2) });
+            config.Batteries.Items.AddRange(batteries.Length > 0 ? batteries : new[] { Battery(1), Battery(2) });
             configure?.Invoke(config);
 
             _folder = Path.Combine(Path.GetTempPath(), "cpm-sim-" + Guid.NewGuid().ToString("N"));

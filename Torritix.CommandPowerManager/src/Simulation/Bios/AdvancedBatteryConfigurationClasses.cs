@@ -36,63 +36,63 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             {
                 WorkingMode = true,
                 BODHour = "21",
-                BODMinuteshCode = 30,
+                BODMinutesCode = 30,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
 
             this.MondayWorkingHours = new WorkingHours()
             {
                 WorkingMode = false,
                 BODHour = "1",
-                BODMinuteshCode = 30,
+                BODMinutesCode = 30,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
 
             this.TuesdayWorkingHours = new WorkingHours()
             {
                 WorkingMode = true,
                 BODHour = "11",
-                BODMinuteshCode = 30,
+                BODMinutesCode = 30,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
 
             this.WednesdayWorkingHours = new WorkingHours()
             {
                 WorkingMode = true,
                 BODHour = "12",
-                BODMinuteshCode = 30,
+                BODMinutesCode = 30,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
 
             this.ThursdayWorkingHours = new WorkingHours()
             {
                 WorkingMode = false,
                 BODHour = "22",
-                BODMinuteshCode = 45,
+                BODMinutesCode = 45,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
 
             this.FridayWorkingHours = new WorkingHours()
             {
                 WorkingMode = true,
                 BODHour = "23",
-                BODMinuteshCode = 30,
+                BODMinutesCode = 30,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
 
             this.SaturdayWorkingHours = new WorkingHours()
             {
                 WorkingMode = true,
                 BODHour = "2",
-                BODMinuteshCode = 0,
+                BODMinutesCode = 0,
                 WPHour = "11",
-                WPMinuteshCode = 30
+                WPMinutesCode = 30
             };
         }
 
@@ -213,7 +213,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         /// </summary>
         [Browsable(false)]
         [System.Xml.Serialization.XmlAttribute("BODMinutes")]
-        public int BODMinuteshCode
+        public int BODMinutesCode
         {
             get;
             set;
@@ -224,26 +224,26 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         {
             // The cast does no validation. An integer with no matching Minutes member still
             // converts, and it shows as its bare number.
-            get { return (Minutes)BODMinuteshCode; }
-            set { BODMinuteshCode = (int)value; }
+            get { return (Minutes)BODMinutesCode; }
+            set { BODMinutesCode = (int)value; }
         }
 
         [System.Xml.Serialization.XmlAttribute("WPMinutes")]
         [Browsable(false)]
-        public int WPMinuteshCode
+        public int WPMinutesCode
         {
             get;
             set;
         }
 
         /// <summary>
-        /// Same int-code wrapper pattern as BODMinutes, here over WPMinuteshCode.
+        /// Same int-code wrapper pattern as BODMinutes, here over WPMinutesCode.
         /// </summary>
         [XmlIgnore]
         public Minutes WPMinutes
         {
-            get { return (Minutes)WPMinuteshCode; }
-            set { WPMinuteshCode = (int)value; }
+            get { return (Minutes)WPMinutesCode; }
+            set { WPMinutesCode = (int)value; }
         }
     }
 
@@ -643,8 +643,8 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 // Generate a string of the format param1Value,param2Value,param3Value,..., etc.
                 return string.Format("{0},{1},{2},{3},{4}", 
                     p.WorkingMode, 
-                    p.BODHour, p.BODMinuteshCode, 
-                    p.WPHour, p.WPMinuteshCode);
+                    p.BODHour, p.BODMinutesCode, 
+                    p.WPHour, p.WPMinutesCode);
             }
 
             // This conversion is for Peak Shift Configuration

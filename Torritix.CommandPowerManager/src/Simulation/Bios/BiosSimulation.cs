@@ -330,8 +330,8 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 workperiod = 0;
                 return;
             }
-            bod = EncodeTimeSetting(workinghours.BODMinuteshCode, Convert.ToInt32(workinghours.BODHour));
-            workperiod = EncodeTimeSetting(workinghours.WPMinuteshCode, Convert.ToInt32(workinghours.WPHour));
+            bod = EncodeTimeSetting(workinghours.BODMinutesCode, Convert.ToInt32(workinghours.BODHour));
+            workperiod = EncodeTimeSetting(workinghours.WPMinutesCode, Convert.ToInt32(workinghours.WPHour));
         }
 
         /// <summary>
@@ -346,20 +346,20 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
             if (bod == 0 && workperiod == 0)
             {
-                workinghours.BODMinuteshCode = 0;
+                workinghours.BODMinutesCode = 0;
                 workinghours.BODHour = "00";
-                workinghours.WPMinuteshCode = 0;
+                workinghours.WPMinutesCode = 0;
                 workinghours.WPHour = "00";
                 workinghours.WorkingMode = false;
             }
             else
             {
                 string[] result = DecodeTimeSetting(bod).Split(new char[] { '|' });
-                workinghours.BODMinuteshCode = Convert.ToInt32(result[0]);
+                workinghours.BODMinutesCode = Convert.ToInt32(result[0]);
                 workinghours.BODHour = result[1];
 
                 result = DecodeTimeSetting(workperiod).Split(new char[] { '|' });
-                workinghours.WPMinuteshCode = Convert.ToInt32(result[0]);
+                workinghours.WPMinutesCode = Convert.ToInt32(result[0]);
                 workinghours.WPHour = result[1];
                 workinghours.WorkingMode = true;
             }
@@ -561,7 +561,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 DA_CALL_BATTERY_INFORMATION_HEADER batteryInfo = ByteMapper.BytesToStruct<DA_CALL_BATTERY_INFORMATION_HEADER>(interfaceBuffer, 0);
                 byte[] response;
 
-                BatteryConfig batteryData = _biosSimulationData.Batteries.items.Where(battery => battery.Id == batteryInfo.BatteryNumber).DefaultIfEmpty(null).First();
+                BatteryConfig batteryData = _biosSimulationData.Batteries.Items.Where(battery => battery.Id == batteryInfo.BatteryNumber).DefaultIfEmpty(null).First();
 
                 if (batteryData != null)
                 {
@@ -594,7 +594,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 if (headerInfo.Command == 0x00)
                 {
                     // update charge mode configuration only
-                    foreach (BatteryConfig batteryData in _biosSimulationData.Batteries.items)
+                    foreach (BatteryConfig batteryData in _biosSimulationData.Batteries.Items)
                     {
                         if (batteryData.Id == headerInfo.BatteryNumber || headerInfo.BatteryNumber == 0)
                         {
@@ -721,14 +721,14 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                 }
 
                 // Fetch previous state
-                int previousBatteries = previousData.Batteries.items.Count(batt => batt.Health == BatteryHealthState.NotSet);
+                int previousBatteries = previousData.Batteries.Items.Count(batt => batt.Health == BatteryHealthState.NotSet);
                 
                 // Fetch new state
-                int currentBatteries = _biosSimulationData.Batteries.items.Count(batt => batt.Health == BatteryHealthState.NotSet);
+                int currentBatteries = _biosSimulationData.Batteries.Items.Count(batt => batt.Health == BatteryHealthState.NotSet);
                 
                 // Determine how many batteries are in each state
-                int configuredBatteryCount = previousData.Batteries.items.Count;
-                int newBatteryCount = _biosSimulationData.Batteries.items.Count;
+                int configuredBatteryCount = previousData.Batteries.Items.Count;
+                int newBatteryCount = _biosSimulationData.Batteries.Items.Count;
 
                 // Raise events when appropriate
                 // more batteries with health NotSet or fewer batteries == Battery Removed
@@ -761,7 +761,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         {
             DA_CALL_BATTERY_PROPERTY_HEADER chargemode = ByteMapper.BytesToStruct<DA_CALL_BATTERY_PROPERTY_HEADER>(interfaceBuffer, 0);
 
-            BatteryConfig batteryData = _biosSimulationData.Batteries.items.Where(battery => battery.Id == chargemode.BatteryNumber).DefaultIfEmpty(null).First();
+            BatteryConfig batteryData = _biosSimulationData.Batteries.Items.Where(battery => battery.Id == chargemode.BatteryNumber).DefaultIfEmpty(null).First();
 
             if (batteryData != null)
             {
@@ -789,7 +789,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         {
             DA_CALL_BATTERY_LOCATION_HEADER location = ByteMapper.BytesToStruct<DA_CALL_BATTERY_LOCATION_HEADER>(interfaceBuffer, 0);
 
-            BatteryConfig batteryData = _biosSimulationData.Batteries.items.Where(battery => battery.Id == location.BatteryNumber).DefaultIfEmpty(null).First();
+            BatteryConfig batteryData = _biosSimulationData.Batteries.Items.Where(battery => battery.Id == location.BatteryNumber).DefaultIfEmpty(null).First();
 
             if (batteryData != null)
             {
@@ -805,7 +805,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         {
             DA_CALL_BATTERY_PROPERTY_HEADER property = ByteMapper.BytesToStruct<DA_CALL_BATTERY_PROPERTY_HEADER>(interfaceBuffer, 0);
 
-            BatteryConfig batteryData = _biosSimulationData.Batteries.items.Where(battery => battery.Id == property.BatteryNumber).DefaultIfEmpty(null).First();
+            BatteryConfig batteryData = _biosSimulationData.Batteries.Items.Where(battery => battery.Id == property.BatteryNumber).DefaultIfEmpty(null).First();
 
             if (batteryData != null)
             {
@@ -836,7 +836,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         {
             DA_CALL_BATTERY_CAPABILITY_HEADER capability = ByteMapper.BytesToStruct<DA_CALL_BATTERY_CAPABILITY_HEADER>(interfaceBuffer, 0);
 
-            BatteryConfig batteryData = _biosSimulationData.Batteries.items.Where(battery => battery.Id == capability.BatteryNumber).DefaultIfEmpty(null).First();
+            BatteryConfig batteryData = _biosSimulationData.Batteries.Items.Where(battery => battery.Id == capability.BatteryNumber).DefaultIfEmpty(null).First();
 
             if (batteryData != null)
             {
@@ -1061,7 +1061,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                         {
                             newSetting = BatteryChargeMode.AdvancedChargingMode;
                         }
-                        foreach (BatteryConfig batteryData in _biosSimulationData.Batteries.items)
+                        foreach (BatteryConfig batteryData in _biosSimulationData.Batteries.Items)
                         {
                             batteryData.ChargeMode = newSetting;
                         }

@@ -15,7 +15,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         public string FilePath = String.Empty;
 
         [XmlAttribute("Type")]
-        public string type = "BatteryInformation";
+        public string Type = "BatteryInformation";
 
         [XmlElement("Batteries")]
         public BatteryList Batteries = new BatteryList();
@@ -43,7 +43,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
     public class BatteryList
     {
         [XmlElement("Battery")]
-        public List<BatteryConfig> items = new List<BatteryConfig>();
+        public List<BatteryConfig> Items = new List<BatteryConfig>();
     }
 
     
@@ -209,7 +209,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
     public class ChargeModeOptionList
     {
         [XmlElement("ChargeMode")]
-        public List<ChargeModeOption> items = new List<ChargeModeOption>();
+        public List<ChargeModeOption> Items = new List<ChargeModeOption>();
     }
     public class ChargeModeOption
     {
@@ -271,7 +271,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
        }
 
         [XmlElement("RemoteBIOSUpdateSuppoerted")]
-        public bool RemoteBIOSUpdateSuppoerted { get; set; }
+        public bool RemoteBIOSUpdateSupported { get; set; }
 
         [XmlElement("ACPIWMISupported")]
         public bool ACPIWMISupported { get; set; }
@@ -409,7 +409,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         }
 
         [XmlIgnore]
-        public string _message { get; set; }
+        public string MessageText { get; set; }
 
         [XmlElement("CDataElement")]
         [Browsable(false)]
@@ -418,11 +418,11 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             get
             {
                 XmlDocument xmldoc = new XmlDocument();
-                return xmldoc.CreateCDataSection(_message);
+                return xmldoc.CreateCDataSection(MessageText);
             }
             set
             {
-                _message = value.Value;
+                MessageText = value.Value;
             }
         }
 

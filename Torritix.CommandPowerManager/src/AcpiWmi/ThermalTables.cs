@@ -25,7 +25,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             get { return (SupportedThermalModes != ThermalTableModes.None); }
         }
 
-        public Nullable<bool> isAACGlobal { get; set; }
+        public Nullable<bool> IsAACGlobal { get; set; }
         public Nullable<bool> AACGlobalEnabled { get; set; }
         public bool AACSupported { get; set; }
         public FanFailureModes FanFailureMode { get; set; }
@@ -44,7 +44,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             AACUSTTSpecificThermalModes = ThermalTableModes.None;
             AACSupported = false;
             AACSupportedThermalModes = ThermalTableModes.None;
-            isAACGlobal = null;
+            IsAACGlobal = null;
             AACGlobalEnabled = null;
             FanFailureMode = FanFailureModes.None;
             Error = ErrorEnum.Unknown;

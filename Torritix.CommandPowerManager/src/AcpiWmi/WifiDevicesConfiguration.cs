@@ -28,7 +28,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 
         private const int MINIMUM_WIFI_DEVICES_CONFIGURATION_BUFFER_SIZE = 36;
 
-        public uint byteArrayToUInt(byte[] bytes)
+        public uint ByteArrayToUInt(byte[] bytes)
         {
             uint value = BitConverter.ToUInt32(bytes, 0);
             return (value);
@@ -52,7 +52,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                 RawBufferData = wifiDevicesConfigurationBuffer;
                 Error = (ErrorEnum)ifaceBuffer.cbRes1;
                 var byteList = BitConverter.GetBytes(ifaceBuffer.cbRes2);
-                CurrentSystemInfo = (WifiDevicesInfo)byteArrayToUInt(byteList);
+                CurrentSystemInfo = (WifiDevicesInfo)ByteArrayToUInt(byteList);
             }
         }
 

@@ -86,25 +86,25 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                 return;
             }
 
-            DA_CALL_STANDARD_INTERFACE temp = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(keyboardIlluminationBuffer, 0);
+            DA_CALL_STANDARD_INTERFACE interfaceData = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(keyboardIlluminationBuffer, 0);
 
             this.RawBufferData = keyboardIlluminationBuffer;
 
-            this.Error = (ErrorEnum)temp.cbRes1;
-            byte[] newDATemp = BitConverter.GetBytes(temp.cbRes2);
+            this.Error = (ErrorEnum)interfaceData.cbRes1;
+            byte[] configurationBytes = BitConverter.GetBytes(interfaceData.cbRes2);
 
             // Check that buffer has fields within range
-            if (newDATemp[0] > 2)
+            if (configurationBytes[0] > 2)
             {
                 this.CurrentMode = KeyboardIlluminationConfigurationModes.Unknown;
             }
             else
             {
-                this.CurrentMode = (KeyboardIlluminationConfigurationModes)newDATemp[0];
+                this.CurrentMode = (KeyboardIlluminationConfigurationModes)configurationBytes[0];
             }
 
-            this.AutomaticModeThreshold = newDATemp[1];
-            this.AmbientLightLevel = newDATemp[2];
+            this.AutomaticModeThreshold = configurationBytes[1];
+            this.AmbientLightLevel = configurationBytes[2];
         }
 
         /// <summary>

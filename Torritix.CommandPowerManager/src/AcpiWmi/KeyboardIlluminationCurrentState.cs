@@ -104,21 +104,21 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                 return;
             }
 
-            DA_CALL_KEYBOARD_ILLUMINATION_STATE temp = ByteMapper.BytesToStruct<DA_CALL_KEYBOARD_ILLUMINATION_STATE>(keyboardIlluminationBuffer, 0);
+            DA_CALL_KEYBOARD_ILLUMINATION_STATE interfaceData = ByteMapper.BytesToStruct<DA_CALL_KEYBOARD_ILLUMINATION_STATE>(keyboardIlluminationBuffer, 0);
 
             this.RawBufferData = keyboardIlluminationBuffer;
 
-            this.Error = (ErrorEnum)temp.cbRes1;
-            this.Mode = (KeyboardIlluminationModes)temp.CurrentMode;
-            this.Triggers = (KeyboardIlluminationTriggers)temp.ActiveTriggers;
+            this.Error = (ErrorEnum)interfaceData.cbRes1;
+            this.Mode = (KeyboardIlluminationModes)interfaceData.CurrentMode;
+            this.Triggers = (KeyboardIlluminationTriggers)interfaceData.ActiveTriggers;
             byte timeoutValueMask = 0x3F; // 0b0011 1111
-            this.TimeoutValue = temp.Timeout & timeoutValueMask;
+            this.TimeoutValue = interfaceData.Timeout & timeoutValueMask;
 
             byte timeoutUnitsMask = 0xC0; // 0b1100 0000
-            this.TimeoutUnit = (KeyboardIlluminationCurrentModeUnits)(temp.Timeout & timeoutUnitsMask);
-            this.AlsThreshold = temp.CurrentALSThreshold;
-            this.AlsReading = temp.CurrentALSReading;
-            this.LightLevel = temp.LightLevel;
+            this.TimeoutUnit = (KeyboardIlluminationCurrentModeUnits)(interfaceData.Timeout & timeoutUnitsMask);
+            this.AlsThreshold = interfaceData.CurrentALSThreshold;
+            this.AlsReading = interfaceData.CurrentALSReading;
+            this.LightLevel = interfaceData.LightLevel;
         }
 
         /// <summary>

@@ -130,27 +130,27 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                 return;
             }
 
-            DA_CALL_KEYBOARD_ILLUMINATION_FEATURE_INFORMATION temp = ByteMapper.BytesToStruct<DA_CALL_KEYBOARD_ILLUMINATION_FEATURE_INFORMATION>(keyboardIlluminationBuffer, 0);
+            DA_CALL_KEYBOARD_ILLUMINATION_FEATURE_INFORMATION interfaceData = ByteMapper.BytesToStruct<DA_CALL_KEYBOARD_ILLUMINATION_FEATURE_INFORMATION>(keyboardIlluminationBuffer, 0);
 
             this.RawBufferData = keyboardIlluminationBuffer;
 
-            this.Error = (ErrorEnum)temp.cbRes1;
-            this.Modes = (KeyboardIlluminationModes)temp.SupportedModes;
-            if (temp.IlluminationType > 2)
+            this.Error = (ErrorEnum)interfaceData.cbRes1;
+            this.Modes = (KeyboardIlluminationModes)interfaceData.SupportedModes;
+            if (interfaceData.IlluminationType > 2)
             {
                 this.IlluminationType = KeyboardIlluminationType.FutureUse;
             }
             else
             {
-                this.IlluminationType = (KeyboardIlluminationType)temp.IlluminationType;
+                this.IlluminationType = (KeyboardIlluminationType)interfaceData.IlluminationType;
             }
-            this.Triggers = (KeyboardIlluminationTriggers)temp.SupportedTriggers;
-            this.TimeoutUnits = (KeyboardIlluminationTimeoutUnits)temp.SupportedTimeoutUnits;
-            this.Levels = temp.LightLevels;
-            this.MaximumSeconds = temp.MaximumSeconds;
-            this.MaximumMinutes = temp.MaximumMinutes;
-            this.MaximumHours = temp.MaximumHours;
-            this.MaximumDays = temp.MaximumDays;
+            this.Triggers = (KeyboardIlluminationTriggers)interfaceData.SupportedTriggers;
+            this.TimeoutUnits = (KeyboardIlluminationTimeoutUnits)interfaceData.SupportedTimeoutUnits;
+            this.Levels = interfaceData.LightLevels;
+            this.MaximumSeconds = interfaceData.MaximumSeconds;
+            this.MaximumMinutes = interfaceData.MaximumMinutes;
+            this.MaximumHours = interfaceData.MaximumHours;
+            this.MaximumDays = interfaceData.MaximumDays;
         }
 
         /// <summary>

@@ -229,7 +229,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                 if ((configOffset >= _rawBufferData.Length) || ((configOffset + configStructSize) > _rawBufferData.Length))
                 {
                     // the buffer does not have the required settings
-                    string strErrStr = String.Format("The buffer offset ({0}) and target buffer size ({1}) are greater than the size of the source buffer ({2}).",
+                    string errorText = String.Format("The buffer offset ({0}) and target buffer size ({1}) are greater than the size of the source buffer ({2}).",
                         configOffset,
                         configStructSize,
                         _rawBufferData.Length);
@@ -240,7 +240,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                     // warning is logged and the method returns with Error still zero and the
                     // settings at their defaults.
                     Utilities.Logger.TryWriteLogText(
-                        strErrStr,
+                        errorText,
                         EventLogEntryType.Warning,
                         "SYS-PS01");
 

@@ -8,8 +8,8 @@ namespace Torritix.CommandPowerManager.AcpiWmi
         public static string ReadValue(string path, string defval)
         {
             string val = defval;
-            SystemRegistry REG = new SystemRegistry();
-            object regVal = REG.GetRegValue(path, null);
+            SystemRegistry registry = new SystemRegistry();
+            object regVal = registry.GetRegValue(path, null);
             if (regVal == null)
             {
                 return defval;
@@ -23,27 +23,27 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 
         public static void SaveValue(string valuePath, string value, RegistryValueDataType dataType)
         {
-            SystemRegistry REG = new SystemRegistry();
+            SystemRegistry registry = new SystemRegistry();
             string regkey = valuePath;
 
             if (dataType == RegistryValueDataType.StringValue)
             {
-                REG.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.String);
+                registry.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.String);
             }
             else if (dataType == RegistryValueDataType.IntValue)
             {
-                REG.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.DWord);
+                registry.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.DWord);
             }
             else
             {
-                REG.SetRegValue(regkey, value, RegistryValueKind.Unknown);
+                registry.SetRegValue(regkey, value, RegistryValueKind.Unknown);
             }
         }
 
         public static void RemoveValue(string path)
         {
-            SystemRegistry REG = new SystemRegistry();
-            REG.DeleteRegValue(path);
+            SystemRegistry registry = new SystemRegistry();
+            registry.DeleteRegValue(path);
         }
     }
 }

@@ -155,13 +155,13 @@ namespace Torritix.CommandPowerManager.DataAbstraction
                 case BatteryExtenderServiceAction.StartService:
                     try
                     {
-                        using (ServiceController dbs = new ServiceController())
+                        using (ServiceController serviceController = new ServiceController())
                         {
-                            dbs.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
-                            if (dbs.Status == ServiceControllerStatus.Stopped)
+                            serviceController.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
+                            if (serviceController.Status == ServiceControllerStatus.Stopped)
                             {
-                                dbs.Start(new string[1] { "DCPMCall" });
-                                dbs.WaitForStatus(ServiceControllerStatus.Running);
+                                serviceController.Start(new string[1] { "DCPMCall" });
+                                serviceController.WaitForStatus(ServiceControllerStatus.Running);
                                 result = true;
                             }
                         }
@@ -175,11 +175,11 @@ namespace Torritix.CommandPowerManager.DataAbstraction
                 case BatteryExtenderServiceAction.StopService:
                     try
                     {
-                        using (ServiceController dbs = new ServiceController())
+                        using (ServiceController serviceController = new ServiceController())
                         {
-                            dbs.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
-                            dbs.Stop();
-                            dbs.WaitForStatus(ServiceControllerStatus.Stopped);
+                            serviceController.ServiceName = BATTERY_EXTENDER_SERVICE_NAME;
+                            serviceController.Stop();
+                            serviceController.WaitForStatus(ServiceControllerStatus.Stopped);
                             result = true;
                         }
                     }
@@ -212,9 +212,9 @@ namespace Torritix.CommandPowerManager.DataAbstraction
 
                     if (value == ServiceStartType.Automatic)
                     {
-                        int delayed_start = 1;
+                        int delayedStart = 1;
                         var pathDelayedStart = String.Format(BatteryExtender.DelayStartValueServices, serviceName);
-                        reg.SetRegValue(pathDelayedStart, delayed_start, Microsoft.Win32.RegistryValueKind.DWord);
+                        reg.SetRegValue(pathDelayedStart, delayedStart, Microsoft.Win32.RegistryValueKind.DWord);
                     }
                     success = true;
                 }

@@ -168,19 +168,19 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         /// <returns>Offset that points to the start of the next SMBIOS table</returns>
         public virtual int Parse(byte[] smbiosData, int offset)
         {
-            string strErrStr;
+            string errorText;
 
             // An offset equal to the buffer length passes this check but then fails the
             // header-size check below, because any header needs at least one byte.
             if (offset > smbiosData.Length)
             {
                 // Offset is out of range
-                strErrStr = $"Offset ({offset}) out of range ({smbiosData.Length}).";
+                errorText = $"Offset ({offset}) out of range ({smbiosData.Length}).";
 
                 // Each failure is logged with its own code before throwing, and the exception
                 // carries the same text, so the log shows which check fired.
-                Utilities.Logger.TryWriteLogText(strErrStr, null, "SYS-ST1");
-                throw new Exception(strErrStr);
+                Utilities.Logger.TryWriteLogText(errorText, null, "SYS-ST1");
+                throw new Exception(errorText);
             }
 
             // Copy the start to compute the raw table length
@@ -194,10 +194,10 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             if (offset + headerLengthAndOffset > smbiosData.Length)
             {
                 // The data passed in is not even the size of an SMBIOS table header
-               strErrStr = $"An invalid byte array (byte[]) was detected. Expecting at least {(offset + headerLengthAndOffset)} byte(s); received {smbiosData.Length} bytes.";
+               errorText = $"An invalid byte array (byte[]) was detected. Expecting at least {(offset + headerLengthAndOffset)} byte(s); received {smbiosData.Length} bytes.";
 
-               Utilities.Logger.TryWriteLogText(strErrStr, null, "SYS-ST2");
-               throw new Exception(strErrStr);
+               Utilities.Logger.TryWriteLogText(errorText, null, "SYS-ST2");
+               throw new Exception(errorText);
             }
 
 
@@ -231,9 +231,9 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             else
             {
                 // Something must have failed earlier
-                strErrStr = "Error in SMBIOS tables.";
-                Utilities.Logger.TryWriteLogText(strErrStr, null, "SYS-ST3");
-                throw new Exception(strErrStr);
+                errorText = "Error in SMBIOS tables.";
+                Utilities.Logger.TryWriteLogText(errorText, null, "SYS-ST3");
+                throw new Exception(errorText);
             }
 
             // Return the new offset for the next table
@@ -264,7 +264,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             // Reads the string section as a run of null-terminated byte strings closed by one
             // extra null, and returns the offset just past that closing null.
-            StringBuilder strString = new StringBuilder();
+            StringBuilder currentString = new StringBuilder();
             // nullCount counts consecutive null bytes; any text byte resets it, and the loop stops
             // at the second null in a row. Trace for 'A','B',0,'C',0,0: "AB" is added with the
             // count at 1, "C" is added with the count at 1, then the next null finds no text, the
@@ -281,7 +281,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
                 {
                     // Each byte becomes the char with the same numeric code, so every byte maps to
                     // exactly one character and no multi-byte decoding takes place.
-                    strString.Append((char)smbiosData[offset]);
+                    currentString.Append((char)smbiosData[offset]);
                     offset++;
                     nullCount = 0;
                 }
@@ -290,11 +290,11 @@ namespace Torritix.CommandPowerManager.SmbiosTables
                 // firmware are dropped. Because slot 0 was filled at construction, the table's
                 // first string lands in slot 1, matching the 1-based indexes the table fields
                 // hold.
-                if (strString.Length > 0)
+                if (currentString.Length > 0)
                 {
                     // New string has been found
-                    _stringArray.Add(strString.ToString().Trim());
-                    strString.Clear();
+                    _stringArray.Add(currentString.ToString().Trim());
+                    currentString.Clear();
                 }
                 nullCount++;
 
@@ -457,25 +457,25 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         private string _manufacturer = string.Empty;
 
         // Chassis Type with 7th bit masked
-        private int _chassistype;
+        private int _chassisType;
 
-        private bool _lockpresent;
+        private bool _lockPresent;
 
         private string _version = string.Empty;
 
-        private string _serialnumber = string.Empty;
+        private string _serialNumber = string.Empty;
 
-        private string _assettag = string.Empty;
+        private string _assetTag = string.Empty;
 
-        private byte _bootupstate;
+        private byte _bootupState;
 
-        private byte _powersupplystate;
+        private byte _powerSupplyState;
 
-        private byte _thermalstate;
+        private byte _thermalState;
 
-        private byte _securitystatus;
+        private byte _securityStatus;
 
-        private int _numberofpowercords;
+        private int _numberOfPowerCords;
         /// <summary>
         /// Stays false unless Parse sees one of the four portable chassis codes.
         /// </summary>
@@ -498,7 +498,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _chassistype;
+                return _chassisType;
             }
         }
 
@@ -510,7 +510,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _lockpresent;
+                return _lockPresent;
             }
         }
 
@@ -533,7 +533,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _serialnumber;
+                return _serialNumber;
             }
         }
 
@@ -544,7 +544,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _assettag;
+                return _assetTag;
             }
         }
 
@@ -555,7 +555,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _bootupstate;
+                return _bootupState;
             }
         }
 
@@ -566,7 +566,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _powersupplystate;
+                return _powerSupplyState;
             }
         }
 
@@ -577,7 +577,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _thermalstate;
+                return _thermalState;
             }
         }
 
@@ -588,7 +588,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _securitystatus;
+                return _securityStatus;
             }
         }
 
@@ -600,7 +600,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             get
             {
-                return _numberofpowercords;
+                return _numberOfPowerCords;
             }
         }
         
@@ -653,7 +653,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         {
             // base.Parse must run first. It fills Strings, which the index lookups below depend
             // on, and its returned offset is what this method passes back to the caller.
-            int newoffset = base.Parse(smbiosDataBuffer, offset);
+            int newOffset = base.Parse(smbiosDataBuffer, offset);
 
             // The chassis structure is mapped from the same starting offset the header was read
             // from, not from the offset of the next table. Only the table's Length bytes are its
@@ -669,21 +669,21 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             _manufacturer = Strings[(int)tableData.Manufacturer];
             // The low seven bits hold the type and the top bit is the lock flag. Example: a raw
             // byte 0x89 gives ChassisType 9 and LockPresent true, while 0x03 gives 3 and false.
-            _chassistype = tableData.ChassisType & CHASSIS_TYPE_BITMASK;
-            _lockpresent = (tableData.ChassisType & CHASSIS_LOCK_BITMASK) == CHASSIS_LOCK_BITMASK;
+            _chassisType = tableData.ChassisType & CHASSIS_TYPE_BITMASK;
+            _lockPresent = (tableData.ChassisType & CHASSIS_LOCK_BITMASK) == CHASSIS_LOCK_BITMASK;
 
             // For a docking station (12), only the manufacturer, type and lock flag are taken. The
             // remaining fields keep their empty or zero defaults, and IsPortable stays false.
             if (ChassisType != TYPE_DOCKING_STATION)
             {
                 _version = Strings[(int)tableData.Version];
-                _serialnumber = Strings[(int)tableData.SerialNumber];
-                _assettag = Strings[(int)tableData.AssetTag];
-                _bootupstate = tableData.BootupState;
-                _powersupplystate = tableData.PowerSupplyState;
-                _thermalstate = tableData.ThermalState;
-                _securitystatus = tableData.SecurityStatus;
-                _numberofpowercords = tableData.NumberOfPowerCords;
+                _serialNumber = Strings[(int)tableData.SerialNumber];
+                _assetTag = Strings[(int)tableData.AssetTag];
+                _bootupState = tableData.BootupState;
+                _powerSupplyState = tableData.PowerSupplyState;
+                _thermalState = tableData.ThermalState;
+                _securityStatus = tableData.SecurityStatus;
+                _numberOfPowerCords = tableData.NumberOfPowerCords;
 
                 // Every code other than 8, 9, 10 and 14, including unknown ones, is treated as not
                 // portable.
@@ -701,7 +701,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
                 };
             }
 
-            return newoffset;
+            return newOffset;
         }
         #endregion
     }

@@ -200,30 +200,30 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             // Byte 0 Type
             // Byte 1 Length. Since length should at least be 18 bytes, it will 
             // include character NULLs
-            BiosInfoStruct str =
+            BiosInfoStruct tableData =
                 Utilities.ByteMapper.BytesToStruct<BiosInfoStruct>(smbiosData, offset);
 
 
             // Copy the string fields
-            Vendor = Strings[(int)str.VendorStringIndex];
+            Vendor = Strings[(int)tableData.VendorStringIndex];
             // An index past the strings found makes the List indexer throw
             // ArgumentOutOfRangeException. This happens after base.Parse has already succeeded, so
             // the header values and strings are set by then.
-            BiosVersion = Strings[(int)str.BiosVersionStringIndex];
-            BiosReleaseDate = Strings[(int)str.BiosReleaseDataStringIndex];
+            BiosVersion = Strings[(int)tableData.BiosVersionStringIndex];
+            BiosReleaseDate = Strings[(int)tableData.BiosReleaseDataStringIndex];
 
             // Copy the rest of the fields
-            BiosMajorRelease = str.BiosMajorRelease;
+            BiosMajorRelease = tableData.BiosMajorRelease;
             // The release numbers are copied as raw bytes and are not combined into a version
             // string.
-            BiosMinorRelease = str.BiosMinorRelease;
+            BiosMinorRelease = tableData.BiosMinorRelease;
 
-            BiosRomSize = str.BiosRomSize;
-            BiosCharacteristics = str.BiosCharacteristics;
-            BiosCharacteristicExtensionBytes = str.BiosCharacteristicsExtensionBytes;
-            EmbeddedControllerFirmwareMajorRelease = str.EmbeddedControllerFirmwareMajorRelease;
-            EmbeddedControllerFirmwareMinorRelease = str.EmbeddedControllerFirmwareMinorRelease;
-            BiosStartingAddressSegment = str.BiosStartingAddressSegment;
+            BiosRomSize = tableData.BiosRomSize;
+            BiosCharacteristics = tableData.BiosCharacteristics;
+            BiosCharacteristicExtensionBytes = tableData.BiosCharacteristicsExtensionBytes;
+            EmbeddedControllerFirmwareMajorRelease = tableData.EmbeddedControllerFirmwareMajorRelease;
+            EmbeddedControllerFirmwareMinorRelease = tableData.EmbeddedControllerFirmwareMinorRelease;
+            BiosStartingAddressSegment = tableData.BiosStartingAddressSegment;
 
             // The returned offset comes from base.Parse, so the caller's walk to the next table is
             // not affected by the fields read here.

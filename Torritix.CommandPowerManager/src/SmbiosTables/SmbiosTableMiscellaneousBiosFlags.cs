@@ -59,12 +59,12 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         /// <returns>Byte offeset of the next table</returns>
         public override int Parse(byte[] smbiosDataBuffer, int offset)
         {
-            int newoffset = base.Parse(smbiosDataBuffer, offset);
+            int newOffset = base.Parse(smbiosDataBuffer, offset);
 
             SMBIOS_TABLE_MISCELLANEOUS_BIOS_FLAGS tableData = Utilities.ByteMapper.BytesToStruct<SMBIOS_TABLE_MISCELLANEOUS_BIOS_FLAGS>(smbiosDataBuffer, offset);
             _features = (MiscellaneousBiosFeatureEnum)tableData.Flags0;
 
-            return newoffset;
+            return newOffset;
         }
         #endregion
     }

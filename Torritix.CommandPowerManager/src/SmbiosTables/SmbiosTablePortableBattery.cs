@@ -101,7 +101,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
         /// <returns>Byte offeset of the next table</returns>
         public override int Parse(byte[] smbiosDataBuffer, int offset)
         {
-            int newoffset = base.Parse(smbiosDataBuffer, offset);
+            int newOffset = base.Parse(smbiosDataBuffer, offset);
 
             SMBIOS_TABLE_PORTABLE_BATTERY tableData = Utilities.ByteMapper.BytesToStruct<SMBIOS_TABLE_PORTABLE_BATTERY>(smbiosDataBuffer, offset);
 
@@ -117,7 +117,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             _designCapacityMultiplier = tableData.DesignCapacityMultiplier;
             _piecePartId = GetString(tableData.OemSpecific1);
 
-            return newoffset;
+            return newOffset;
         }
         #endregion
 

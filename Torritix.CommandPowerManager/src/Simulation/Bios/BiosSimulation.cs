@@ -897,10 +897,10 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             return (UInt32)capability;
         }
 
-        private byte EncodeTimeSetting(int Minutes, int Hours)
+        private byte EncodeTimeSetting(int minutes, int hours)
         {
-            int top = (Hours % HOURS_PER_DAY) << HOUR_BIT_SHIFT;
-            int bottom = (Minutes % MINUTES_PER_HOUR) / MINUTE_INCREMENTS;
+            int top = (hours % HOURS_PER_DAY) << HOUR_BIT_SHIFT;
+            int bottom = (minutes % MINUTES_PER_HOUR) / MINUTE_INCREMENTS;
             return (byte)(top + bottom);
         }
 
@@ -912,8 +912,8 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         private string DecodeTimeSetting(byte value)
         {
             int resultMinutes = (value & MINUTE_BITMASK) * MINUTE_INCREMENTS;
-            int resultHourse = (value >> HOUR_BIT_SHIFT) & HOUR_BITMASK;
-            return resultMinutes.ToString() + "|" + resultHourse.ToString();
+            int resultHours = (value >> HOUR_BIT_SHIFT) & HOUR_BITMASK;
+            return resultMinutes.ToString() + "|" + resultHours.ToString();
         }
 
         private byte[] HexDecodeToBytes(string textHex)
@@ -997,46 +997,46 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
         private void GetThermalInformation(ref byte[] interfaceBuffer)
         {
-            DA_CALL_STANDARD_INTERFACE IF_Header = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
-            IF_Header.cbRes1 = 0;
+            DA_CALL_STANDARD_INTERFACE header = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
+            header.cbRes1 = 0;
             byte[] response = new byte[4];
             response[0] = (byte)_biosSimulationData.SystemThermalManagementConfig.SupportedThermalModes;
             response[1] = (byte)_biosSimulationData.SystemThermalManagementConfig.SupportedAACModes;
-            IF_Header.cbRes2 = BitConverter.ToUInt32(response, 0);
+            header.cbRes2 = BitConverter.ToUInt32(response, 0);
             response = new byte[4];
             response[0] = (byte)_biosSimulationData.SystemThermalManagementConfig.CurrentThermalMode;
             response[1] = Convert.ToByte(_biosSimulationData.SystemThermalManagementConfig.IndividualAACModeConfigurationSupported);
             response[2] = (byte)_biosSimulationData.SystemThermalManagementConfig.CurrentAACMode;
             response[3] = (byte)_biosSimulationData.SystemThermalManagementConfig.CurrentFanFailureMode;
-            IF_Header.cbRes3 = BitConverter.ToUInt32(response, 0);
-            byte[] outgoingPayload = ByteMapper.StructToBytes(IF_Header);
+            header.cbRes3 = BitConverter.ToUInt32(response, 0);
+            byte[] outgoingPayload = ByteMapper.StructToBytes(header);
             Buffer.BlockCopy(outgoingPayload, 0, interfaceBuffer, 0, outgoingPayload.Length);
         }
 
         private void SetThermalMode(ref byte[] interfaceBuffer)
         {
-            DA_CALL_STANDARD_INTERFACE IF_Header = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
-            IF_Header.cbRes1 = 0;
+            DA_CALL_STANDARD_INTERFACE header = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
+            header.cbRes1 = 0;
             
             // changes in SMBIOS takes effect after a reboot
-            byte[] tmpBytes = BitConverter.GetBytes(IF_Header.cbArg2);
-            ThermalMode thermalMode = (ThermalMode)tmpBytes[0];
-            ThermalMode AACMode = (ThermalMode)tmpBytes[1];
+            byte[] modeBytes = BitConverter.GetBytes(header.cbArg2);
+            ThermalMode thermalMode = (ThermalMode)modeBytes[0];
+            ThermalMode aacMode = (ThermalMode)modeBytes[1];
             lock (_biosSimulationDataLock)
             {
                 if (_biosSimulationData.SystemThermalManagementConfig.SupportedThermalModes.HasFlag(thermalMode))
                 {
                     _biosSimulationData.SystemThermalManagementConfig.CurrentThermalMode = thermalMode;
                 }
-                if (_biosSimulationData.SystemThermalManagementConfig.SupportedAACModes.HasFlag(AACMode))
+                if (_biosSimulationData.SystemThermalManagementConfig.SupportedAACModes.HasFlag(aacMode))
                 {
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Cool_Enabled = (((int)AACMode & (int)ThermalMode.Cool) > 0) ? true : false;
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Optimized_Enabled = (((int)AACMode & (int)ThermalMode.Optimized) > 0) ? true : false;
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Performance_Enabled = (((int)AACMode & (int)ThermalMode.Performance) > 0) ? true : false;
-                    _biosSimulationData.SystemThermalManagementConfig.AAC_Quiet_Enabled = (((int)AACMode & (int)ThermalMode.Quiet) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Cool_Enabled = (((int)aacMode & (int)ThermalMode.Cool) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Optimized_Enabled = (((int)aacMode & (int)ThermalMode.Optimized) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Performance_Enabled = (((int)aacMode & (int)ThermalMode.Performance) > 0) ? true : false;
+                    _biosSimulationData.SystemThermalManagementConfig.AAC_Quiet_Enabled = (((int)aacMode & (int)ThermalMode.Quiet) > 0) ? true : false;
                 }
             }
-            byte[] outgoingPayload = ByteMapper.StructToBytes(IF_Header);
+            byte[] outgoingPayload = ByteMapper.StructToBytes(header);
             Buffer.BlockCopy(outgoingPayload, 0, interfaceBuffer, 0, outgoingPayload.Length);
             this.UpdateBiosDataFile();
         }
@@ -1045,12 +1045,12 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         {
             bool success = false;
 
-            DA_CALL_STANDARD_INTERFACE iFHeader = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
+            DA_CALL_STANDARD_INTERFACE header = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(interfaceBuffer, 0);
 
             // we only support commit
-            if (iFHeader.Selector == CB_SELECT_WRITE_NON_VOLATILE_STORAGE)
+            if (header.Selector == CB_SELECT_WRITE_NON_VOLATILE_STORAGE)
             {
-                UInt32 token = iFHeader.cbArg1;
+                UInt32 token = header.cbArg1;
                 if (token == TOKEN_ADVANCED_CHARGE_MODE_ENABLE || TOKEN_ADVANCED_CHARGE_MODE_DISABLE == token)
                 {
                     lock (_biosSimulationDataLock)
@@ -1073,14 +1073,14 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
 
             if (success)
             {
-                iFHeader.cbRes1 = 0;
+                header.cbRes1 = 0;
             }
             else
             {
-                iFHeader.cbRes1 = CALLING_INTERFACE_RETURN_RESULT_ERROR;
+                header.cbRes1 = CALLING_INTERFACE_RETURN_RESULT_ERROR;
             }
 
-            byte[] rspPayload = ByteMapper.StructToBytes(iFHeader);
+            byte[] rspPayload = ByteMapper.StructToBytes(header);
             Buffer.BlockCopy(rspPayload, 0, interfaceBuffer, 0, rspPayload.Length);
 
             return success;

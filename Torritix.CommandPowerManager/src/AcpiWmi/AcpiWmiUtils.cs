@@ -85,7 +85,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 		/// </summary>
 		private void Initialize()
 		{
-			Size = (UInt32)(Marshal.SizeOf(typeof(DA_CALL_ADVANCED_CHARGE_CONFIGURATION)) - Marshal.SizeOf((UInt32)Size));
+			Size = (UInt32)(Marshal.SizeOf(typeof(DA_CALL_ADVANCED_CHARGE_CONFIGURATION)) - Marshal.SizeOf(Size));
 			Version = "01.00";
 			DailySettings = new Dictionary<DayOfWeek,AdvancedChargeModeDailySettings>();
 			DailySettings.Add(DayOfWeek.Sunday, new AdvancedChargeModeDailySettings(DayOfWeek.Sunday));

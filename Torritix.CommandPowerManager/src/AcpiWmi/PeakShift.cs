@@ -251,9 +251,9 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                 PeakShiftEnabled = (header.Enabled == 0x01);
                 // The enabled flag and the three thresholds come from the header, not from the
                 // configuration block. Only a header value of exactly 1 counts as enabled.
-                BatteryThreshold = (byte)header.BatteryThreshold;
-                LowerThreshold = (byte)header.LowerThresholdLimit;
-                UpperThreshold = (byte)header.UpperThresholdLimit;
+                BatteryThreshold = header.BatteryThreshold;
+                LowerThreshold = header.LowerThresholdLimit;
+                UpperThreshold = header.UpperThresholdLimit;
 
                 // Copy daily configuration
                 DA_CALL_PEAK_SHIFT_CONFIGURATION config =Utilities.ByteMapper.BytesToStruct<DA_CALL_PEAK_SHIFT_CONFIGURATION>(batteryInfoExBuffer, (int)configOffset);

@@ -99,7 +99,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             else
             {
                 RawBufferData = thermalTablesBuffer;
-                DA_CALL_STANDARD_INTERFACE ifaceBuffer = (DA_CALL_STANDARD_INTERFACE)ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(RawBufferData, 0);
+                DA_CALL_STANDARD_INTERFACE ifaceBuffer = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(RawBufferData, 0);
                 Error = (ErrorEnum)ifaceBuffer.cbRes1;
 
                 // no error

@@ -48,7 +48,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             }
             else
             {
-                DA_CALL_STANDARD_INTERFACE ifaceBuffer = (DA_CALL_STANDARD_INTERFACE)ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(wifiDevicesConfigurationBuffer, 0);
+                DA_CALL_STANDARD_INTERFACE ifaceBuffer = ByteMapper.BytesToStruct<DA_CALL_STANDARD_INTERFACE>(wifiDevicesConfigurationBuffer, 0);
                 RawBufferData = wifiDevicesConfigurationBuffer;
                 Error = (ErrorEnum)ifaceBuffer.cbRes1;
                 var byteList = BitConverter.GetBytes(ifaceBuffer.cbRes2);

@@ -402,7 +402,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
 
 
             // Copy the required information
-            Count = (int)oemStringStruct.Count;
+            Count = oemStringStruct.Count;
 
             // Return offset pointing to the location for the next SMBIOS table
             return newOffset;
@@ -666,7 +666,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             // Each string field is a byte index into Strings. An index of 0 gives the empty slot,
             // and an index past the strings found makes the List indexer throw
             // ArgumentOutOfRangeException.
-            _manufacturer = Strings[(int)tableData.Manufacturer];
+            _manufacturer = Strings[tableData.Manufacturer];
             // The low seven bits hold the type and the top bit is the lock flag. Example: a raw
             // byte 0x89 gives ChassisType 9 and LockPresent true, while 0x03 gives 3 and false.
             _chassisType = tableData.ChassisType & CHASSIS_TYPE_BITMASK;
@@ -676,9 +676,9 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             // remaining fields keep their empty or zero defaults, and IsPortable stays false.
             if (ChassisType != TYPE_DOCKING_STATION)
             {
-                _version = Strings[(int)tableData.Version];
-                _serialNumber = Strings[(int)tableData.SerialNumber];
-                _assetTag = Strings[(int)tableData.AssetTag];
+                _version = Strings[tableData.Version];
+                _serialNumber = Strings[tableData.SerialNumber];
+                _assetTag = Strings[tableData.AssetTag];
                 _bootupState = tableData.BootupState;
                 _powerSupplyState = tableData.PowerSupplyState;
                 _thermalState = tableData.ThermalState;

@@ -205,12 +205,12 @@ namespace Torritix.CommandPowerManager.SmbiosTables
 
 
             // Copy the string fields
-            Vendor = Strings[(int)tableData.VendorStringIndex];
+            Vendor = Strings[tableData.VendorStringIndex];
             // An index past the strings found makes the List indexer throw
             // ArgumentOutOfRangeException. This happens after base.Parse has already succeeded, so
             // the header values and strings are set by then.
-            BiosVersion = Strings[(int)tableData.BiosVersionStringIndex];
-            BiosReleaseDate = Strings[(int)tableData.BiosReleaseDataStringIndex];
+            BiosVersion = Strings[tableData.BiosVersionStringIndex];
+            BiosReleaseDate = Strings[tableData.BiosReleaseDataStringIndex];
 
             // Copy the rest of the fields
             BiosMajorRelease = tableData.BiosMajorRelease;

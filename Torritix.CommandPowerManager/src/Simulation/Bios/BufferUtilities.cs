@@ -49,7 +49,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             // The byte at offset+1 is the high byte, so bytes {0x34, 0x12} give 0x1234, which is
             // 4660.
             UInt16 value;
-            value = (UInt16)(byteArray[offset + 1]);
+            value = byteArray[offset + 1];
             value = (UInt16)(value << 8);
             value = (UInt16)(value + byteArray[offset]);
             return value;
@@ -93,14 +93,14 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         /// <param name="offset">Offset in the array.</param>
         public static UInt32 GetDword(byte[] byteArray, int offset)
         {
-            UInt32 value = (UInt32)0;
+            UInt32 value = 0;
 
             // Walks from the highest byte down and shifts each one in, so bytes {0x78, 0x56, 0x34,
             // 0x12} build 0x12345678.
             for (int i = 3; i >= 0; i--)
             {
-                value = (UInt32)(value << 8);
-                value = (UInt32)(value + byteArray[offset + i]);
+                value = value << 8;
+                value = value + byteArray[offset + i];
             }
 
             return value;
@@ -148,13 +148,13 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         /// <param name="offset">Offset in the array.</param>
         public static UInt64 GetQword(byte[] byteArray, int offset)
         {
-            UInt64 value = (UInt64)0;
+            UInt64 value = 0;
 
             // Same walk as GetDword, over eight bytes.
             for (int i = 7; i >= 0; i--)
             {
-                value = (UInt64)(value << 8);
-                value = (UInt64)(value + byteArray[offset + i]);
+                value = value << 8;
+                value = value + byteArray[offset + i];
             }
 
             return value;

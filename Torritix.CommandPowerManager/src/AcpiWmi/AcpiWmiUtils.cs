@@ -958,9 +958,9 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 
 			BatteryLifeUnknown = (chargeTimeRemaining == UInt16.MaxValue);
 
-			ChargeTimeUnit = ((chargeTimeRemaining & 0x8000) == 0) ? BatteryChargeTimeUnitEnum.Seconds : BatteryChargeTimeUnitEnum.Minutes;
+			ChargeTimeUnit = ((chargeTimeRemaining & (int)BatteryInformationBitMasks.ChargeTimeUnit) == 0) ? BatteryChargeTimeUnitEnum.Seconds : BatteryChargeTimeUnitEnum.Minutes;
 
-			ChargeTimeRemaining = chargeTimeRemaining & 0x7FFF;
+			ChargeTimeRemaining = chargeTimeRemaining & (int)BatteryInformationBitMasks.ChargeTimeRemaining;
 		}
 
 		/// <summary>

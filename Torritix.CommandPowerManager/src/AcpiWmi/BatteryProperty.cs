@@ -344,7 +344,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             // if the status code for the battery info call was good then parse the buffer
             if (this._error == ErrorEnum.NoError)
             {
-                if (batteryPropertyStruct.CurrentChargeMode < 1 || batteryPropertyStruct.CurrentChargeMode > 7)
+                if (batteryPropertyStruct.CurrentChargeMode < (byte)BatteryChargingModeEnum.StandardCharge || batteryPropertyStruct.CurrentChargeMode > (byte)BatteryChargingModeEnum.AdvancedCharge)
                 {
                     this._chargingMode = BatteryChargingModeEnum.Unknown;
                 }
@@ -367,7 +367,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                     this._currentStopChargingLimit = batteryPropertyStruct.StopChargingLimit;
                 }
 
-                if (batteryPropertyStruct.Location > 2)
+                if (batteryPropertyStruct.Location > (byte)BatteryLocationEnum.ModuleBay)
                 {
                     this._location = BatteryLocationEnum.Unknown;
                 }

@@ -94,7 +94,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             byte[] configurationBytes = BitConverter.GetBytes(interfaceData.cbRes2);
 
             // Check that buffer has fields within range
-            if (configurationBytes[0] > 2)
+            if (configurationBytes[0] > (uint)KeyboardIlluminationConfigurationModes.AlwaysOn)
             {
                 this.CurrentMode = KeyboardIlluminationConfigurationModes.Unknown;
             }

@@ -136,7 +136,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 
             this.Error = (ErrorEnum)interfaceData.cbRes1;
             this.Modes = (KeyboardIlluminationModes)interfaceData.SupportedModes;
-            if (interfaceData.IlluminationType > 2)
+            if (interfaceData.IlluminationType > (uint)KeyboardIlluminationType.Backlight)
             {
                 this.IlluminationType = KeyboardIlluminationType.FutureUse;
             }

@@ -219,7 +219,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             Error = (ErrorEnum)header.cbRes1;
 
             // Get Peak Shift configuration settings
-            if ((uint)Error == 0)
+            if (Error == ErrorEnum.NoError)
             {
                 // Settings are read only when the result code is zero; any other code leaves every
                 // field at its default, with Error holding that code.

@@ -109,7 +109,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                     var byteList = BitConverter.GetBytes(ifaceBuffer.cbRes2);
                     if (byteList.Length > 0)
                     {
-                        if ((byteList[0] >= 0x0000) && (byteList[0] <= 0x000F))
+                        if ((byteList[0] >= 0x0000) && (byteList[0] <= (byte)ALL_THERMAL_TABLES_SUPPORTED))
                         {
                             SupportedThermalModes = (ThermalTableModes)byteList[0];
                         }
@@ -123,7 +123,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
                     var byteList1 = BitConverter.GetBytes(ifaceBuffer.cbRes3);
                     if (byteList1.Length > 0)
                     {
-                        if ((byteList1[0] >= 0x0000) && (byteList1[0] <= 0x0008))
+                        if ((byteList1[0] >= 0x0000) && (byteList1[0] <= (byte)ThermalTableModes.Ultra))
                         {
                             CurrentThermalMode = (ThermalTableModes)byteList1[0];
                         }

@@ -82,27 +82,27 @@ namespace Torritix.CommandPowerManager.SmbiosTables
                     var smbiosTableHeader = ByteMapper.BytesToStruct<SMBIOS_TABLE_HEADER>(rawSmbiosDataBuffer, offset);
                     switch (smbiosTableHeader.Type)
                     {
-                        case 0: // BIOS Information
+                        case (byte)SmbiosTableTypeEnum.BiosInformation: // BIOS Information
                             table = new SmbiosTableBiosInformation();
                             break;
-                        case 1: // System Information
+                        case (byte)SmbiosTableTypeEnum.SystemInformation: // System Information
                             table = new SmbiosTableSystemInformation();
                             break;
-                        case 3: // System Enclosure Chassis Type
+                        case (byte)SmbiosTableTypeEnum.EnclosureOrChassisType: // System Enclosure Chassis Type
                             table = new SmbiosTableSystemEnclosureChassisType();
                             break;
-                        case 208: //0xD0-Torritix Revisions and IDs
+                        case (byte)SmbiosTableTypeEnum.RevisionsAndIds: //0xD0-Torritix Revisions and IDs
                             table = new SmbiosTableRevisionsAndIds();
                             break;
-                        case 11: // 0x0B-OEM String
+                        case (byte)SmbiosTableTypeEnum.OemStrings: // 0x0B-OEM String
                             table = new SmbiosTableOemStrings();
                             break;
-                        case 22: // 0x16-Portable Battery
+                        case (byte)SmbiosTableTypeEnum.PortableBattery: // 0x16-Portable Battery
                             table = new SmbiosTablePortableBattery();
                             break;
                         
 
-                        case 126: //0x7E-Voltage Probe
+                        case (byte)SmbiosTableTypeEnum.InactiveTable: //0x7E-Inactive
                             // Some systems return Battery Status info in a type 126 table. When the table is large enough and
                             // its handle lies in the SMBIOS BATTERY_BASE_SMB_HANDLE range, it is parsed as Portable Battery.
                             // All other type 126 tables are parsed using the generic SmbiosTable.
@@ -120,10 +120,10 @@ namespace Torritix.CommandPowerManager.SmbiosTables
                             }
                             break;
                        
-                        case 177: // 0xB1-Misc. BIOS Flags
+                        case (byte)SmbiosTableTypeEnum.MiscellaneousBiosFlags: // 0xB1-Misc. BIOS Flags
                             table = new SmbiosTableMiscellaneousBiosFlags();
                             break;
-                        case 218:// 0xDA-Calling Interface
+                        case (byte)SmbiosTableTypeEnum.CallingInterface:// 0xDA-Calling Interface
                             {
 
                                 table = new SmbiosTableCallingInterface();
@@ -605,7 +605,7 @@ namespace Torritix.CommandPowerManager.SmbiosTables
             // set some artificial values based on the raw parsed information.
 
             // Most wake up types will be in this range
-            if ((WakeUpType >= 0) && (WakeUpType <= 8))
+            if ((WakeUpType >= 0) && (WakeUpType <= (byte)SystemWakeUpType.AC_Power_Restored))
             {
                 // Reached only for codes 0 to 8; larger codes keep the previous enum value, which
                 // is Unknown on a fresh object.

@@ -591,7 +591,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
             try
             {
                 DA_CALL_CHARGE_MODE_HEADER headerInfo = ByteMapper.BytesToStruct<DA_CALL_CHARGE_MODE_HEADER>(interfaceBuffer, 0);
-                if (headerInfo.Command == 0x00)
+                if (headerInfo.Command == (byte)BatteryChargeSettingEnum.ChargeMode)
                 {
                     // update charge mode configuration only
                     foreach (BatteryConfig batteryData in _biosSimulationData.Batteries.Items)
@@ -616,7 +616,7 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
                         }
                     }
                 }
-                else if (headerInfo.Command == 0x01)
+                else if (headerInfo.Command == (byte)BatteryChargeSettingEnum.PeakShift)
                 {
                     // update peak shift configuration only
                     SavePeakShiftConfiguration(ref interfaceBuffer);

@@ -7,7 +7,6 @@ namespace Torritix.CommandPowerManager.AcpiWmi
     {
         public static string ReadValue(string path, string defval)
         {
-            string val = defval;
             SystemRegistry registry = new SystemRegistry();
             object regVal = registry.GetRegValue(path, null);
             if (regVal == null)
@@ -16,27 +15,25 @@ namespace Torritix.CommandPowerManager.AcpiWmi
             }
             else
             {
-                val = regVal.ToString();
-                return val;
+                return regVal.ToString();
             }
         }
 
         public static void SaveValue(string valuePath, string value, RegistryValueDataType dataType)
         {
             SystemRegistry registry = new SystemRegistry();
-            string regkey = valuePath;
 
             if (dataType == RegistryValueDataType.StringValue)
             {
-                registry.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.String);
+                registry.SetRegValue(valuePath, value, Microsoft.Win32.RegistryValueKind.String);
             }
             else if (dataType == RegistryValueDataType.IntValue)
             {
-                registry.SetRegValue(regkey, value, Microsoft.Win32.RegistryValueKind.DWord);
+                registry.SetRegValue(valuePath, value, Microsoft.Win32.RegistryValueKind.DWord);
             }
             else
             {
-                registry.SetRegValue(regkey, value, RegistryValueKind.Unknown);
+                registry.SetRegValue(valuePath, value, RegistryValueKind.Unknown);
             }
         }
 

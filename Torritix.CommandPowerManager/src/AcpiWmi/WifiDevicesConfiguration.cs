@@ -30,8 +30,7 @@ namespace Torritix.CommandPowerManager.AcpiWmi
 
         public uint ByteArrayToUInt(byte[] bytes)
         {
-            uint value = BitConverter.ToUInt32(bytes, 0);
-            return (value);
+            return BitConverter.ToUInt32(bytes, 0);
         }
 
         public void Parse(byte[] wifiDevicesConfigurationBuffer)

@@ -317,10 +317,10 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         #region Private Methods
 
         /// <summary>
-        /// Helper method for conversion from byte to WorkingHours.
+        /// Helper method for conversion from WorkingHours to byte.
         /// </summary>
         /// <param name="workinghours">working hours object</param>
-        /// <param name="bod">byte containing body data</param>
+        /// <param name="bod">byte containing beginning of day</param>
         /// <param name="workperiod">byte containing work period</param>
         private void WorkingHoursToBytes(WorkingHours workinghours, ref byte bod, ref byte workperiod)
         {
@@ -335,9 +335,9 @@ namespace Torritix.CommandPowerManager.Simulation.Bios
         }
 
         /// <summary>
-        /// Helper method for conversion from WorkingHours to byte.
+        /// Helper method for conversion from byte to WorkingHours.
         /// </summary>
-        /// <param name="bod">byte containing body data</param>
+        /// <param name="bod">byte containing beginning of day</param>
         /// <param name="workperiod">byte containing work period</param>
         /// <returns>WorkingHours object</returns>
         private WorkingHours BytesToWorkingHours(byte bod, byte workperiod)

@@ -98,7 +98,7 @@ namespace Torritix.CommandPowerManager.Objects
             {
                 throw new ArgumentOutOfRangeException("alert", alert, "No alert of this kind");
             }
-            return (AlertName)(int)alert;
+            return (AlertName)alert;
         }
 
         /// <summary>

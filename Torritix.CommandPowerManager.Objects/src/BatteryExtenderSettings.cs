@@ -156,12 +156,12 @@ namespace Torritix.CommandPowerManager.Objects
         {
             string value = ReadValue(member);
             int number;
-            bool flag;
+            bool parsed;
             if (Int32.TryParse(value, out number))
             {
                 return number != 0;
             }
-            return Boolean.TryParse(value, out flag) ? flag : defaultValue;
+            return Boolean.TryParse(value, out parsed) ? parsed : defaultValue;
         }
 
         internal int ReadInt(BatteryExtenderSettingsMemberType member, int defaultValue)

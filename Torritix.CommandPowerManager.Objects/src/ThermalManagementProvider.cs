@@ -254,12 +254,12 @@ namespace Torritix.CommandPowerManager.Objects
                     return null;
                 }
                 int number;
-                bool flag;
+                bool isOn;
                 if (Int32.TryParse(value.ToString(), out number))
                 {
                     return number != 0;
                 }
-                return Boolean.TryParse(value.ToString(), out flag) ? flag : (bool?)null;
+                return Boolean.TryParse(value.ToString(), out isOn) ? isOn : (bool?)null;
             }
         }
 

@@ -63,10 +63,10 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 			else { uriPath = string.Format("/Resources/Strings/Torritix/{0}.xaml", name.ToLower()); }
 			try
 			{
-				var resourceUri2 = new Uri(uriPath, UriKind.Relative);
+				var resourceUri = new Uri(uriPath, UriKind.Relative);
 				if (useExternalFiles)
-				{ resourceUri2 = new Uri("pack://siteoforigin:,,," + uriPath, UriKind.Absolute); }
-				Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = resourceUri2 });
+				{ resourceUri = new Uri("pack://siteoforigin:,,," + uriPath, UriKind.Absolute); }
+				Resources.MergedDictionaries.Add(new ResourceDictionary() { Source = resourceUri });
 			}
 			catch { }
 		}

@@ -53,34 +53,34 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             {
             }
 
-            string UserMessageDataRegex = @"^[0-9a-fA-F]{" + (UserMessageDataLayout.DataSize*4) + "}$";
+            string userMessageDataRegex = @"^[0-9a-fA-F]{" + (UserMessageDataLayout.DataSize*4) + "}$";
 
-            string UsbCUserMessageDataRegex = @"^[0-9a-fA-F]{" + (UsbCUserMessageDataLayout.DataSize*4) + "}$";
+            string usbCUserMessageDataRegex = @"^[0-9a-fA-F]{" + (UsbCUserMessageDataLayout.DataSize*4) + "}$";
 
-            string FanFailureUserMessageDataRegex = @"^[0-9a-fA-F]{" + (FanFailureUserMessageDataLayout.DataSize * 4) + "}$";
+            string fanFailureUserMessageDataRegex = @"^[0-9a-fA-F]{" + (FanFailureUserMessageDataLayout.DataSize * 4) + "}$";
 
-            if (Regex.IsMatch(userMessage, UserMessageDataRegex))
+            if (Regex.IsMatch(userMessage, userMessageDataRegex))
             {
                 var data = ParseInputString(userMessage, UserMessageDataLayout.DataSize);
-                var process_request = new UserMessage(app);
-                process_request.Process(data);
+                var processor = new UserMessage(app);
+                processor.Process(data);
 
                 // Return success.
                 return (int)AppResult.Success;
             }
-            else if (Regex.IsMatch(userMessage, UsbCUserMessageDataRegex))
+            else if (Regex.IsMatch(userMessage, usbCUserMessageDataRegex))
             {
                 var data = ParseInputString(userMessage, UsbCUserMessageDataLayout.DataSize);
-                var process_request = new UserMessage(app);
-                process_request.Process(data);
+                var processor = new UserMessage(app);
+                processor.Process(data);
 
                 return (int)AppResult.Success;    
             }
-            else if (Regex.IsMatch(userMessage, FanFailureUserMessageDataRegex))
+            else if (Regex.IsMatch(userMessage, fanFailureUserMessageDataRegex))
             {
                 var data = ParseInputString(userMessage, FanFailureUserMessageDataLayout.DataSize);
-                var process_request = new UserMessage(app);
-                process_request.Process(data);
+                var processor = new UserMessage(app);
+                processor.Process(data);
 
                 return (int)AppResult.Success;
             }

@@ -321,21 +321,21 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             if (type != AlertType.UndefinedAlert)
             {
                 string message = ProcessBatteryCause(category, type);
-                string url = ProcessBatterytypeUrl(type);
+                string url = ProcessBatteryUrl(type);
                 ProcessAlert(message, type, url);
             }
         }
 
-        private string ProcessBatterytypeUrl(AlertType type)
+        private string ProcessBatteryUrl(AlertType type)
         {
-            string str = null;
+            string url = null;
             switch (type)
             {
                 case AlertType.BatteryUnknown:
-                    str = FindStringResource("localBatteryURLInformation");
+                    url = FindStringResource("localBatteryURLInformation");
                     break;
             }
-            return str;
+            return url;
         }
 
         private AlertType ProcessBatteryAlertType(ushort[] data)
@@ -488,96 +488,96 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 
         private AlertType ProcessUsbCtypeAlertType(ushort[] data)
         {
-            UsbCtypeBillboardCause type = (UsbCtypeBillboardCause)data[UsbCUserMessageDataLayout.BillboardError];
-            if (type.HasFlag(UsbCtypeBillboardCause.UsbDeviceNotRecognized))
+            UsbCtypeBillboardCause billboardCause = (UsbCtypeBillboardCause)data[UsbCUserMessageDataLayout.BillboardError];
+            if (billboardCause.HasFlag(UsbCtypeBillboardCause.UsbDeviceNotRecognized))
             {
                 return (_provider.IsAlertOn(AlertType.UsbDeviceNotRecognized) ? AlertType.UsbDeviceNotRecognized : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(UsbCtypeBillboardCause.UsbPortIncompatibility))
+            else if (billboardCause.HasFlag(UsbCtypeBillboardCause.UsbPortIncompatibility))
             {
                 return (_provider.IsAlertOn(AlertType.UsbPortIncompatibility) ? AlertType.UsbPortIncompatibility : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(UsbCtypeBillboardCause.DisplayPortIncompatibility))
+            else if (billboardCause.HasFlag(UsbCtypeBillboardCause.DisplayPortIncompatibility))
             {
                 return (_provider.IsAlertOn(AlertType.DisplayPortIncompatibility) ? AlertType.DisplayPortIncompatibility : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(UsbCtypeBillboardCause.PowerPortIncompatibility))
+            else if (billboardCause.HasFlag(UsbCtypeBillboardCause.PowerPortIncompatibility))
             {
                 return (_provider.IsAlertOn(AlertType.PowerPortIncompatibility) ? AlertType.PowerPortIncompatibility : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(UsbCtypeBillboardCause.DockPortDeviceIncompatibility))
+            else if (billboardCause.HasFlag(UsbCtypeBillboardCause.DockPortDeviceIncompatibility))
             {
                 return (_provider.IsAlertOn(AlertType.DockPortDeviceIncompatibility) ? AlertType.DockPortDeviceIncompatibility : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(UsbCtypeBillboardCause.DockFirmwareUpdateRequiresReboot))
+            else if (billboardCause.HasFlag(UsbCtypeBillboardCause.DockFirmwareUpdateRequiresReboot))
             {
                 return (_provider.IsAlertOn(AlertType.DockFirmwareUpdateRequiresReboot) ? AlertType.DockFirmwareUpdateRequiresReboot : AlertType.UndefinedAlert);
             }
 
-            UsbCtypePowerCause type1 = (UsbCtypePowerCause)data[UsbCUserMessageDataLayout.TorritixPowerError];
-            if (type1.HasFlag(UsbCtypePowerCause.PowerAdapterConnectedToNonPowerInput))
+            UsbCtypePowerCause powerCause = (UsbCtypePowerCause)data[UsbCUserMessageDataLayout.TorritixPowerError];
+            if (powerCause.HasFlag(UsbCtypePowerCause.PowerAdapterConnectedToNonPowerInput))
             {
                 return (_provider.IsAlertOn(AlertType.PowerAdapterConnectedToNonPowerInput) ? AlertType.PowerAdapterConnectedToNonPowerInput : AlertType.UndefinedAlert);
             }
-            else if (type1.HasFlag(UsbCtypePowerCause.PortPowerCapabilityBelowDeviceRequirement))
+            else if (powerCause.HasFlag(UsbCtypePowerCause.PortPowerCapabilityBelowDeviceRequirement))
             {
                 return (_provider.IsAlertOn(AlertType.PortPowerCapabilityBelowDeviceRequirement) ? AlertType.PortPowerCapabilityBelowDeviceRequirement : AlertType.UndefinedAlert);
             }
-            else if (type1.HasFlag(UsbCtypePowerCause.DockConnectedToNonPowerInput))
+            else if (powerCause.HasFlag(UsbCtypePowerCause.DockConnectedToNonPowerInput))
             {
                 return (_provider.IsAlertOn(AlertType.DockConnectedToNonPowerInput) ? AlertType.DockConnectedToNonPowerInput : AlertType.UndefinedAlert);
             }
 
-            UsbCtypeDockCause type2 = (UsbCtypeDockCause)data[UsbCUserMessageDataLayout.TorritixDockError];
-            if (type2.HasFlag(UsbCtypeDockCause.DockAttachmentDisabledSystemPort))
+            UsbCtypeDockCause dockCause = (UsbCtypeDockCause)data[UsbCUserMessageDataLayout.TorritixDockError];
+            if (dockCause.HasFlag(UsbCtypeDockCause.DockAttachmentDisabledSystemPort))
             {
                 return (_provider.IsAlertOn(AlertType.DockAttachmentDisabledSystemPort) ? AlertType.DockAttachmentDisabledSystemPort : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.MultipleDocksNotSupported))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.MultipleDocksNotSupported))
             {
                 return (_provider.IsAlertOn(AlertType.MultipleDocksNotSupported) ? AlertType.MultipleDocksNotSupported : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCPowerAdapterNotSupported))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCPowerAdapterNotSupported))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCPowerAdapterNotSupported) ? AlertType.UsbCPowerAdapterNotSupported : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCCableCapabilityBelowDockRequirement))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCCableCapabilityBelowDockRequirement))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCCableCapabilityBelowDockRequirement) ? AlertType.UsbCCableCapabilityBelowDockRequirement : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortCapabilityBelowDockRequirement))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCPortCapabilityBelowDockRequirement))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCPortCapabilityBelowDockRequirement) ? AlertType.UsbCPortCapabilityBelowDockRequirement : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCCableIncompatibleWithPort))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCCableIncompatibleWithPort))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCCableIncompatibleWithPort) ? AlertType.UsbCCableIncompatibleWithPort : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortPartialFuncitonalitySinglePortOnly))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCPortPartialFuncitonalitySinglePortOnly))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCPortPartialFuncitonalitySinglePortOnly) ? AlertType.UsbCPortPartialFuncitonalitySinglePortOnly : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortPartialFuncitonalityAlternatePortAvailable))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCPortPartialFuncitonalityAlternatePortAvailable))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable) ? AlertType.UsbCPortPartialFuncitonalityAlternatePortAvailable : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortDockConnectedToDisplayPort))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCPortDockConnectedToDisplayPort))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCPortDockConnectedToDisplayPort) ? AlertType.UsbCPortDockConnectedToDisplayPort : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCPortSinglePortVideoDataOnly))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCPortSinglePortVideoDataOnly))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCPortSinglePortVideoDataOnly) ? AlertType.UsbCPortSinglePortVideoDataOnly : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCDualCCableIsNotSupported))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCDualCCableIsNotSupported))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCDualCCableIsNotSupported) ? AlertType.UsbCDualCCableIsNotSupported : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCDualCCableIsOnlySupported))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCDualCCableIsOnlySupported))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCDualCCableIsOnlySupported) ? AlertType.UsbCDualCCableIsOnlySupported : AlertType.UndefinedAlert);
             }
-            else if (type2.HasFlag(UsbCtypeDockCause.UsbCDualCDockIsNotCompatible))
+            else if (dockCause.HasFlag(UsbCtypeDockCause.UsbCDualCDockIsNotCompatible))
             {
                 return (_provider.IsAlertOn(AlertType.UsbCDualCDockIsNotCompatible) ? AlertType.UsbCDualCDockIsNotCompatible : AlertType.UndefinedAlert);
             }
@@ -693,16 +693,16 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 
         private AlertType ProcessFanFailureType(ushort[] data)
         {
-            FanFailureCause type = (FanFailureCause)data[FanFailureUserMessageDataLayout.Cause];
-            if (type.HasFlag(FanFailureCause.CatastrophicFanFailure))
+            FanFailureCause cause = (FanFailureCause)data[FanFailureUserMessageDataLayout.Cause];
+            if (cause.HasFlag(FanFailureCause.CatastrophicFanFailure))
             {
                 return (_provider.IsAlertOn(AlertType.CatastrophicFanFailure) ? AlertType.CatastrophicFanFailure : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(FanFailureCause.MinimalGpuFanFailure))
+            else if (cause.HasFlag(FanFailureCause.MinimalGpuFanFailure))
             {
                 return (_provider.IsAlertOn(AlertType.MinimalGpuFanFailure) ? AlertType.MinimalGpuFanFailure : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(FanFailureCause.MinimalCpuFanFailure))
+            else if (cause.HasFlag(FanFailureCause.MinimalCpuFanFailure))
             {
                 return (_provider.IsAlertOn(AlertType.MinimalCpuFanFailure) ? AlertType.MinimalCpuFanFailure : AlertType.UndefinedAlert);
             }
@@ -785,7 +785,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 
         private void ProcessWirelessChargingMessage(ushort[] data)
         {
-            AlertType type = ProcessWirlessChargingAlertType(data);
+            AlertType type = ProcessWirelessChargingAlertType(data);
             if (type != AlertType.UndefinedAlert)
             {
                 string message = ProcessWirelessChargingCause(type);
@@ -793,14 +793,14 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             }
         }
 
-        private AlertType ProcessWirlessChargingAlertType(ushort[] data)
+        private AlertType ProcessWirelessChargingAlertType(ushort[] data)
         {
-            WirelessChargingCause type = (WirelessChargingCause)data[WirelessChargingUserMessageDataLayout.Cause];
-            if (type.HasFlag(WirelessChargingCause.WirelessChargingThermalIssue))
+            WirelessChargingCause cause = (WirelessChargingCause)data[WirelessChargingUserMessageDataLayout.Cause];
+            if (cause.HasFlag(WirelessChargingCause.WirelessChargingThermalIssue))
             {
                 return (_provider.IsAlertOn(AlertType.WirelessChargingThermalIssue) ? AlertType.WirelessChargingThermalIssue : AlertType.UndefinedAlert);
             }
-            else if (type.HasFlag(WirelessChargingCause.WirelessChargingCoilOffset))
+            else if (cause.HasFlag(WirelessChargingCause.WirelessChargingCoilOffset))
             {
                 return (_provider.IsAlertOn(AlertType.WirelessChargingCoilOffset) ? AlertType.WirelessChargingCoilOffset : AlertType.UndefinedAlert);
             }

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Windows;
 
 namespace Torritix.CommandPowerManager.Alerts.UserMessage

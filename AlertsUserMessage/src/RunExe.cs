@@ -44,7 +44,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 
                 if (debugEnabled)
                 {
-                    string debugLogText = (string.Format(format: "User Message Data: {0}", arg0: userMessage));
+                    string debugLogText = string.Format(format: "User Message Data: {0}", arg0: userMessage);
                     Logger.TryWriteLogText(debugLogText, System.Diagnostics.EventLogEntryType.Information, "");
                 }
             }
@@ -86,7 +86,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
             }
             else
             {
-                string failureLogText = (string.Format(format: "Invalid User Message Data: {0}", arg0: userMessage));
+                string failureLogText = string.Format(format: "Invalid User Message Data: {0}", arg0: userMessage);
                 Logger.TryWriteLogText(failureLogText, System.Diagnostics.EventLogEntryType.Error, "GUI-RE1");
 
                 return (int)AppResult.DataInvalid;

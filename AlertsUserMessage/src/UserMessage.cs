@@ -68,8 +68,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
         private string FindStringResource(Enum name)
         {
             string str = string.Empty;
-            object resource = _app.TryFindResource(string.Format("local{0}", name));
-            string s = resource as string;
+            string s = _app.TryFindResource(string.Format("local{0}", name)) as string;
             if (!string.IsNullOrEmpty(s))
             {
                 str = s;

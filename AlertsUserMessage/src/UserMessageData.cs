@@ -13,7 +13,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 		public static readonly int Impact = 3; // uint16_t
 		public static readonly int Info2 = 4; // uint16_t
 		public static readonly int Remedy = 5; // uint16_t
-										public static readonly int DataSize = 6; // Add 1
+		public static readonly int DataSize = 6; // Add 1
 	}
 	/// <summary>
 	/// Equivalent to TORRITIX_PE_USER_MESSAGE_USB_CTYPE_DATA_T
@@ -24,7 +24,7 @@ namespace Torritix.CommandPowerManager.Alerts.UserMessage
 		public static readonly int BillboardError = 1; // uint16_t 
 		public static readonly int TorritixPowerError = 2; // uint16_t 
 		public static readonly int TorritixDockError = 3; // uint16_t 
-										public static readonly int DataSize = 4; // Add 1
+		public static readonly int DataSize = 4; // Add 1
 	}
 	/// <summary>
 	/// Equivalent to TORRITIX_PE_USER_MESSAGE_FAN_FAILURE_DATA_T

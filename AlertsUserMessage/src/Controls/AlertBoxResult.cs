@@ -1,5 +1,3 @@
-using System.Windows;
-
 namespace Torritix.CommandPowerManager.Alerts.UserMessage.Controls
 {
 	public enum AlertBoxResult

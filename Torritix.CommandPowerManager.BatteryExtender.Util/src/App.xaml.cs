@@ -121,26 +121,26 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             TryLoadResources("default", useExternal);
 
             // check language settings (as literally set in the registry)
-            var lang = RegistryPath.ReadValue(RegistryPath.UserInterface.Language, string.Empty);
+            var registryLanguage = RegistryPath.ReadValue(RegistryPath.UserInterface.Language, string.Empty);
             // Falls back to a fixed HKLM value when the language setting read above is empty.
-            if (string.IsNullOrEmpty(lang))
+            if (string.IsNullOrEmpty(registryLanguage))
             {
                 // secondary check language settings (before service language setting was added)
-                lang = RegistryPath.ReadValue("HKLM\\Software\\Torritix\\CommandPowerManager\\Language", string.Empty);
+                registryLanguage = RegistryPath.ReadValue("HKLM\\Software\\Torritix\\CommandPowerManager\\Language", string.Empty);
             }
 
             // check language settings (regional - but limited ISO as provided by Windows)
             var language = string.Empty;
             // Example: a setting of "fr-CA" gives "fr" here, while an empty setting with UI
             // culture en-US gives "en".
-            if (string.IsNullOrEmpty(lang))
+            if (string.IsNullOrEmpty(registryLanguage))
             {
                 language = System.Threading.Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName;
             }
             else
             {
                 // make sure to tease out regional localization string values
-                language = lang;
+                language = registryLanguage;
                 if (language.Contains("-"))
                 {
                     language = language.Split('-')[0];
@@ -150,7 +150,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             TryLoadResources(language, useExternal);
 
             // check regional settings (for specific country specialized string file overlays)
-            language = lang;
+            language = registryLanguage;
             // The full tag is reused for a country overlay: "fr-CA" loads fr-ca after fr, while a
             // plain "de" has no dash and loads nothing more.
             if (string.IsNullOrEmpty(language))

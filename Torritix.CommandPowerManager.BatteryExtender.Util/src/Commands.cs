@@ -68,12 +68,12 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
                     Command = CommandTypes.TurnBEOff;
                     // The true/false result is not used here, so a failed switch gives no
                     // feedback.
-                    TurnOffBEinProvider();
+                    TurnOffBEInProvider();
                     break;
 
                 case "turnbeon":
                     Command = CommandTypes.TurnBEOn;
-                    TurnOnBEinProvider();
+                    TurnOnBEInProvider();
                     break;
 
                 default:
@@ -121,10 +121,10 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
         public static void SetTaskTrayEventHandler(EventHandler<TaskTrayEventArgs> handler)
         {
             // Replaces any handler stored before, since the field holds only one delegate.
-            __trayEventHandler = handler.Invoke;
+            _trayEventHandler = handler.Invoke;
         }
 
-        private static EventHandler<TaskTrayEventArgs> __trayEventHandler;
+        private static EventHandler<TaskTrayEventArgs> _trayEventHandler;
 
         #endregion Task Tray Event Handling
 
@@ -140,7 +140,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             // its constructor throws on null.
             SetTaskTrayEventHandler(TaskTrayEventHandler);
 
-            var msg = new TrayAlert(__trayEventHandler)
+            var alert = new TrayAlert(_trayEventHandler)
             {
                 AlertText = text,
                 BELinkVisibility = turnOffBELink
@@ -149,11 +149,11 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             // The plain notice stays for 60 s, while the notice with the turn-off button keeps
             // TrayAlert's 30 s default. TimeoutMS must be set before Popup, because Popup reads it
             // when it builds its timer.
-            if (!turnOffBELink) msg.TimeoutMS = 60000;
+            if (!turnOffBELink) alert.TimeoutMS = 60000;
 
             // Returns as soon as the window is shown; the close comes later from the dispatcher
             // timer or from the user.
-            msg.Popup();
+            alert.Popup();
         }
         #endregion Alert Popup
 
@@ -163,7 +163,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
         /// Turn off BE. This returns true if the command was sent to the provider.
         /// </summary>
         /// <returns></returns>
-        public static bool TurnOffBEinProvider()
+        public static bool TurnOffBEInProvider()
         {
             // Returns true even when the mode is already off and nothing is sent; only an
             // exception gives false.
@@ -187,7 +187,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
         /// Turn on BE. This returns true if the command was sent to the provider.
         /// </summary>
         /// <returns></returns>
-        public static bool TurnOnBEinProvider()
+        public static bool TurnOnBEInProvider()
         {
             // Returns true even when the mode is already on; only an exception gives false.
             var success = true;

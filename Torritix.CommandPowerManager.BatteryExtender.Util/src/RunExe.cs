@@ -26,10 +26,10 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
             // Only do something if exactly one command was given.
             if (args.Length == 1)
             {
-                var testArg = args[0];
+                var command = args[0];
 
                 // Beginning of actual functional parts
-                var app = new App(testArg);
+                var app = new App(command);
                 // Needs the STA thread that the attribute on Main provides, and blocks until the
                 // app shuts down. OnStartup shuts it down at once for every command except the two
                 // notice commands.

@@ -50,14 +50,14 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util.Controls
         /// turn-off button and lets a click close the window; false collapses the button through
         /// BooleanToVisibilityConverter.
         /// </summary>
-        public static readonly DependencyProperty TurnOffBEProperty = DependencyProperty.Register(
+        public static readonly DependencyProperty BELinkVisibilityProperty = DependencyProperty.Register(
             "BELinkVisibility", typeof(bool), typeof(TrayAlert),
             new FrameworkPropertyMetadata(false));
 
         public bool BELinkVisibility
         {
-            get { return (bool)GetValue(TurnOffBEProperty); }
-            set { SetValue(TurnOffBEProperty, value); }
+            get { return (bool)GetValue(BELinkVisibilityProperty); }
+            set { SetValue(BELinkVisibilityProperty, value); }
         }
 
         #endregion Dependency Properties
@@ -236,7 +236,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util.Controls
         /// </summary>
         private void TurnOffBatteryExtender()
         {
-            Commands.TurnOffBEinProvider();
+            Commands.TurnOffBEInProvider();
             DoClose();
         }
 

@@ -11,7 +11,6 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows;
-using System.Threading;
 using Torritix.CommandPowerManager.Common;
 
 namespace Torritix.CommandPowerManager.BatteryExtender.Util
@@ -220,8 +219,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
         public static T TryLoadResource<T>(string resourceId) where T : class
         {
             // Returns null when the key is missing or its value is not a T.
-            var resource = Application.Current.TryFindResource(resourceId) as T;
-            return resource;
+            return Application.Current.TryFindResource(resourceId) as T;
         }
 
         /// <summary>
@@ -231,8 +229,7 @@ namespace Torritix.CommandPowerManager.BatteryExtender.Util
         {
             // FindResource throws for a missing key, and the cast throws for a value of another
             // type.
-            var resource = (T)Application.Current.FindResource(resourceId);
-            return resource;
+            return (T)Application.Current.FindResource(resourceId);
         }
 
         /// <summary>

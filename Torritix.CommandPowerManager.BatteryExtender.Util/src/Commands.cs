@@ -9,7 +9,6 @@
  */
 using System;
 using Torritix.CommandPowerManager.BatteryExtender.Util.Controls;
-using Torritix.CommandPowerManager.BatteryExtender.Util.Properties;
 
 namespace Torritix.CommandPowerManager.BatteryExtender.Util
 {

@@ -3,7 +3,6 @@
  * exits without doing anything.
  */
 using System;
-using Torritix.CommandPowerManager.BatteryExtender.Util.Properties;
 
 namespace Torritix.CommandPowerManager.BatteryExtender.Util
 {

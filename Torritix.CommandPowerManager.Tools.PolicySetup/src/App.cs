@@ -198,48 +198,48 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
                                     {
                                         if (option is CustomChargeModeOption)
                                         {
-                                            var suoption = option as CustomChargeModeOption;
-                                            if (suoption != null)
+                                            var customOption = option as CustomChargeModeOption;
+                                            if (customOption != null)
                                             {
-                                                var setting = policyMode as CustomChargeModeOption;
-                                                if (setting != null)
+                                                var customPolicy = policyMode as CustomChargeModeOption;
+                                                if (customPolicy != null)
                                                 {
-                                                    // s and e are the policy's start and stop
+                                                    // start and stop are the policy's start and stop
                                                     // thresholds, adjusted to this battery's Minimum,
                                                     // Maximum and DeadBand. The second pass lets the
                                                     // earlier rules check again any change made by a
                                                     // later rule. Example with Minimum 20, Maximum 100
-                                                    // and DeadBand 5: a policy of 10 to 12 drops s to 7,
-                                                    // raises it to 20, then sets e to 25, giving 20 to
+                                                    // and DeadBand 5: a policy of 10 to 12 drops start to 7,
+                                                    // raises it to 20, then sets stop to 25, giving 20 to
                                                     // 25. A policy of 98 to 100 gives 95 to 100.
-                                                    int s = setting.Start;
-                                                    int e = setting.Stop;
+                                                    int start = customPolicy.Start;
+                                                    int stop = customPolicy.Stop;
 
                                                     for (int i = 0; i < 2; i++)
                                                     {
-                                                        if (e > suoption.Maximum)
+                                                        if (stop > customOption.Maximum)
                                                         {
-                                                            e = suoption.Maximum;
+                                                            stop = customOption.Maximum;
                                                         }
-                                                        if ((e - suoption.DeadBand < s) && (s != suoption.Minimum))
+                                                        if ((stop - customOption.DeadBand < start) && (start != customOption.Minimum))
                                                         {
-                                                            s = e - suoption.DeadBand;
+                                                            start = stop - customOption.DeadBand;
                                                         }
-                                                        if ((s == suoption.Minimum) && (e < s + suoption.DeadBand))
+                                                        if ((start == customOption.Minimum) && (stop < start + customOption.DeadBand))
                                                         {
-                                                            e = s + suoption.DeadBand;
+                                                            stop = start + customOption.DeadBand;
                                                         }
-                                                        if (s < suoption.Minimum)
+                                                        if (start < customOption.Minimum)
                                                         {
-                                                            s = suoption.Minimum;
+                                                            start = customOption.Minimum;
                                                         }
-                                                        if ((s + suoption.DeadBand > e) && (e != suoption.Maximum))
+                                                        if ((start + customOption.DeadBand > stop) && (stop != customOption.Maximum))
                                                         {
-                                                            e = s + suoption.DeadBand;
+                                                            stop = start + customOption.DeadBand;
                                                         }
-                                                        if ((e == suoption.Maximum) && (s > e - suoption.DeadBand))
+                                                        if ((stop == customOption.Maximum) && (start > stop - customOption.DeadBand))
                                                         {
-                                                            s = e - suoption.DeadBand;
+                                                            start = stop - customOption.DeadBand;
                                                         }
                                                     }
 
@@ -251,22 +251,22 @@ namespace Torritix.CommandPowerManager.Tools.PolicySetup
                                                     {
                                                         try
                                                         {
-                                                            suoption.Stop = e;
+                                                            customOption.Stop = stop;
                                                         }
                                                         catch
                                                         {
-                                                            suoption.Stop = suoption.Maximum;
+                                                            customOption.Stop = customOption.Maximum;
                                                         }
                                                         try
                                                         {
-                                                            suoption.Start = s;
+                                                            customOption.Start = start;
                                                         }
                                                         catch
                                                         {
-                                                            suoption.Start = suoption.Minimum;
+                                                            customOption.Start = customOption.Minimum;
                                                         }
                                                     }
-                                                    // suoption and option are the same object, so saving
+                                                    // customOption and option are the same object, so saving
                                                     // option stores the clamped thresholds.
                                                     batteryInfo.SaveBatteryChargeMode(option);
                                                 }

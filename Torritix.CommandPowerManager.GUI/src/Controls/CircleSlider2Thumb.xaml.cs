@@ -130,20 +130,20 @@ namespace Torritix.CommandPowerManager.GUI.Controls
             Point thumbOffset1 = thumb1.TranslatePoint(new Point(16, 0), root);
             Point thumbOffset2 = thumb2.TranslatePoint(new Point(16, 0), root);
 
-            LineSegment l1 = new LineSegment(thumbOffset1, false);
+            LineSegment highlightStartLine = new LineSegment(thumbOffset1, false);
             LineSegment l2 = new LineSegment(thumbOffset2, false);
 
-            ArcSegment l3 = new ArcSegment(thumbOffset2, new Size(100, 100), 0.0, true, SweepDirection.Clockwise, false);
+            ArcSegment highlightArc = new ArcSegment(thumbOffset2, new Size(100, 100), 0.0, true, SweepDirection.Clockwise, false);
 
-            PathFigure f = new PathFigure();
-            f.StartPoint = new Point(100, 100);
-            f.Segments.Add(l1);
-            f.Segments.Add(l3);
+            PathFigure figure = new PathFigure();
+            figure.StartPoint = new Point(100, 100);
+            figure.Segments.Add(highlightStartLine);
+            figure.Segments.Add(highlightArc);
 
-            PathGeometry g = new PathGeometry();
-            g.Figures.Add(f);
+            PathGeometry clip = new PathGeometry();
+            clip.Figures.Add(figure);
 
-            highlight.Clip = g;
+            highlight.Clip = clip;
         }
 
         double _initialAngle;

@@ -17,7 +17,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                     (values[1] != null) &&
                     (values[2] != null && values[2] != DependencyProperty.UnsetValue))
                 {
-                    BatteryHealthState batteryHealt = (BatteryHealthState)values[0];
+                    BatteryHealthState batteryHealth = (BatteryHealthState)values[0];
                     int index = (int)values[1];
                     BatteryManufacturerType manufacturerValue = (BatteryManufacturerType)values[2];
 
@@ -25,7 +25,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                     {
                         headerString = string.Format("{0} {1} - {2}", Application.Current.FindResource("localBattery"), index, Application.Current.FindResource("localCurrentNonTorritixBattery"));
                     }
-                    else if (batteryHealt == BatteryHealthState.NotPresent)
+                    else if (batteryHealth == BatteryHealthState.NotPresent)
                     {
                         headerString = string.Format("{0} {1} - {2}", Application.Current.FindResource("localBattery"), index, Application.Current.FindResource("localBatteryNotPresent"));
                     }

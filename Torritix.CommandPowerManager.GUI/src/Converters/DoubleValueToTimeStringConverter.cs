@@ -26,8 +26,8 @@ namespace Torritix.CommandPowerManager.GUI.Converters
             try
             {
                 double minutes = (double)value;
-                DateTime AMpmTime = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0,0,0,DateTimeKind.Local);
-                retValue = AMpmTime.AddMinutes(minutes).ToShortTimeString();
+                DateTime midnight = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, 0,0,0,DateTimeKind.Local);
+                retValue = midnight.AddMinutes(minutes).ToShortTimeString();
             }
             catch (Exception)
             {
@@ -52,8 +52,8 @@ namespace Torritix.CommandPowerManager.GUI.Converters
                 string timeValue = (string)value;
                 if (!string.IsNullOrEmpty(timeValue))
                 {
-                    DateTime Time = DateTime.Parse(timeValue);
-                    retValue = Time.Hour * 60 + Time.Minute;
+                    DateTime time = DateTime.Parse(timeValue);
+                    retValue = time.Hour * 60 + time.Minute;
                 }
             }
             catch (Exception)

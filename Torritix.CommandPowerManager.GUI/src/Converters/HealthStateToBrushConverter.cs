@@ -94,40 +94,40 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 		/// <returns>Brush corresponding to specified battery health state.</returns>
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			Brush ToReturn = EmptyBrush;
+			Brush brush = EmptyBrush;
 			try
 			{
-                BatteryHealthState BatteryState = (BatteryHealthState)value;
+                BatteryHealthState batteryState = (BatteryHealthState)value;
 
-                if (BatteryState != BatteryHealthState.NoOrFaultyBattery && (int)BatteryState >= (int)State)
+                if (batteryState != BatteryHealthState.NoOrFaultyBattery && (int)batteryState >= (int)State)
 				{
-                    switch (BatteryState)
+                    switch (batteryState)
 					{
                         case BatteryHealthState.Excellent:
-							ToReturn = ExcellentBrush;
+							brush = ExcellentBrush;
 							break;
                         case BatteryHealthState.Good:
-							ToReturn = GoodBrush;
+							brush = GoodBrush;
 							break;
                         case BatteryHealthState.Fair:
-                            ToReturn = FairBrush;
+                            brush = FairBrush;
 							break;
                         case BatteryHealthState.Poor:
-                            ToReturn = PoorBrush;
+                            brush = PoorBrush;
 							break;
 					}
 				}
 				else
 				{
-					ToReturn = EmptyBrush;
+					brush = EmptyBrush;
 				}
 			}
 			catch(Exception ex)
 			{
-				ToReturn = EmptyBrush;
+				brush = EmptyBrush;
 			}
 
-			return ToReturn;
+			return brush;
 		}
 
 		/// <summary>

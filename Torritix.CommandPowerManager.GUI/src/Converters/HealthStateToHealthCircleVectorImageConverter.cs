@@ -68,26 +68,26 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 		/// <returns>Resource key to vector image corresponding to specified state</returns>
 		public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
 		{
-			string ToReturn = "GeometryBatteryHealthCircleEmpty";
+			string imageKey = "GeometryBatteryHealthCircleEmpty";
 			try
 			{
-				bool StateIsMatching = false;
+				bool stateIsMatching = false;
 
-                BatteryHealthState BatteryState = (BatteryHealthState)value;
+                BatteryHealthState batteryState = (BatteryHealthState)value;
 
-                if (BatteryState != BatteryHealthState.NoOrFaultyBattery && (int)BatteryState >= (int)State)
+                if (batteryState != BatteryHealthState.NoOrFaultyBattery && (int)batteryState >= (int)State)
 				{
-					StateIsMatching = true;
+					stateIsMatching = true;
 				}
 
-				ToReturn = StateIsMatching ? StateTrueVector : StateFalseVector;
+				imageKey = stateIsMatching ? StateTrueVector : StateFalseVector;
 			}
 			catch (Exception ex)
 			{
 				// no log as log is not required when state can not be determined
 			}
 
-			return Application.Current.FindResource(ToReturn);
+			return Application.Current.FindResource(imageKey);
 		}
 
 		/// <summary>

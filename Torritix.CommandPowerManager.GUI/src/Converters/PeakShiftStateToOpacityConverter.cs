@@ -72,11 +72,11 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 		{
             try
 			{
-                PeakShiftState ShiftState = (PeakShiftState)value;
+                PeakShiftState shiftState = (PeakShiftState)value;
 
-                bool StateIsMatching = (ShiftState == State);
+                bool stateIsMatching = (shiftState == State);
                 
-                return StateIsMatching ? StateTrueOpacity : StateFalseOpacity;
+                return stateIsMatching ? StateTrueOpacity : StateFalseOpacity;
 			}
 			catch
 			{

@@ -188,8 +188,8 @@ namespace Torritix.CommandPowerManager.GUI
             // SecurityException for non-members, and because it sits outside the try, that
             // exception propagates to Main.
             SecurityIdentifier identifier = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
-            NTAccount nTAccount = (NTAccount)identifier.Translate(typeof(NTAccount));
-            PrincipalPermission principalPermission = new PrincipalPermission(null, nTAccount.Value);
+            NTAccount administratorsAccount = (NTAccount)identifier.Translate(typeof(NTAccount));
+            PrincipalPermission principalPermission = new PrincipalPermission(null, administratorsAccount.Value);
             principalPermission.Demand();
             #endregion
 
@@ -287,8 +287,8 @@ namespace Torritix.CommandPowerManager.GUI
         {
             #region Validation
             SecurityIdentifier identifier = new SecurityIdentifier(WellKnownSidType.BuiltinAdministratorsSid, null);
-            NTAccount nTAccount = (NTAccount)identifier.Translate(typeof(NTAccount));
-            PrincipalPermission principalPermission = new PrincipalPermission(null, nTAccount.Value);
+            NTAccount administratorsAccount = (NTAccount)identifier.Translate(typeof(NTAccount));
+            PrincipalPermission principalPermission = new PrincipalPermission(null, administratorsAccount.Value);
             principalPermission.Demand();
             #endregion
 

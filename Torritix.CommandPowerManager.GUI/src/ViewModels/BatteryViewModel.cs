@@ -57,7 +57,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// <summary>
         /// Backing field for ManufacturerType.
         /// </summary>
-        private BatteryManufacturerType _batteryManufaturerType;
+        private BatteryManufacturerType _batteryManufacturerType;
 
         /// <summary>
         /// Backing field for the ChargeMode property.
@@ -87,7 +87,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// <summary>
         /// Backing field for the WorkingCustomChargeModeValue property.
         /// </summary>
-        private CustomChargeModeParameters _WorkingCustomChargeModeValue;
+        private CustomChargeModeParameters _workingCustomChargeModeValue;
 
         /// <summary>
         /// Backing field for the Health property.
@@ -139,8 +139,8 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// Initializes a new instance of the <see cref="BatteryViewModel"/> class.
         /// </summary>
         /// <param name="info">the battery info</param>
-        /// <param name="IsSystemPluggedIn">Is the system plugged in.</param>
-        public BatteryViewModel(BatteryInfo info, bool IsSystemPluggedIn)
+        /// <param name="isSystemPluggedIn">Is the system plugged in.</param>
+        public BatteryViewModel(BatteryInfo info, bool isSystemPluggedIn)
         {
             _info = info;
             if (info != null)
@@ -160,7 +160,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                     this.Connection = info.Connection;
                     this.BatteryChargeModeModifyState = info.ChargeModeModifyState;
                     this.ChargeMode = info.ChargeMode.Value;
-                    this.IsPowerAdapterConnected = IsSystemPluggedIn;
+                    this.IsPowerAdapterConnected = isSystemPluggedIn;
                 }
                 catch (Exception exception)
                 {
@@ -360,12 +360,12 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         {
             get
             {
-                return this._batteryManufaturerType;
+                return this._batteryManufacturerType;
             }
 
             set
             {
-                this._batteryManufaturerType = value;
+                this._batteryManufacturerType = value;
                 this.RaisePropertyChanged(() => this.ManufacturerType);
             }
         }
@@ -464,11 +464,11 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         {
             get
             {
-                return _WorkingCustomChargeModeValue;
+                return _workingCustomChargeModeValue;
             }
             set
             {
-                _WorkingCustomChargeModeValue = value;
+                _workingCustomChargeModeValue = value;
                 this.RaisePropertyChanged(() => this.WorkingCustomChargeModeValue);
             }
         }
@@ -705,7 +705,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// <summary>
         /// Backing field for the SaveChargeMode command.
         /// </summary>
-        private DelegateCommand<Torritix_Window> _SaveChargeModeCommand;
+        private DelegateCommand<Torritix_Window> _saveChargeModeCmd;
 
         /// <summary>
         /// Gets a command to trigger the saving of user defined charge mode.
@@ -714,12 +714,12 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         {
             get
             {
-                if (this._SaveChargeModeCommand == null)
+                if (this._saveChargeModeCmd == null)
                 {
-                    _SaveChargeModeCommand = new DelegateCommand<Torritix_Window>(DoSaveChargeMode, CanSaveChargeMode);
+                    _saveChargeModeCmd = new DelegateCommand<Torritix_Window>(DoSaveChargeMode, CanSaveChargeMode);
                 }
 
-                return _SaveChargeModeCommand;
+                return _saveChargeModeCmd;
             }
         }
 
@@ -921,7 +921,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// Updates the values in this view model to match that of the source.
         /// </summary>
         /// <returns>Whether any changes have been found.</returns>
-        public bool UpdateChargeValues(bool IsSystemPluggedIn)
+        public bool UpdateChargeValues(bool isSystemPluggedIn)
         {
             bool hasChanged = false;
             if (_info != null)
@@ -929,13 +929,13 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 try
                 {
                     hasChanged = this.Charge != _info.ChargeLevel || this.IsCharging != _info.IsCharging
-                        || this.IsPowerAdapterConnected != IsSystemPluggedIn;
+                        || this.IsPowerAdapterConnected != isSystemPluggedIn;
 
                     if (hasChanged)
                     {
                         this.Charge = _info.ChargeLevel;
                         this.IsCharging = _info.IsCharging;
-                        this.IsPowerAdapterConnected = IsSystemPluggedIn;
+                        this.IsPowerAdapterConnected = isSystemPluggedIn;
                     }
                 }
                 catch (Exception exception)

@@ -257,10 +257,10 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                     // disable battery extender feature, if it is in active state
                     try
                     {
-                        BatteryExtenderProvider cfa = MainProvider.GetBatteryExtenderProvider(false);
-                        if (cfa.IsActive)
+                        BatteryExtenderProvider batteryExtenderProvider = MainProvider.GetBatteryExtenderProvider(false);
+                        if (batteryExtenderProvider.IsActive)
                         {
-                            cfa.TurnOnOrOffBatteryExtenderMode(BatteryExtenderActionType.TurnOff, false, false);
+                            batteryExtenderProvider.TurnOnOrOffBatteryExtenderMode(BatteryExtenderActionType.TurnOff, false, false);
                         }
                     }
                     catch (Exception ex)

@@ -458,7 +458,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// <summary>
         /// Happens when the power scheme changes; reload the scheme
         /// </summary>
-        void _provider_PowerSettingChanged()
+        void Provider_PowerSettingChanged()
         {
             SystemPowerPlan = _provider.UpdateActivePowerScheme();
         }
@@ -513,7 +513,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
             {
                 if (_provider != null)
                 {
-                    _provider.PowerSettingChanged -= _provider_PowerSettingChanged;
+                    _provider.PowerSettingChanged -= Provider_PowerSettingChanged;
                 }
 
                 _watchingPowerSettingChange = false;
@@ -527,7 +527,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         {
             if (!_watchingPowerSettingChange && _provider != null)
             {
-                _provider.PowerSettingChanged += _provider_PowerSettingChanged;
+                _provider.PowerSettingChanged += Provider_PowerSettingChanged;
                 _provider.LoadPowerSettingChangeEvents();
                 _watchingPowerSettingChange = true;
             }

@@ -20,7 +20,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
     public class BatteryInfoViewModel : Clarity.MVVM.ViewModel
     {
         private const int MAXIMUM_BATTERY_COUNT = 6;
-        private const int NONDELL_BATTERY_SYSTEMCHARGE = 101;
+        private const int NONTORRITIX_BATTERY_SYSTEMCHARGE = 101;
         private BatteryInfoProvider _provider;
         private Timer _timerPeakShiftStateRefresh = null;  // Periodic refresh for PeakShift state
         private Timer _timerPowerStateRefresh = null;      // Periodic refresh for power state
@@ -602,7 +602,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                         IsPowerAdapterConnected = false;
 
                         // Set charge info
-                        SystemChargeLevel = NONDELL_BATTERY_SYSTEMCHARGE;
+                        SystemChargeLevel = NONTORRITIX_BATTERY_SYSTEMCHARGE;
                         PowerStatus = PowerChargerState.BatteryPower;
                         IsSystemCharging = false;
                     }

@@ -335,14 +335,12 @@ namespace Torritix.CommandPowerManager.GUI
 
         public static T TryLoadResource<T>(string resourceId) where T: class
         {
-            T resource = (Current.TryFindResource(resourceId) as T);
-            return resource;
+            return Current.TryFindResource(resourceId) as T;
         }
 
         public static T LoadResource<T>(string resourceId)
         {
-            T resource = (T) Current.FindResource(resourceId);
-            return resource;
+            return (T) Current.FindResource(resourceId);
         }
     }
 }

@@ -131,7 +131,6 @@ namespace Torritix.CommandPowerManager.GUI.Controls
             Point thumbOffset2 = thumb2.TranslatePoint(new Point(16, 0), root);
 
             LineSegment highlightStartLine = new LineSegment(thumbOffset1, false);
-            LineSegment l2 = new LineSegment(thumbOffset2, false);
 
             ArcSegment highlightArc = new ArcSegment(thumbOffset2, new Size(100, 100), 0.0, true, SweepDirection.Clockwise, false);
 

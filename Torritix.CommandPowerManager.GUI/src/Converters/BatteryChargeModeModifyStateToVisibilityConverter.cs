@@ -28,7 +28,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            bool compare = false; ;
+            bool compare = false;
 
             try
             {

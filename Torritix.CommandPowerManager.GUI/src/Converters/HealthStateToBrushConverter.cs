@@ -99,7 +99,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 			{
                 BatteryHealthState batteryState = (BatteryHealthState)value;
 
-                if (batteryState != BatteryHealthState.NoOrFaultyBattery && (int)batteryState >= (int)State)
+                if (batteryState != BatteryHealthState.NoOrFaultyBattery && batteryState >= State)
 				{
                     switch (batteryState)
 					{
@@ -122,7 +122,7 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 					brush = EmptyBrush;
 				}
 			}
-			catch(Exception ex)
+			catch(Exception)
 			{
 				brush = EmptyBrush;
 			}

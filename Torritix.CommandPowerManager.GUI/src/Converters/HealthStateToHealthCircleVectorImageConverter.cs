@@ -75,14 +75,14 @@ namespace Torritix.CommandPowerManager.GUI.Converters
 
                 BatteryHealthState batteryState = (BatteryHealthState)value;
 
-                if (batteryState != BatteryHealthState.NoOrFaultyBattery && (int)batteryState >= (int)State)
+                if (batteryState != BatteryHealthState.NoOrFaultyBattery && batteryState >= State)
 				{
 					stateIsMatching = true;
 				}
 
 				imageKey = stateIsMatching ? StateTrueVector : StateFalseVector;
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
 				// no log as log is not required when state can not be determined
 			}

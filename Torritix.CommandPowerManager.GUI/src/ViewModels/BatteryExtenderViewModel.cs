@@ -673,12 +673,11 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 // launch battery extender settings dialog
                 BatteryExtenderSettingsView settingsView = new BatteryExtenderSettingsView();
                 settingsView.DataContext = this;
-                Torritix_Window settingsWindow = (Torritix_Window)settingsView;
 
                 // dim the owner before the dialog is displayed
                 owner.ShadeDown();
 
-                settingsWindow.ShowDialog(owner);
+                settingsView.ShowDialog(owner);
             }
             catch
             {

@@ -748,13 +748,13 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                         //// does not meet that requirement, the setting will got to the CM.  
                         if (this.CustomChargeModeValue.Start > option.Start)
                         {
-                            option.Stop = (int)Convert.ToInt16(this.CustomChargeModeValue.Stop);
-                            option.Start = (int)Convert.ToInt16(this.CustomChargeModeValue.Start);
+                            option.Stop = Convert.ToInt16(this.CustomChargeModeValue.Stop);
+                            option.Start = Convert.ToInt16(this.CustomChargeModeValue.Start);
                         }
                         else
                         {
-                            option.Start = (int)Convert.ToInt16(this.CustomChargeModeValue.Start);
-                            option.Stop = (int)Convert.ToInt16(this.CustomChargeModeValue.Stop);
+                            option.Start = Convert.ToInt16(this.CustomChargeModeValue.Start);
+                            option.Stop = Convert.ToInt16(this.CustomChargeModeValue.Stop);
                         }
                     }
                     catch (Exception exception)

@@ -664,7 +664,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         }
         void DoHelp()
         {
-            MainViewModel.LaunchHelpPage("AdvancedChargeTimeSettingsView");
+            MainViewModel.LaunchHelpPage(PageKeys.AdvancedChargeTimeSettingsView);
         }
         #endregion HelpCommand
     }

@@ -879,7 +879,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// </summary>
         private void DoHelp()
         {
-            MainViewModel.LaunchHelpPage("BatteryExtenderSettingsView");
+            MainViewModel.LaunchHelpPage(PageKeys.BatteryExtenderSettingsView);
         }
 
         /// <summary>

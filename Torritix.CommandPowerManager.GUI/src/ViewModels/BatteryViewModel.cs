@@ -1043,7 +1043,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// </summary>
         private void DoHelp()
         {
-            MainViewModel.LaunchHelpPage("BatterySettingsView");
+            MainViewModel.LaunchHelpPage(PageKeys.BatterySettingsView);
         }
         #endregion
     }

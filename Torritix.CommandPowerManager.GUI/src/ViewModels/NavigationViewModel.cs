@@ -124,27 +124,27 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 switch(SelectedItem)
                 {
                     case NavigationItemType.BatteryInformation:
-                        selPage = "BatteryInfoMainView";
+                        selPage = PageKeys.BatteryInfoMainView;
                         break;
 
                     case NavigationItemType.AdvancedCharge:
-                        selPage = "AdvancedChargeMainView";
+                        selPage = PageKeys.AdvancedChargeMainView;
                         break;
 
                     case NavigationItemType.PeakShift:
-                        selPage = "PeakShiftMainView";
+                        selPage = PageKeys.PeakShiftMainView;
                         break;
 
                     case NavigationItemType.ThermalManagement:
-                        selPage = "ThermalManagementView";
+                        selPage = PageKeys.ThermalManagementView;
                         break;
 
                     case NavigationItemType.BatteryExtender:
-                        selPage = "BatteryExtenderView";
+                        selPage = PageKeys.BatteryExtenderView;
                         break;
 
                     case NavigationItemType.Alerts:
-                        selPage = "AlertsView";
+                        selPage = PageKeys.AlertsView;
                         break;
                 }
 

@@ -904,7 +904,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
         /// </summary>
         private void DoHelp()
         {
-            MainViewModel.LaunchHelpPage("PeakShiftTimeSettingsView");
+            MainViewModel.LaunchHelpPage(PageKeys.PeakShiftTimeSettingsView);
         }
 
         #endregion

@@ -163,7 +163,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 _setting.OnPowerWithChargeTime = onPowerChargeTime;
                 RaisePropertyChanged(() => OnPowerChargeTime);
                 // Validate On Battery Time
-                if (OnBatteryTime.CompareTo(onPowerChargeTime) == 0)
+                if (OnBatteryTime.CompareTo(onPowerChargeTime) == Time.Equal)
                 {
                     OnBatteryTime = DateTime.Today.AddHours(onPowerChargeTime.Hour).AddMinutes(onPowerChargeTime.Minute + 15);
                 }
@@ -176,7 +176,7 @@ namespace Torritix.CommandPowerManager.GUI.ViewModels
                 if (IsPowerNoChargeEnabled)
                 {
                     // Validate On Power No Charge
-                    if (OnPowerNoChargeTime.CompareTo(onPowerChargeTime) == 0)
+                    if (OnPowerNoChargeTime.CompareTo(onPowerChargeTime) == Time.Equal)
                     {
                         OnPowerNoChargeTime = DateTime.Today.AddHours(onPowerChargeTime.Hour).AddMinutes(onPowerChargeTime.Minute - 15);
                     }

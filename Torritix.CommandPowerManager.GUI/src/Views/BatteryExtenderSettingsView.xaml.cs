@@ -35,7 +35,7 @@ namespace Torritix.CommandPowerManager.GUI.Views
         {
             TextBox textBox = (TextBox)sender;
 
-            if (e.Key == Key.Return || e.Key == Key.Return)
+            if (e.Key == Key.Enter || e.Key == Key.Return)
             {
                 textBox.Text = Regex.Replace(textBox.Text, @"\s", String.Empty);
                 textBox.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));

@@ -8,7 +8,7 @@ using Torritix.CommandPowerManager.Utilities;
 namespace Torritix.CommandPowerManager.GUI.Views
 {
     /// <summary>
-    /// Interaction logic for ThermalManagementView.xaml
+    /// Interaction logic for ThermalManagementMainView.xaml
     /// </summary>
     public partial class ThermalManagementMainView : UserControl
     {
